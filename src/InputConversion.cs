@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class InputConversion
+{
+	public string originalName;
+
+	public string formattedName;
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class ShowObjectiveOnHit : MonoBehaviour
+{
+    ObjectiveController obj => PlayerReferences.instance.objectiveController;
+
+    private void OnTriggerEnter(Collider other)
+    {
+        if (other.CompareTag("Player"))
+        {
+            obj.foundObjective = true;
+            // Destroying the trigger means the objective is flagged only once.
+            Destroy(gameObject);
+        }
+    }
+}

@@ -1,0 +1,93 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.Events;
+using FMODUnity;
+
+public class VoiceManagerEventEmitter : MonoBehaviour
+{
+    [Header("Clip Settings")]
+    [EventRef] public bool followOneLinerRule;
+    public string studioEvent;
+    public int priority = 9;
+    public float chance = 100f;
+    public float coolOff;
+    public bool oneShot = true;
+    [Header("Play Options")]
+    public bool playOnAwake;
+    public float delayOnPlay;
+    public GameObject[] attachedTo;
+    public UnityEvent afterPlayedEvent;
+
+    bool playing;
+
+    VoiceClip clip;
+
+    void Start()
+    {
+        // An empty attachedTo array is passed on as null.
+        clip = new VoiceClip(PlayerReferences.instance.voiceManager, studioEvent, priority, chance, coolOff, attachedTo.Length == 0 ? null : attachedTo);
+        if (playOnAwake) Play();
+    }
+
+    public void Play()
+    {
+        // Ignored while already playing, or when one-liners are switched off globally and this
+        // clip follows that rule.
+        if (playing || !GeneralSettings.globalSettings.oneliners && followOneLinerRule) return;
+        playing = true;
+
+        if (gameObject.activeInHierarchy)
+            StartCoroutine(PlayRoutine());
+    }
+
+    /// <summary>
+    /// Stops the audio from playing
+    /// </summary>
+    public void Stop() => clip.GetInstance().stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+
+    /// <summary>
+    /// Checks if the audio is playing
+    /// </summary>
+    /// <returns>Returns true if the audio is playing</returns>
+    public bool IsPlaying()
+    {
+        clip.GetInstance().getPlaybackState(out var state);
+        if (state == FMOD.Studio.PLAYBACK_STATE.PLAYING || state == FMOD.Studio.PLAYBACK_STATE.STARTING) return true;
+        else return false;
+    }
+
+    IEnumerator PlayRoutine()
+    {
+        yield return new WaitForSeconds(delayOnPlay);
+        clip.PlayClip(0);
+        clip.studioEvent = studioEvent;
+
+        clip.GetInstance().getPlaybackState(out var state);
+    
+        // Polls each frame until the event instance reports STOPPED.
+        while(state != FMOD.Studio.PLAYBACK_STATE.STOPPED)
+        {
+            clip.GetInstance().getPlaybackState(out state);
+            yield return null;
+        }
+
+        // Counts only listeners assigned in the inspector; listeners added only from code will not
+        // fire here.
+        if(afterPlayedEvent.GetPersistentEventCount() > 0)
+            afterPlayedEvent.Invoke();
+
+        // One-shot emitters deactivate themselves, so they cannot play again until reactivated.
+        if (oneShot) gameObject.SetActive(false);
+
+        playing = false;
+    }
+
+    /// <summary>
+    /// Swaps the event on the existing clip; Play still refuses while one is playing.
+    /// </summary>
+    public void PlayOtherEvent(string newEvent)
+    {
+        clip.studioEvent = newEvent;
+        Play();
+    }
+}
