@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using ExtensionMethods;
+using static ExtensionMethods;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using ExtensionMethods;
+using static ExtensionMethods;
 using FMODUnity;
 using UnityEngine;
 
@@ -167,7 +167,7 @@ public class BansheeProjectileManager : MonoBehaviour
         AOEObjects.Clear();
         anim.Play("AA", 0, 0);
 
-        List<Vector3> positions = aoeAttackPattern.GeneratePattern(AOETrackingObject.position, AOETrackingObject);
+        List<Vector3> positions = new List<Vector3>(aoeAttackPattern.GeneratePattern(AOETrackingObject.position, AOETrackingObject));
 
         int max = positions.Count;
         for (int i = 0; i < max; i++) {

@@ -139,7 +139,7 @@ public static class ExtensionMethods
     /// Hashes the UTF-8 bytes with MD5 and returns lowercase hex. Each byte is padded to two
     /// digits, e.g. 0x0a gives "0a", so the 16 bytes always give 32 characters.
     /// </summary>
-    public static string Md5Sum(string strToEncrypt)
+    public static string Md5Sum(this string strToEncrypt)
     {
         System.Text.UTF8Encoding ue = new System.Text.UTF8Encoding();
         byte[] bytes = ue.GetBytes(strToEncrypt);

@@ -306,6 +306,14 @@ public class GameManager : MonoBehaviour
     }
 
 
+    /// <summary>
+    /// The click a changed option value gives.
+    /// </summary>
+    public static void ChangeSelectValue()
+    {
+        RuntimeManager.PlayOneShot("event:/UI/Menu Click");
+    }
+
     public static void StopAllPlayerSounds()
     {
         RuntimeManager.GetBus("bus:/Master/Caroline Internal").stopAllEvents(STOP_MODE.IMMEDIATE);

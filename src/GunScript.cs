@@ -195,7 +195,7 @@ public class GunScript : MonoBehaviour
             }
         }
         if (
-            (InputSetup.GetKeyDown(InputSetup.IsKey(InputSetup.ShootKey, false)) && weapon.firingMode == Weapon.FiringMode.Manual)
+            (InputSetup.GetKeyDown(InputSetup.IsKey(InputSetup.ShootKey, false)) && weapon.firingMode == Weapon.FiringMode.Semiauto)
             || (InputSetup.GetKey(InputSetup.IsKey(InputSetup.ShootKey, false)) && weapon.firingMode == Weapon.FiringMode.Auto)
             )
         {

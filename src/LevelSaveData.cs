@@ -69,7 +69,6 @@ public class LevelSaveData
 			new BinaryFormatter().Serialize(fileStream, -1);
 			fileStream.Close();
 		}
-		else
 		{
 			if (LoadLevels() >= save)
 			{

@@ -82,7 +82,7 @@ public class PlayerSaveBeaconSpawn : MonoBehaviour
         }
         else
         {
-            PlayerReferences.instance.stats.LoadHealth();
+            PlayerReferences.instance.stats.LoadHealth(-1);
             PlayerReferences.instance.inventory.LoadWeapons();
             SlotSaveData.LoadSaves();
         }

@@ -859,7 +859,7 @@ public class PlayerStats : MonoBehaviour
         if (damagedFromPosition != deathCamera.transform)
         {
             var voiceClip = new VoiceClip(PlayerReferences.instance.voiceManager,
-                "event:/Player/Caroline/Global/Death", 10);
+                "event:/Player/Caroline/Global/Death", 10, 100f);
             voiceClip.PlayClip();
         }
         else

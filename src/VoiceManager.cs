@@ -45,7 +45,7 @@ public class VoiceManager : MonoBehaviour
         // played or blocked, resets the bonus to 0.
         extraChanceForOneLiner = type == VoiceClip.ReturnReason.MissedChance ? extraChanceForOneLiner + 5 : 0;
 
-        if (type == VoiceClip.ReturnReason.Played)
+        if (type == VoiceClip.ReturnReason.Complete)
         {
             ResetOneLiner();
         }

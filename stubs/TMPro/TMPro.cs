@@ -1,0 +1,108 @@
+// Plain stand-in for TextMeshPro (TMPro), written from this project's calls: texts keep their
+// string, colour and size; the input field and dropdown keep their value and raise their events.
+// Nothing is drawn.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public enum TextAlignmentOptions { TopLeft = 257, Top = 258, TopRight = 260, Left = 513, Center = 514, Right = 516, BottomLeft = 1025, Bottom = 1026, BottomRight = 1028 }
+    [Flags] public enum FontStyles { Normal = 0, Bold = 1, Italic = 2, Underline = 4, LowerCase = 8, UpperCase = 16 }
+
+    public class TMP_FontAsset : ScriptableObject { }
+
+    public static class ShaderUtilities
+    {
+        public static int ID_FaceColor = Shader.PropertyToID("_FaceColor");
+        public static int ID_UnderlayColor = Shader.PropertyToID("_UnderlayColor");
+        public static int ID_OutlineColor = Shader.PropertyToID("_OutlineColor");
+        public static int ID_GlowColor = Shader.PropertyToID("_GlowColor");
+    }
+
+    public class TMP_Text : MaskableGraphic
+    {
+        string value = "";
+        Material fontMat;
+        public virtual string text { get => value; set => this.value = value ?? ""; }
+        public float fontSize { get; set; } = 36f;
+        public float fontSizeMin { get; set; } = 18f;
+        public float fontSizeMax { get; set; } = 72f;
+        public bool enableAutoSizing { get; set; }
+        public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
+        public FontStyles fontStyle { get; set; }
+        public TMP_FontAsset font { get; set; }
+        public bool richText { get; set; } = true;
+        public int maxVisibleCharacters { get; set; } = 99999;
+        public Color32 faceColor { get; set; } = new Color32(255, 255, 255, 255);
+        public Color32 outlineColor { get; set; } = new Color32(0, 0, 0, 255);
+        public float outlineWidth { get; set; }
+        public Material fontMaterial { get => fontMat ??= new Material((Shader)null); set => fontMat = value; }
+        public Material fontSharedMaterial { get => fontMaterial; set => fontMaterial = value; }
+        public bool isTextOverflowing => false;
+        public void SetText(string t) => text = t;
+        public void SetText(string format, float arg0) => text = format.Replace("{0}", arg0.ToString());
+        public void ForceMeshUpdate() { }
+    }
+
+    public class TextMeshProUGUI : TMP_Text { }
+    public class TextMeshPro : TMP_Text { }
+
+    public class TMP_InputField : Selectable, ISubmitHandler
+    {
+        [Serializable] public class SubmitEvent : UnityEvent<string> { }
+        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
+        string value = "";
+        public TMP_Text textComponent { get; set; }
+        public int characterLimit { get; set; }
+        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+        public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
+        public bool isFocused { get; private set; }
+        public string text
+        {
+            get => value;
+            set { string v = Limit(value); if (v == this.value) return; this.value = v; Show(); onValueChanged.Invoke(v); }
+        }
+        string Limit(string v) { v ??= ""; return characterLimit > 0 && v.Length > characterLimit ? v.Substring(0, characterLimit) : v; }
+        void Show() { if (textComponent != null) textComponent.text = value; }
+        public void SetTextWithoutNotify(string input) { value = Limit(input); Show(); }
+        public void ActivateInputField() { isFocused = true; }
+        public void DeactivateInputField() { if (isFocused) { isFocused = false; onEndEdit.Invoke(value); } }
+        public void OnSubmit(BaseEventData eventData) { onSubmit.Invoke(value); DeactivateInputField(); }
+    }
+
+    public class TMP_Dropdown : Selectable
+    {
+        public class OptionData
+        {
+            public string text { get; set; }
+            public Sprite image { get; set; }
+            public OptionData() { }
+            public OptionData(string text) { this.text = text; }
+        }
+        [Serializable] public class DropdownEvent : UnityEvent<int> { }
+        int current;
+        public List<OptionData> options { get; set; } = new List<OptionData>();
+        public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
+        public TMP_Text captionText { get; set; }
+        public int value { get => current; set => Set(value, true); }
+        public void SetValueWithoutNotify(int input) => Set(input, false);
+        void Set(int v, bool notify)
+        {
+            v = options.Count == 0 ? 0 : Mathf.Clamp(v, 0, options.Count - 1);
+            bool changed = v != current;
+            current = v;
+            RefreshShownValue();
+            if (changed && notify) onValueChanged.Invoke(v);
+        }
+        public void AddOptions(List<string> labels) { options.AddRange(labels.Select(l => new OptionData(l))); RefreshShownValue(); }
+        public void AddOptions(List<OptionData> data) { options.AddRange(data); RefreshShownValue(); }
+        public void ClearOptions() { options.Clear(); current = 0; RefreshShownValue(); }
+        public void RefreshShownValue() { if (captionText != null) captionText.text = options.Count > 0 ? options[current].text : ""; }
+    }
+}
