@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -39,17 +41,50 @@ public class GameHost
         SceneManager.LoadNow(SceneManager.buildSettings[0].name, LoadSceneMode.Single);
     }
 
-    /// <summary>Sets every static of the game's own classes back to what a new launch gives.</summary>
+    static List<(FieldInfo field, object value)> initialStatics;
+
+    /// <summary>Sets every static of the game's own classes back to what a new launch gives: the
+    /// values their initializers made, kept from the first start and copied afresh each time.</summary>
     static void ResetStatics(Assembly assembly)
     {
-        foreach (var type in assembly.GetTypes())
+        if (initialStatics == null)
         {
-            if (type.Name.Contains('<') || type.ContainsGenericParameters) continue;
-            foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                if (!f.IsLiteral && !f.IsInitOnly && !f.Name.Contains('<'))
-                    f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-            type.TypeInitializer?.Invoke(null, null);
+            initialStatics = new List<(FieldInfo, object)>();
+            foreach (var type in assembly.GetTypes())
+            {
+                if (type.Name.Contains('<') || type.ContainsGenericParameters) continue;
+                RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsLiteral && !f.IsInitOnly)
+                        initialStatics.Add((f, DeepCopy(f.GetValue(null), new Dictionary<object, object>(ReferenceEqualityComparer.Instance))));
+            }
         }
+        foreach (var (f, value) in initialStatics)
+            f.SetValue(null, DeepCopy(value, new Dictionary<object, object>(ReferenceEqualityComparer.Instance)));
+    }
+
+    static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
+    static object DeepCopy(object o, Dictionary<object, object> seen)
+    {
+        if (o == null || o is string || o is Type || o is Delegate || o is UnityEngine.Object || o is Pointer) return o;
+        var t = o.GetType();
+        if (t.IsPrimitive || t.IsEnum) return o;
+        if (seen.TryGetValue(o, out var done)) return done;
+        if (o is Array a)
+        {
+            var copy = (Array)a.Clone();
+            seen[o] = copy;
+            for (int i = 0; i < a.Length; i++) copy.SetValue(DeepCopy(a.GetValue(i), seen), i);
+            return copy;
+        }
+        var clone = memberwiseClone.Invoke(o, null);
+        if (!t.IsValueType) seen[o] = clone;
+        for (var bt = t; bt != null; bt = bt.BaseType)
+            foreach (var f in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (!f.FieldType.IsPrimitive && !f.FieldType.IsEnum)
+                    f.SetValue(clone, DeepCopy(f.GetValue(o), seen));
+        return clone;
     }
 
     public void Frames(int n)

@@ -47,7 +47,12 @@ namespace UnityEngine.EventSystems
             if (target == null || !target.activeInHierarchy) return false;
             bool any = false;
             foreach (var h in target.GetComponents<T>())
-                if (!(h is Behaviour b) || b.isActiveAndEnabled) { call(h); any = true; }
+                if (!(h is Behaviour b) || b.isActiveAndEnabled)
+                {
+                    any = true;
+                    try { call(h); }
+                    catch (Exception e) { Debug.LogException(e); }
+                }
             return any;
         }
     }

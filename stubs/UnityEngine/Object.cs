@@ -129,7 +129,7 @@ namespace UnityEngine
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var rt in new[] { req.m_Type0, req.m_Type1 })
                     if (rt != null && GetComponent(rt) == null) AddComponent(rt);
-            if (IsLive && activeInHierarchy) Engine.Awaken(c);
+            if (IsLive && activeInHierarchy && !Engine.buildingScene) Engine.Awaken(c);
             return c;
         }
 

@@ -1,0 +1,316 @@
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The player every level scene holds: the Player-tagged object with PlayerReferences and the
+/// components its scripts look up on it, the first-person camera with MouseLook and CameraShake,
+/// the gun pivot with the hand and gun, the legs, the death camera, the end-of-level manager and
+/// the HUD, with the inspector values a player needs and blank art.
+/// </summary>
+public static class Player
+{
+    public const int Layer = 9;
+
+    public static GameObject Build(Vector3 position, float yRotation = 0)
+    {
+        LayerMask.SetLayerName(Layer, "Player");
+        var player = new GameObject("Player") { tag = "Player", layer = Layer };
+        player.transform.position = position;
+        var cc = player.AddComponent<CharacterController>();
+        cc.height = 2f;
+        cc.radius = 0.5f;
+        var refs = player.AddComponent<PlayerReferences>();
+        var movement = player.AddComponent<PlayerMovement>();
+        var melee = player.AddComponent<PlayerMelee>();
+        var stats = player.AddComponent<PlayerStats>();
+        var gun = player.AddComponent<GunScript>();
+        var inventory = player.AddComponent<Inventory>();
+        var interact = player.AddComponent<PlayerInteract>();
+        var voice = player.AddComponent<VoiceManager>();
+        var collectables = player.AddComponent<CollectableHandler>();
+        var objectives = player.AddComponent<ObjectiveController>();
+        var beacons = player.AddComponent<PlayerSaveBeaconSpawn>();
+        var watcher = player.AddComponent<WatcherScareScript>();
+        var notifications = player.AddComponent<PickupNotificationScript>();
+        player.AddComponent<Animator>();
+        var body = player.AddComponent<Rigidbody>();
+        body.isKinematic = true;
+        body.useGravity = false;
+
+        // The first-person camera at eye height.
+        var cameraObject = Child("Main Camera", player.transform, new Vector3(0, 0.8f, 0));
+        cameraObject.tag = "MainCamera";
+        cameraObject.AddComponent<Camera>().fieldOfView = 100;
+        var look = cameraObject.AddComponent<MouseLook>();
+        look.yRotation = yRotation;
+        var shake = cameraObject.AddComponent<CameraShake>();
+        shake.shakeAmount = 0.2f;
+        shake.decreaseFactor = 1f;
+        shake.landingJolt = 0.2f;
+        shake.landJoltRecovery = 5f;
+        shake.landJoltExtraDistanceCap = 0.5f;
+        shake.lerpSpeed = 10f;
+
+        var gunPivot = Child("Gun Pivot", cameraObject.transform, new Vector3(0, -1.05f, 0.5f));
+        var hand = Child("Hand", gunPivot.transform, Vector3.zero);
+        hand.AddComponent<SpriteRenderer>();
+        hand.AddComponent<Animator>();
+        var gunSprite = Child("Gun", gunPivot.transform, Vector3.zero).AddComponent<SpriteRenderer>();
+        var bulletSpawn = Child("Bullet Spawn", gunSprite.transform, new Vector3(0, 0.3f, 0.5f)).transform;
+
+        var graphicPivot = Child("Graphic Pivot", player.transform, Vector3.zero);
+        var legs = Child("Legs", graphicPivot.transform, new Vector3(0, -0.6f, 0));
+        legs.AddComponent<SpriteRenderer>();
+        legs.AddComponent<Animator>();
+
+        var canvas = Ui.Canvas("Player Canvas", player.transform);
+        var hud = canvas.transform;
+        refs.gameCanvas = canvas.gameObject;
+        refs.UICamera = Child("UI Camera", player.transform, Vector3.zero).AddComponent<Camera>();
+        Ui.Fill(refs, hud);
+        refs.waterPlayer = Child("Water Check", player.transform, Vector3.zero).AddComponent<SphereCollider>();
+        refs.waterPlayer.isTrigger = true;
+        foreach (var effects in new[] { refs.armorTextEffects = Ui.Text("Armor", hud).gameObject.AddComponent<UIEffects>(), refs.healthTextEffects = Ui.Text("Health", hud).gameObject.AddComponent<UIEffects>(), refs.skullyTextEffects = Ui.Text("Skullies", hud).gameObject.AddComponent<UIEffects>() })
+            effects.enabled = true;
+
+        // Moving and looking.
+        movement.graphic = legs.transform;
+        movement.graphicPivot = graphicPivot.transform;
+        movement.gunPivot = gunPivot.transform;
+        movement.walkSpeed = 10f;
+        movement.airSpeed = 10f;
+        movement.dashSpeed = 6f;
+        movement.slideSpeed = 12f;
+        movement.slowSpeed = 0.5f;
+        movement.groundEase = 10f;
+        movement.maxSpeedIncrease = 3f;
+        movement.maxSpeedIncreasePerSecond = 0.1f;
+        movement.jumpHeight = 8f;
+        movement.gravity = 25f;
+        movement.antiBumpFactor = 0.75f;
+        movement.dashLength = 0.2f;
+        movement.dashInvincibilityTime = 0.3f;
+        movement.dashCoolDown = 1f;
+        movement.ladderAscendSpeed = 6f;
+        movement.ladderSpeedMultiplier = 0.5f;
+        movement.airDashDecrease = 3f;
+        movement.groundDashDecrease = 8f;
+        movement.enemySlowDownSpeed = 0.5f;
+        movement.landingBob = 0.2f;
+        movement.lungeResetSpeed = 5f;
+        movement.fallingScreamThreshold = 20f;
+        movement.fallingScreamMinTimeInAir = 2f;
+        movement.timeToPlayIdleClip = 20f;
+        movement.groundedMask = 1;
+        movement.enemyDetectionMask = 1 << Enemies.Layer;
+        movement.dashSound = "event:/Player/Dash";
+        movement.jumpSound = "event:/Player/Jump";
+        movement.landSound = "event:/Player/Land";
+        movement.ladderClimbSound = "event:/Player/Ladder Climb";
+        movement.wallJumpSound = "event:/Player/Wall Jump";
+        movement.dashVignette = Ui.Image("Dash Vignette", hud, true, 0);
+        Assets.Set(movement, "dashCoolDownImage", Ui.Image("Dash Bar", hud));
+        Assets.Set(movement, "dashBarSprites", new[] { Assets.Sprite("Dash Bar 1"), Assets.Sprite("Dash Bar 2"), Assets.Sprite("Dash Bar 3"), Assets.Sprite("Dash Bar 4") });
+        movement.screamVoiceLine = Assets.VoiceLine("event:/Player/Caroline/Global/Scream", 8, 100, 0);
+
+        // Health, armour and the HUD they show on.
+        stats.health = 100;
+        stats.armor = 0;
+        stats.keyCollectSound = "event:/Pickups/Key";
+        stats.highHealthDamage = "event:/Player/Hurt High";
+        stats.lowHealthDamage = "event:/Player/Hurt Low";
+        stats.warningSound = "event:/Player/Low Health Warning";
+        stats.acidDamageSound = "event:/Player/Acid";
+        stats.healthTickDownTime = 1f;
+        stats.normalAnimatorController = new RuntimeAnimatorController { name = "Bust" };
+        stats.damaged1AnimatorController = new RuntimeAnimatorController { name = "Bust Damaged 1" };
+        stats.damaged2AnimatorController = new RuntimeAnimatorController { name = "Bust Damaged 2" };
+        stats.awesreekAnimatorController = new RuntimeAnimatorController { name = "Bust Cheat" };
+        stats.blueKeyNotif = Assets.Sprite("Blue Key");
+        stats.greenKeyNotif = Assets.Sprite("Green Key");
+        stats.pinkKeyNotif = Assets.Sprite("Pink Key");
+        stats.bustAnim = Ui.Image("Bust", hud).gameObject.AddComponent<Animator>();
+        stats.bustAnim.runtimeAnimatorController = stats.normalAnimatorController;
+        stats.healthText = refs.healthTextEffects.GetComponent<TextMeshProUGUI>();
+        stats.armorText = refs.armorTextEffects.GetComponent<TextMeshProUGUI>();
+        stats.TPVignette = Ui.Image("Teleport Vignette", hud, true, 0);
+        stats.powerupVignette = Ui.Image("Powerup Vignette", hud, true, 0);
+        stats.hurtHud = Ui.Image("Hurt", hud, true, 0);
+        stats.keyNotif = Ui.Image("Key Notification", hud, true, 0);
+        stats.lookAheadDeathTransform = Child("Death Look", player.transform, new Vector3(0, 0.8f, 2)).transform;
+        stats.deathObject = Child("Dead Player", null, Vector3.zero);
+        stats.deathObject.SetActive(false);
+        stats.enemyTypes = new GameObject[0];
+        Ui.Fill(stats, hud);
+
+        var death = Child("Death Camera", player.transform, new Vector3(0, 0.8f, 0));
+        death.AddComponent<Camera>().enabled = false;
+        stats.deathCamera = death.AddComponent<DeathCamera>();
+        stats.deathCamera.enabled = false;
+        stats.deathCamera.fader = Ui.Image("Death Fader", hud, true, 0).gameObject.AddComponent<ImageFader>();
+        Ui.Fill(stats.deathCamera, hud);
+
+        // The gun, the weapons and the inventory.
+        gun.gunSpr = gunSprite;
+        gun.bulletSpawn = bulletSpawn;
+        gun.bulletSpawnAR = new[] { bulletSpawn, bulletSpawn };
+        gun.controllerLock = Child("Controller Lock", hud, Vector3.zero).transform;
+        Child("Lock Icon", gun.controllerLock, Vector3.zero);
+        gun.hitmarker = Ui.Image("Hitmarker", hud, true, 0).transform;
+        gun.mask = ~(1 << Layer | 1 << 2);
+        gun.dryFireSound = "event:/Weapons/Dry Fire";
+        gun.hitmarkerSound = "event:/Weapons/Hitmarker";
+        gun.assaultRifle1 = gunSprite;
+        gun.assaultRifle2 = Child("Gun 2", gunPivot.transform, Vector3.zero).AddComponent<SpriteRenderer>();
+        gun.assaultRifleAnimators = new[] { gun.assaultRifle1.gameObject.AddComponent<Animator>(), gun.assaultRifle2.gameObject.AddComponent<Animator>() };
+        gun.sticky = 1f;
+        gun.waitToShootAfterSwitch = 0.2f;
+        Ui.Fill(gun, hud);
+
+        inventory.weapons = Weapons.All();
+        inventory.ammo = Weapons.Ammo();
+        gun.weapon = inventory.weapons[0];
+        inventory.gunPivot = gunPivot.transform;
+        inventory.waitToSwap = 0.2f;
+        inventory.gunPickupSound = "event:/Pickups/Gun";
+        inventory.switchSound = "event:/Weapons/Switch";
+        inventory.ammoPickup = "event:/Pickups/Ammo";
+        inventory.skipNumbers = new int[0];
+        inventory.ammoCount = gun.ammoCount;
+        inventory.ammoCount.gameObject.AddComponent<UIEffects>();
+        inventory.cursor = (RectTransform)Ui.Obj("Wheel Cursor", hud).transform;
+        Ui.Obj("Wheel Cursor Tip", inventory.cursor);
+        inventory.mouseCursor = Ui.Obj("Mouse Cursor", hud).transform;
+        inventory.inventoryPanel = (RectTransform)Ui.Obj("Inventory Panel", hud).transform;
+        var slots = new List<ItemSlot>();
+        var wheel = new List<Inventory.WeaponWheelSlot>();
+        inventory.weaponWheelParent = Ui.Panel("Weapon Wheel", hud, false);
+        for (int i = 0; i < inventory.weapons.Count; i++)
+        {
+            var slot = Ui.Image("Slot " + (i + 1), inventory.inventoryPanel).gameObject.AddComponent<ItemSlot>();
+            slot.weaponName = inventory.weapons[i].itemName;
+            slot.itemIndexInInventory = i;
+            slots.Add(slot);
+            var w = inventory.weaponWheelParent.transform;
+            wheel.Add(new Inventory.WeaponWheelSlot
+            {
+                weaponIndex = i, pocketImage = Ui.Image("Wheel Pocket " + (i + 1), w), weaponImage = Ui.Image("Wheel Weapon " + (i + 1), w),
+                noAmmoImage = Ui.Image("Wheel No Ammo " + (i + 1), w), hasWeaponSprite = Assets.Sprite("Has Weapon"), noWeaponSprite = Assets.Sprite("No Weapon"),
+            });
+        }
+        inventory.slots = slots.ToArray();
+        inventory.weaponWheelSlots = wheel.ToArray();
+        Ui.Fill(inventory, hud);
+
+        // Melee: the hand's three-punch combo and the charged punch.
+        melee.hand = hand;
+        melee.radius = 1.5f;
+        melee.fov = 60f;
+        melee.range = 3f;
+        melee.barrelRange = 4f;
+        melee.verticality = 1f;
+        melee.timeToCombo = 0.6f;
+        melee.chargeTime = 0.75f;
+        melee.dashPredictionLooseness = 1f;
+        melee.meleeSound = "event:/Player/Melee/Swing";
+        melee.enemyHitSound = "event:/Player/Melee/Hit";
+        melee.wallHitSound = "event:/Player/Melee/Wall";
+        melee.mask = ~(1 << Layer | 1 << 2);
+        melee.visionMask = 1;
+        melee.guns = new[] { gunSprite };
+        melee.castCollider = Child("Melee Cast", cameraObject.transform, new Vector3(0, 0, 1.5f)).transform;
+        melee.impactEffect = Child("Melee Impact", null, Vector3.zero).AddComponent<ParticleSystem>();
+        melee.moves = new[]
+        {
+            new PlayerMelee.Move { animation = "Punch 1", cooldown = 0.3f, damage = 25, timeToMeleeFor = 0.1f, movementBump = 0 },
+            new PlayerMelee.Move { animation = "Punch 2", cooldown = 0.3f, damage = 25, timeToMeleeFor = 0.1f, movementBump = 0 },
+            new PlayerMelee.Move { animation = "Punch 3", cooldown = 0.5f, damage = 40, timeToMeleeFor = 0.1f, movementBump = 2 },
+            new PlayerMelee.Move { animation = "Uppercut", cooldown = 0.8f, damage = 100, timeToMeleeFor = 0.15f, movementBump = 5 },
+        };
+
+        // Looking at what can be used.
+        interact.range = 3f;
+        interact.interactMask = ~(1 << Layer | 1 << 2);
+        interact.normalCrosshair = Assets.Sprite("Crosshair");
+        interact.interactCrosshair = Assets.Sprite("Interact Crosshair");
+        interact.meleeCrosshair = Assets.Sprite("Melee Crosshair");
+        interact.normalColor = Color.white;
+        interact.interactColor = Color.green;
+        interact.meleeColor = Color.red;
+        interact.chargedMeleeColor = Color.yellow;
+        Ui.Fill(interact, hud);
+
+        // Voice lines.
+        Assets.Set(voice, "oneLinerSO", Assets.VoiceLine("event:/Player/Caroline/One Liners", 5, 30, 10));
+        Assets.Set(voice, "screamLineSO", movement.screamVoiceLine);
+        Assets.Set(voice, "bhoppingSO", Assets.VoiceLine("event:/Player/Caroline/Bunny Hop", 2, 20, 3));
+        Assets.Set(voice, "landingGruntSO", Assets.VoiceLine("event:/Player/Caroline/Landing Grunt", 3, 100, 0.5f));
+        Assets.Set(voice, "painGruntSO", Assets.VoiceLine("event:/Player/Caroline/Pain", 4, 100, 0.5f));
+        Assets.Set(voice, "idleLineSO", Assets.VoiceLine("event:/Player/Caroline/Idle", 1, 100, 10));
+
+        // Collectables, objectives, save beacons, watcher drain and notifications.
+        collectables.collectSound = "event:/Pickups/Skully";
+        Ui.Fill(collectables, hud);
+        collectables.collectibleBar = (RectTransform)Ui.Obj("Skully Bar", hud).transform;
+        Ui.Fill(objectives, hud);
+        objectives.objectivePanelTransform = (RectTransform)Ui.Obj("Objective Panel", hud).transform;
+        objectives.objectiveOnSprite = Assets.Sprite("Objective On");
+        objectives.objectiveOffSprite = Assets.Sprite("Objective Off");
+        objectives.objectiveImgs = new[] { Ui.Image("Objective 1", objectives.objectivePanelTransform), Ui.Image("Objective 2", objectives.objectivePanelTransform), Ui.Image("Objective 3", objectives.objectivePanelTransform) };
+        beacons.CurrentSaves = 3;
+        beacons.mask = 1;
+        beacons.beaconPrefab = Pickups.SaveBeaconPrefab();
+        beacons.serializableAssetsStruct = new PlayerSaveBeaconSpawn.SerializableAssetsStruct[0];
+        Ui.Fill(beacons, hud);
+        watcher.scareSound = "event:/Enemies/Watcher/Scare";
+        watcher.whisperEventEmitter = MenuScene.Emitter("Watcher Whisper", "event:/Enemies/Watcher/Whisper", player.transform);
+        Ui.Fill(watcher, hud);
+        foreach (var n in new[] { "health", "armor", "ammo", "saveBeacon", "skully", "item" })
+        {
+            var container = new PickupNotificationScript.TextNotifContainer { text = Ui.Text(n + " Notification", hud), defaultString = "", changingNameString = "" };
+            typeof(PickupNotificationScript).GetField(n + "GrabNotif").SetValue(notifications, container);
+        }
+        notifications.outOfAmmoNotif = Ui.Text("Out Of Ammo", hud, "Out of ammo").gameObject.AddComponent<Animation>();
+        notifications.outOfSaveBeacons = Ui.Text("Out Of Save Beacons", hud, "Out of save beacons").gameObject.AddComponent<Animation>();
+        notifications.cannotSaveHere = Ui.Text("Cannot Save Here", hud, "Cannot save here").gameObject.AddComponent<Animation>();
+        notifications.timeToStay = 2f;
+        notifications.animationSpeed = 5f;
+        notifications.imageNotifFadeSpeed = 5f;
+        notifications.imageNotifTimeToStayOpaque = 1.25f;
+
+        LevelEnd(player.transform, hud);
+        return player;
+    }
+
+    /// <summary>The end-of-level manager under the player, with the score screen and the in-game stats.</summary>
+    static void LevelEnd(Transform player, Transform hud)
+    {
+        var end = Child("End Game Manager", player, Vector3.zero).AddComponent<EndGameManager>();
+        var screen = Ui.Panel("Score Screen", hud, false);
+        end.endscreen = screen;
+        end.statsObj = screen;
+        end.gamescreen = Ui.Panel("Game Screen", hud);
+        end.exitUI = Ui.Panel("Exit UI", hud, false);
+        end.fader = Ui.Image("End Fader", hud, true, 0).gameObject.AddComponent<ImageFader>();
+        end.anim = screen.AddComponent<Animator>();
+        end.nextButtons = Ui.Obj("Next Buttons", screen.transform).transform;
+        Ui.Button("Next Level", end.nextButtons, "Next", end.LoadNextLevel);
+        end.replayButton = Ui.Button("Replay", end.nextButtons, "Replay", end.Replay).gameObject;
+        end.menuButton = Ui.Button("Back To Menu", end.nextButtons, "Menu", end.LoadHub).gameObject;
+        end.nextButtons.GetChild(2).gameObject.AddComponent<FocusOnEnable>().enabled = false;
+        end.gunParent = end.gamescreen;
+        end.behaviours = new MonoBehaviour[0];
+        Ui.Fill(end, screen.transform);
+        end.inGameStatsDisplay.transform.SetParent(hud, false);
+    }
+
+    static GameObject Child(string name, Transform parent, Vector3 localPosition)
+    {
+        var go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent, false);
+        go.transform.localPosition = localPosition;
+        return go;
+    }
+}

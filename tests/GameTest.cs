@@ -1,0 +1,55 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A fresh start of the game through the host, with its own data folder, as a new launch gives.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Path.GetRandomFileName());
+    protected readonly StringWriter Log = new StringWriter();
+    protected readonly GameHost Host;
+
+    protected GameTest()
+    {
+        Directory.CreateDirectory(DataPath);
+        Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
+        Host = new GameHost(Log);
+        Host.Start();
+    }
+
+    /// <summary>A new start of the host on the same data, as quitting and launching again gives.</summary>
+    protected void Restart() => Host.Start();
+
+    protected string ActiveScene => SceneManager.GetActiveScene().name;
+
+    /// <summary>From the menu: press a key, make a profile with that name in slot 1, choose the
+    /// difficulty and start a new game, until the first level is loaded.</summary>
+    protected void NewGame(string profile = "Tester", int difficulty = 2)
+    {
+        Assert.True(Host.Until(() => GameManager.instance != null && Find("Press Any Key") != null));
+        Host.Frames(60);
+        Host.Press(KeyCode.Return);
+        // The main buttons slide in once the logo has faded and the profiles are read.
+        Assert.True(Host.Until(() => Find("Play").GetComponent<FocusOnEnable>().enabled), Log.ToString());
+        Assert.True(Host.Click("Play"), Log.ToString());
+        Assert.True(Host.Click("Profile 1"), Log.ToString());
+        Assert.True(Host.Set("Profile Name", profile), Log.ToString());
+        Assert.True(Host.Click("Create"), Log.ToString());
+        Assert.True(Host.Click("Difficulty Choice " + (difficulty + 1)), Log.ToString());
+        Assert.True(Host.Until(() => ActiveScene == "Intro Level" && PlayerReferences.instance != null, 900), Log.ToString());
+        Host.Frames(5);
+    }
+
+    protected static GameObject Find(string name) => GameHost.Find(name);
+
+    public void Dispose()
+    {
+        try { Directory.Delete(DataPath, true); } catch (IOException) { }
+    }
+}
