@@ -12,9 +12,17 @@ public static class Scenes
     {
         SceneManager.buildSettings.Clear();
         Add("Menu", MenuScene.Build);
-        Add("Intro Level", () => Level.Build("Intro", StoryProgression.Intro, "Hub", new Vector3(0, 1.1f, 0)));
-        Add("Hub", () => Level.Build("Hub", StoryProgression.C1L1, "C1L1", new Vector3(0, 1.1f, 0)));
-        Add("C1L1", () => Level.Build("C1L1", StoryProgression.C1L1, "Hub", new Vector3(0, 1.1f, 0)));
+        Add("Intro Level", IntroLevel.Build);
+        Add("Hub", HubScene.Build);
+        Add("C1L1", C1L1Scene.Build);
+        Add("C1L2", C1L2Scene.Build);
+        Add("C1L3", C1L3Scene.Build);
+        Add("C1L4", C1L4Scene.Build);
+        Add("C1L5", C1L5Scene.Build);
+        Add("C1L6", C1L6Scene.Build);
+        Add("C1L7", C1L7Scene.Build);
+        Add("C2L4", C2L4Scene.Build);
+        Add("End Game", () => { });
         Add("Pause Menu", PauseMenuScene.Build);
     }
 

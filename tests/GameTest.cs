@@ -46,6 +46,17 @@ public abstract class GameTest : IDisposable
         Host.Frames(5);
     }
 
+    /// <summary>A new game, then the level loaded by name as the hub and the level ends load it,
+    /// until its player is awake.</summary>
+    protected void GoToLevel(string scene, int difficulty = 2)
+    {
+        NewGame("Tester", difficulty);
+        SceneManager.LoadScene(scene);
+        Assert.True(Host.Until(() => ActiveScene == scene && PlayerReferences.instance != null
+            && PlayerReferences.instance.gameObject.scene == SceneManager.GetActiveScene()), Log.ToString());
+        Host.Frames(5);
+    }
+
     protected static GameObject Find(string name) => GameHost.Find(name);
 
     public void Dispose()
