@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// "Intro Level": Moving and looking: ladders, slow zones, slipgates, platforms (job 4), and the tutorial triggers (job 17).
+/// "Intro Level": moving and looking (a ladder, a slow zone, a slipgate, a turning platform) and the
+/// tutorial triggers.
 /// </summary>
 public static class IntroLevel
 {
@@ -9,5 +10,35 @@ public static class IntroLevel
 
     static void Content()
     {
+        // A ladder up a wall.
+        Level.Box("Ladder Wall", new Vector3(10, 5, 21), new Vector3(4, 10, 1));
+        Trigger("Ladder", new Vector3(10, 5, 20), new Vector3(2, 10, 1.2f), 2).tag = "Ladder";
+
+        // A zone that halves the player's speed.
+        Trigger("Slow Zone", new Vector3(-10, 1, 20), new Vector3(6, 2, 6), 0).AddComponent<SlowInside>();
+
+        // A slipgate that carries the player to its target.
+        var target = new GameObject("Slipgate Target");
+        target.transform.position = new Vector3(50, 1.1f, 50);
+        target.transform.rotation = Quaternion.Euler(0, 90, 0);
+        var gate = Trigger("Slipgate", new Vector3(0, 1, 40), new Vector3(2, 2, 2), 2).AddComponent<Slipgate>();
+        gate.targetTransform = target.transform;
+        gate.delayTime = 0.1f;
+
+        // A turning platform set into the floor, that carries whoever stands on it.
+        var platform = Level.Box("Turning Platform", new Vector3(-30, -0.25f, -20), new Vector3(6, 0.5f, 6));
+        platform.AddComponent<RotateOverTime>().rotateAxis = Vector3.up;
+        platform.GetComponent<RotateOverTime>().rotateStrength = 30;
+        var ride = Trigger("Platform Rider", new Vector3(-30, 1, -20), new Vector3(6, 2, 6), 2);
+        ride.transform.SetParent(platform.transform, true);
+        ride.AddComponent<ParentOnCollision>();
+    }
+
+    static GameObject Trigger(string name, Vector3 position, Vector3 size, int layer)
+    {
+        var go = Level.Box(name, position, size);
+        go.layer = layer;
+        go.GetComponent<BoxCollider>().isTrigger = true;
+        return go;
     }
 }
