@@ -281,7 +281,24 @@ public static class Player
         notifications.imageNotifTimeToStayOpaque = 1.25f;
 
         LevelEnd(player.transform, hud);
+        Tutorials(hud);
         return player;
+    }
+
+    /// <summary>The tutorial and weapon-tutorial panels, below the screen until a tutorial is sent.</summary>
+    static void Tutorials(Transform hud)
+    {
+        var tutorial = Ui.Obj("Tutorials", hud).AddComponent<TutorialScript>();
+        var panel = tutorial.baseTutorialParent = (RectTransform)Ui.Obj("Tutorial Panel", hud).transform;
+        tutorial.bodyText = Ui.Text("Tutorial Body", panel);
+        tutorial.continueText = Ui.Text("Tutorial Continue", panel, "Press <interact> to continue");
+        tutorial.image = Ui.Image("Tutorial Image", panel);
+        var weaponPanel = tutorial.weaponTutorialParent = (RectTransform)Ui.Obj("Weapon Tutorial Panel", hud).transform;
+        tutorial.weaponBodyText = Ui.Text("Weapon Tutorial Body", weaponPanel);
+        tutorial.weaponContinueText = Ui.Text("Weapon Tutorial Continue", weaponPanel, "Press <interact> to continue");
+        tutorial.weaponNameText = Ui.Text("Weapon Tutorial Name", weaponPanel);
+        tutorial.weaponIcon = Ui.Image("Weapon Tutorial Icon", weaponPanel);
+        tutorial.backdrop = Ui.Image("Tutorial Backdrop", hud, false);
     }
 
     /// <summary>The end-of-level manager under the player, with the score screen and the in-game stats.</summary>

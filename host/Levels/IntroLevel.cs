@@ -32,6 +32,15 @@ public static class IntroLevel
         var ride = Trigger("Platform Rider", new Vector3(-30, 1, -20), new Vector3(6, 2, 6), 2);
         ride.transform.SetParent(platform.transform, true);
         ride.AddComponent<ParentOnCollision>();
+
+        // A tutorial trigger in the way forward.
+        var tutorial = Object.FindObjectOfType<TutorialScript>(true);
+        var trigger = Trigger("Jump Tutorial", new Vector3(-20, 1, 10), new Vector3(4, 2, 4), 2).AddComponent<SendEventOnCollision>();
+        trigger.collisionEvent.AddListener(() =>
+        {
+            tutorial.ChangeBody("Press <jump> to jump. Hold it to keep hopping.");
+            tutorial.SendTutorial();
+        });
     }
 
     static GameObject Trigger(string name, Vector3 position, Vector3 size, int layer)
