@@ -144,6 +144,8 @@ public static class Player
         stats.deathObject.SetActive(false);
         stats.enemyTypes = new GameObject[0];
         Ui.Fill(stats, hud);
+        foreach (var icon in new[] { stats.blueKeyIcon, stats.greenKeyIcon, stats.pinkKeyIcon })
+            icon.color = stats.missingColor;
 
         var death = Child("Death Camera", player.transform, new Vector3(0, 0.8f, 0));
         death.AddComponent<Camera>().enabled = false;
@@ -267,9 +269,11 @@ public static class Player
         watcher.scareSound = "event:/Enemies/Watcher/Scare";
         watcher.whisperEventEmitter = MenuScene.Emitter("Watcher Whisper", "event:/Enemies/Watcher/Whisper", player.transform);
         Ui.Fill(watcher, hud);
-        foreach (var n in new[] { "health", "armor", "ammo", "saveBeacon", "skully", "item" })
+        // Each pickup text shows its running count; the item text names the item. Hidden until a pickup.
+        foreach (var (n, text) in new[] { ("health", "+<value> Health"), ("armor", "+<value> Armour"), ("ammo", "+<value> <value-name>"), ("saveBeacon", "+<value> Save Beacon"), ("skully", "+<value> Skully"), ("item", "<value-name>") })
         {
-            var container = new PickupNotificationScript.TextNotifContainer { text = Ui.Text(n + " Notification", hud), defaultString = "", changingNameString = "" };
+            var container = new PickupNotificationScript.TextNotifContainer { text = Ui.Text(n + " Notification", hud), defaultString = text, changingNameString = "", incrementalIncrease = n != "item" };
+            container.text.gameObject.SetActive(false);
             typeof(PickupNotificationScript).GetField(n + "GrabNotif").SetValue(notifications, container);
         }
         notifications.outOfAmmoNotif = Ui.Text("Out Of Ammo", hud, "Out of ammo").gameObject.AddComponent<Animation>();
