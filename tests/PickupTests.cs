@@ -1,6 +1,7 @@
 using System;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class PickupTests : GameTest
@@ -8,6 +9,7 @@ public class PickupTests : GameTest
     static PlayerStats Stats => PlayerReferences.instance.stats;
     static AmmoTypes Bullets => PlayerReferences.instance.inventory.ammo[0];
     static string Hud(string name) => Find(name).GetComponent<TextMeshProUGUI>().text;
+    static void Put(float x, float z) => PlayerReferences.instance.transform.position = new Vector3(x, 1.1f, z);
 
     void WalkUntil(Func<bool> done)
     {
@@ -30,18 +32,69 @@ public class PickupTests : GameTest
         Host.Frames(2);
         Assert.Equal((70, "70", "+20 Bullets"), (Bullets.currentAmmo, Hud("AmmoCount"), Hud("ammo Notification")));
 
-        Assert.NotEqual(Stats.collectedColor, Find("BlueKeyIcon").GetComponent<UnityEngine.UI.Image>().color);
+        var icon = Find("BlueKeyIcon").GetComponent<Image>();
+        Assert.Equal(Stats.missingColor, icon.color);
         WalkUntil(() => Find("Blue Key") == null);
         Host.Frames(2);
-        Assert.True(Stats.blueKey);
-        Assert.Equal(Stats.collectedColor, Find("BlueKeyIcon").GetComponent<UnityEngine.UI.Image>().color);
+        Assert.Equal((true, Stats.collectedColor), (Stats.blueKey, icon.color));
 
-        // With the bullets full, the next ammo pickup neither drifts nor is taken.
+        // With the bullets full, the next ammo pickup neither drifts to the player nor is taken.
         Bullets.currentAmmo = Bullets.maxAmmo;
         var second = Find("Second Ammo Pickup").transform.position;
         WalkUntil(() => PlayerReferences.instance.transform.position.z > second.z + 3);
         Host.Frames(10);
         Assert.Equal((200, second), (Bullets.currentAmmo, Find("Second Ammo Pickup").transform.position));
+        Assert.Equal(0, Engine.errorCount);
+    }
+
+    [Fact]
+    public void HealthStopsAtTheCapOverhealDecaysAndARespawningPickupComesBack()
+    {
+        GoToLevel("C1L2");
+        Stats.health = 150;
+        Put(-20, 20); // the large health pickup, +100
+        Host.Frames(2);
+        Assert.Equal((200, "200"), (Stats.health, Hud("Health")));
+        Host.Frames(180); // decay waits 1.5 s after a pickup, then takes 1 a second
+        Assert.Equal(198, Stats.health);
+
+        var respawning = Find("Respawning Ammo Pickup").GetComponent<Collider>();
+        Put(-20, 52);
+        Host.Frames(2);
+        Assert.Equal((60, false), (Bullets.currentAmmo, respawning.enabled));
+        Put(-10, 52);
+        Host.Frames(290);
+        Assert.False(respawning.enabled);
+        Assert.True(Host.Until(() => respawning.enabled, 30)); // its 5 s timer
+        Put(-20, 52);
+        Host.Frames(2);
+        Assert.Equal(70, Bullets.currentAmmo);
+    }
+
+    [Fact]
+    public void EachPowerupEndsTheLastAndItselfEndsAfterItsTime()
+    {
+        GoToLevel("C1L2");
+        var gun = PlayerReferences.instance.gunScript;
+        var sentry = Find("Sentry").GetComponent<EnemyPathFinding>();
+        Put(20, 12);
+        Host.Frames(2);
+        Assert.True(gun.doNotDispenseAmmo);
+        Put(20, 20);
+        Host.Frames(2);
+        Assert.Equal((false, true), (gun.doNotDispenseAmmo, Stats.bloodFury));
+        Put(20, 28);
+        Host.Frames(2);
+        Assert.Equal((false, true), (Stats.bloodFury, Stats.invincible));
+        Put(20, 36);
+        Host.Frames(2);
+        Assert.Equal((false, true, EnemyPathFinding.Status.Idle), (Stats.invincible, Stats.eldritchWalking, sentry.status));
+
+        Host.Frames(60 * 14);
+        Assert.True(Stats.eldritchWalking);
+        Host.Frames(70); // 15 s in all
+        Assert.Equal((false, false, null), (Stats.eldritchWalking, Stats.hasPowerup, Stats.currentPowerup));
+        Assert.Null(Find("Eldritch Walker"));
         Assert.Equal(0, Engine.errorCount);
     }
 }
