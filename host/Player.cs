@@ -251,11 +251,22 @@ public static class Player
         Assets.Set(voice, "idleLineSO", Assets.VoiceLine("event:/Player/Caroline/Idle", 1, 100, 10));
 
         // Collectables, objectives, save beacons, watcher drain and notifications.
+        // The skully panel (the profile's total) slides up on each pickup; the objective panel
+        // slides in once the objective is found and out and back on its key.
         collectables.collectSound = "event:/Pickups/Skully";
-        Ui.Fill(collectables, hud);
-        collectables.collectibleBar = (RectTransform)Ui.Obj("Skully Bar", hud).transform;
-        Ui.Fill(objectives, hud);
+        collectables.collectibleBar = (RectTransform)Ui.Image("Skully Bar", hud).transform;
+        collectables.collectibleText = refs.skullyTextEffects.GetComponent<TextMeshProUGUI>();
+        collectables.collectibleText.transform.SetParent(collectables.collectibleBar, false);
+        collectables.skullyPanelOnPosition = new Vector2(0, 60);
+        collectables.skullyPanelOffPosition = new Vector2(0, -100);
+        collectables.collectibleBar.anchoredPosition = collectables.skullyPanelOffPosition;
         objectives.objectivePanelTransform = (RectTransform)Ui.Obj("Objective Panel", hud).transform;
+        objectives.objectivePanelImg = objectives.objectivePanelTransform.gameObject.AddComponent<Image>();
+        objectives.objectiveText = Ui.Text("Objective Text", objectives.objectivePanelTransform);
+        objectives.offScreenLocation = new Vector3(-600, 0, 0);
+        objectives.shownOnScreenLocation = new Vector3(0, 0, 0);
+        objectives.shownOffScreenLocation = new Vector3(-250, 0, 0);
+        objectives.objectivePanelTransform.anchoredPosition = objectives.offScreenLocation;
         objectives.objectiveOnSprite = Assets.Sprite("Objective On");
         objectives.objectiveOffSprite = Assets.Sprite("Objective Off");
         objectives.objectiveImgs = new[] { Ui.Image("Objective 1", objectives.objectivePanelTransform), Ui.Image("Objective 2", objectives.objectivePanelTransform), Ui.Image("Objective 3", objectives.objectivePanelTransform) };
@@ -284,7 +295,9 @@ public static class Player
         return player;
     }
 
-    /// <summary>The end-of-level manager under the player, with the score screen and the in-game stats.</summary>
+    /// <summary>The end-of-level manager under the player, with the score screen (its animator
+    /// waits in "Score" until shown, moves to "Next" and "Exit" on their triggers), its next,
+    /// replay and menu buttons, and the in-game stats overlay.</summary>
     static void LevelEnd(Transform player, Transform hud)
     {
         var end = Child("End Game Manager", player, Vector3.zero).AddComponent<EndGameManager>();
@@ -292,18 +305,32 @@ public static class Player
         end.endscreen = screen;
         end.statsObj = screen;
         end.gamescreen = Ui.Panel("Game Screen", hud);
-        end.exitUI = Ui.Panel("Exit UI", hud, false);
+        end.exitUI = Ui.Text("Exit UI", hud, "Press to leave the level").gameObject;
+        end.exitUI.SetActive(false);
         end.fader = Ui.Image("End Fader", hud, true, 0).gameObject.AddComponent<ImageFader>();
         end.anim = screen.AddComponent<Animator>();
+        var states = new RuntimeAnimatorController { name = "Score Screen" }
+            .AddState("Score", 1.5f).AddState("Next", 1f, true).AddState("Exit", 0.5f)
+            .AddTransition("Score", "Next", true, "Next").AddTransition("Next", "Exit", true, "Exit");
+        states.defaultState = "Score";
+        end.anim.runtimeAnimatorController = states;
+        end.darkPanel = Ui.Image("Dark Panel", screen.transform, true, 0);
+        end.darkPanel.color = Color.clear;
+        foreach (var unlock in new[] { end.loreImg = Ui.Image("Lore", screen.transform), end.beastImg = Ui.Image("Beast", screen.transform), end.modImg = Ui.Image("Modifier", screen.transform) })
+            unlock.color = Color.gray;
         end.nextButtons = Ui.Obj("Next Buttons", screen.transform).transform;
-        Ui.Button("Next Level", end.nextButtons, "Next", end.LoadNextLevel);
+        end.nextButtons.localPosition = new Vector3(0, -1000, 0);
+        end.nextButtonsPosition = new Vector3(0, -300, 0);
+        end.nextText = Ui.Label(Ui.Button("Next Level", end.nextButtons, "Next", end.LoadNextLevel));
         end.replayButton = Ui.Button("Replay", end.nextButtons, "Replay", end.Replay).gameObject;
         end.menuButton = Ui.Button("Back To Menu", end.nextButtons, "Menu", end.LoadHub).gameObject;
         end.nextButtons.GetChild(2).gameObject.AddComponent<FocusOnEnable>().enabled = false;
         end.gunParent = end.gamescreen;
-        end.behaviours = new MonoBehaviour[0];
+        // What the player controls stops when the level ends.
+        end.behaviours = new MonoBehaviour[] { player.GetComponent<PlayerMovement>(), player.GetComponent<PlayerMelee>(), player.GetComponent<GunScript>(),
+            player.GetComponent<Inventory>(), player.GetComponent<PlayerInteract>(), player.GetComponent<PlayerSaveBeaconSpawn>(), player.GetComponentInChildren<MouseLook>() };
+        end.inGameStatsDisplay = Ui.Text("In Game Stats", hud);
         Ui.Fill(end, screen.transform);
-        end.inGameStatsDisplay.transform.SetParent(hud, false);
     }
 
     static GameObject Child(string name, Transform parent, Vector3 localPosition)

@@ -61,11 +61,11 @@ public class Collectable : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Records the ID on every destroy of a not yet found collectable, including scene unload.
+	/// Records the ID when a collected, not yet found collectable is destroyed.
 	/// </summary>
 	private void OnDestroy()
 	{
-		if (this.found)
+		if (this.found || !this.collected)
 		{
 			return;
 		}

@@ -1,7 +1,10 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// "C1L5": Objectives, secrets, collectables and the level's end (job 12).
+/// "C1L5": Objectives, secrets, collectables and the level's end (job 12). Ahead of the spawn
+/// (+z): the objective trigger, the objective item, a skully, the secret room, a plain enemy and
+/// the exit switch; a second skully stands off to the side.
 /// </summary>
 public static class C1L5Scene
 {
@@ -9,5 +12,83 @@ public static class C1L5Scene
 
     static void Content()
     {
+        var stats = Object.FindObjectOfType<LevelStats>();
+        var end = Object.FindObjectOfType<EndGameManager>();
+        stats.objectiveDescription = "Find the power core";
+        stats.secretCount = 1;
+
+        Trigger("Objective Trigger", new Vector3(0, 1, 15), new Vector3(10, 2, 1)).AddComponent<ShowObjectiveOnHit>();
+        var item = Trigger("Power Core", new Vector3(0, 1, 20), new Vector3(2, 2, 2)).AddComponent<ObjectiveItem>();
+        Assets.Set(item, "collectSound", "event:/Pickups/Objective");
+        item.powerCoreNotif = Assets.Sprite("Power Core");
+
+        // The skullies, listed on LevelStats as SetSkullies lists them: by distance from the origin.
+        stats.collectables = new List<SeralizedCollectable>();
+        foreach (var (name, pos, id) in new[] { ("Skully 1", new Vector3(0, 1, 25), 1001), ("Skully 2", new Vector3(60, 1, 60), 1002) })
+        {
+            var skully = Skully(name, pos);
+            stats.collectables.Add(new SeralizedCollectable { collectable = skully, ID = id, pos = pos });
+        }
+
+        var secret = Trigger("Secret Room", new Vector3(0, 1, 30), new Vector3(10, 2, 2)).AddComponent<InteractScript>();
+        secret.oneshot = true;
+        secret.interactEvent.AddListener(end.FoundSecret);
+
+        Enemy("Plain Enemy", new Vector3(0, 1, 40), 50);
+
+        var exit = Level.Box("Exit Switch", new Vector3(0, 1.9f, 62), new Vector3(2, 2, 1));
+        exit.tag = "Interactable";
+        var use = exit.AddComponent<InteractScript>();
+        use.needsToBePressed = true;
+        use.exit = true;
+        use.interactEvent.AddListener(end.FinishLevel);
+    }
+
+    /// <summary>A trigger volume the player walks into, on "Ignore Raycast" so shots and looks pass it.</summary>
+    static GameObject Trigger(string name, Vector3 position, Vector3 size)
+    {
+        var go = Level.Box(name, position, size);
+        go.layer = 2;
+        go.GetComponent<BoxCollider>().isTrigger = true;
+        return go;
+    }
+
+    /// <summary>A skully: a billboarded sprite with its idle and collect states, and the look of one already found.</summary>
+    static Collectable Skully(string name, Vector3 position)
+    {
+        var go = Trigger(name, position, Vector3.one);
+        go.AddComponent<SpriteRenderer>();
+        go.AddComponent<Billboard>().hasContainer = false;
+        go.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { name = "Skully" }.AddState("Idle", 1f, true).AddState("Collect", 0.15f);
+        var skully = go.AddComponent<Collectable>();
+        skully.foundAnimatorController = new RuntimeAnimatorController { name = "Skully Found" }.AddState("Idle", 1f, true).AddState("Collect", 0.15f);
+        return skully;
+    }
+
+    /// <summary>A plain enemy that only takes damage and dies (the enemy kinds are built in Enemies.cs).</summary>
+    static void Enemy(string name, Vector3 position, int health)
+    {
+        var go = new GameObject(name) { tag = "Enemy", layer = Enemies.Layer };
+        go.transform.SetParent(Level.AllDifficulties, false);
+        go.transform.position = position;
+        var capsule = go.AddComponent<CapsuleCollider>();
+        capsule.height = 2;
+        capsule.radius = 0.5f;
+        var sprite = new GameObject("Sprite");
+        sprite.transform.SetParent(go.transform, false);
+        sprite.AddComponent<SpriteRenderer>();
+        sprite.AddComponent<Animator>();
+        var gibs = new GameObject("Gibs");
+        gibs.transform.SetParent(go.transform, false);
+        gibs.SetActive(false);
+        var gib = gibs.AddComponent<GibParent>();
+        gib.piecesParent = new GameObject("Pieces");
+        gib.piecesParent.transform.SetParent(gibs.transform, false);
+        gib.gibSounds = new[] { "event:/Enemies/Gib" };
+        var stats = go.AddComponent<EnemyStats>();
+        stats._health = health;
+        stats.gibParent = gibs;
+        stats.deathSound = "event:/Enemies/Death";
+        stats.mask = 1;
     }
 }
