@@ -140,17 +140,24 @@ public static class Player
         stats.hurtHud = Ui.Image("Hurt", hud, true, 0);
         stats.keyNotif = Ui.Image("Key Notification", hud, true, 0);
         stats.lookAheadDeathTransform = Child("Death Look", player.transform, new Vector3(0, 0.8f, 2)).transform;
-        stats.deathObject = Child("Dead Player", null, Vector3.zero);
-        stats.deathObject.SetActive(false);
+        stats.blueAcidCover = Ui.Panel("Blue Acid Cover", hud, false);
         stats.enemyTypes = new GameObject[0];
-        Ui.Fill(stats, hud);
 
-        var death = Child("Death Camera", player.transform, new Vector3(0, 0.8f, 0));
-        death.AddComponent<Camera>().enabled = false;
+        // The dead body: under the player until Die unparents it, falling with the death camera
+        // and its own screen (the HUD goes with the player).
+        var dead = stats.deathObject = Child("Dead Player", player.transform, new Vector3(0, 0.8f, 0));
+        dead.AddComponent<SphereCollider>().radius = 0.3f;
+        dead.AddComponent<Rigidbody>();
+        dead.AddComponent<PlayerGibScript>();
+        var death = Child("Death Camera", dead.transform, Vector3.zero);
+        death.AddComponent<Camera>().fieldOfView = 100;
         stats.deathCamera = death.AddComponent<DeathCamera>();
-        stats.deathCamera.enabled = false;
-        stats.deathCamera.fader = Ui.Image("Death Fader", hud, true, 0).gameObject.AddComponent<ImageFader>();
-        Ui.Fill(stats.deathCamera, hud);
+        var deathScreen = Ui.Canvas("Death Canvas", dead.transform).transform;
+        stats.deathCamera.fade = Ui.Image("Death Fade", deathScreen, true, 0);
+        stats.deathCamera.text = Ui.Text("Death Text", deathScreen, "Press any key to continue");
+        stats.deathCamera.fader = Ui.Image("Death Fader", deathScreen, true, 0).gameObject.AddComponent<ImageFader>();
+        dead.SetActive(false);
+        Ui.Fill(stats, hud);
 
         // The gun, the weapons and the inventory.
         gun.gunSpr = gunSprite;

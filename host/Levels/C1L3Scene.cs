@@ -1,7 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// "C1L3": Health, armour, hazards and death (job 7).
+/// "C1L3": Health, armour, hazards and death (job 7). Ahead of the spawn (+z) a pit of acid deeper
+/// than the player's eyes; east of it a zone that kills at once; west of it a crusher that has come
+/// down to head height. On the way to the pit a mine that sets off an enemy explosion where it lies;
+/// behind the spawn (-z) a gunner's trigger that fires an enemy shot at the player.
 /// </summary>
 public static class C1L3Scene
 {
@@ -9,5 +12,73 @@ public static class C1L3Scene
 
     static void Content()
     {
+        // The floor, 5 deep here, leaves a 10 x 10 pit at z 20..30.
+        var floor = GameObject.Find("Floor");
+        floor.transform.position = new Vector3(0, -2.5f, -40);
+        floor.GetComponent<BoxCollider>().size = new Vector3(200, 5, 120);
+        Level.Box("Floor North", new Vector3(0, -2.5f, 65), new Vector3(200, 5, 70));
+        Level.Box("Floor West", new Vector3(-52.5f, -2.5f, 25), new Vector3(95, 5, 10));
+        Level.Box("Floor East", new Vector3(52.5f, -2.5f, 25), new Vector3(95, 5, 10));
+        Level.Box("Acid Pit Floor", new Vector3(0, -4.5f, 25), new Vector3(10, 1, 10));
+
+        // The acid: ticks damage and bleed while the player stands in it, per difficulty.
+        var acid = ScriptableObject.CreateInstance<LiquidStatSO>();
+        acid.acid = true;
+        acid.damageAmount = 10;
+        acid.timesToTick = 3;
+        acid.tickTime = 0.5f;
+        var pool = Zone("Acid Pool", new Vector3(0, -2.5f, 25), new Vector3(10, 3, 10), acid);
+        var perDifficulty = pool.AddComponent<DamageZoneDifficultyModifier>();
+        perDifficulty.damagePerDifficulties = new[] { 5, 8, 10, 15, 20 };
+        perDifficulty.tickTimePerDifficulty = new[] { 0.85f, 0.6f, 0.5f, 0.5f, 0.4f };
+        new GameObject("Acid Surface").AddComponent<AcidCovering>().transform.position = new Vector3(0, -1, 25);
+
+        var deathZone = ScriptableObject.CreateInstance<LiquidStatSO>();
+        deathZone.instantDeath = true;
+        Zone("Death Zone", new Vector3(30, 1.5f, 25), new Vector3(10, 3, 10), deathZone);
+
+        // The crusher's press rests just above the player's head; its box reaches the floor.
+        var press = Level.Box("Crusher", new Vector3(-30, 3.5f, 25), new Vector3(6, 2, 6));
+        var crush = press.AddComponent<CrushScript>();
+        crush.detectsAgainst = new Collider[] { GameObject.Find("Floor West").GetComponent<Collider>() };
+        crush.detectionMask = 1 | 1 << Player.Layer;
+        crush.center = new Vector3(0, -2.5f, 0);
+        crush.size = new Vector3(2.5f, 1.25f, 2.5f);
+
+        // An enemy's shot: a tracer that the gunner fires at the player when the player comes near.
+        var shot = Assets.Prefab("Enemy Shot", go =>
+        {
+            go.AddComponent<EnemyProjectile>().detectionMask = 1;
+        });
+        var gunner = new GameObject("Gunner").transform;
+        gunner.position = new Vector3(30, 1.5f, -60);
+        Trigger("Gunner Sight", new Vector3(30, 1.5f, -40), () =>
+            Object.Instantiate(shot, gunner.position, Quaternion.identity).GetComponent<EnemyProjectile>().SetVars(gunner, 20, 40));
+
+        // An enemy's explosion: the mine goes off as the player comes over it.
+        var explosion = Assets.Prefab("Enemy Explosion", go => go.AddComponent<EnemyExplosionScript>());
+        var mine = Trigger("Mine", new Vector3(0, 1.5f, 10), null).transform;
+        mine.GetComponent<SendEventOnCollision>().collisionEvent.AddListener(() =>
+            Object.Instantiate(explosion, mine.position, Quaternion.identity).GetComponent<EnemyExplosionScript>().SetVars(mine, 40, 4));
+    }
+
+    /// <summary>A damage zone trigger on the Ignore Raycast layer, with its liquid's stats.</summary>
+    static GameObject Zone(string name, Vector3 position, Vector3 size, LiquidStatSO stats)
+    {
+        var go = Level.Box(name, position, size);
+        go.layer = 2;
+        go.GetComponent<BoxCollider>().isTrigger = true;
+        go.AddComponent<DamagePlayerZone>().statReference = stats;
+        return go;
+    }
+
+    static GameObject Trigger(string name, Vector3 position, UnityEngine.Events.UnityAction onEnter)
+    {
+        var go = Level.Box(name, position, new Vector3(6, 3, 6));
+        go.layer = 2;
+        go.GetComponent<BoxCollider>().isTrigger = true;
+        var send = go.AddComponent<SendEventOnCollision>();
+        if (onEnter != null) send.collisionEvent.AddListener(onEnter);
+        return go;
     }
 }
