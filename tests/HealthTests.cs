@@ -38,4 +38,34 @@ public class HealthTests : GameTest
         Assert.Equal(saved, Stats.health);
         Assert.Equal(0, Engine.errorCount);
     }
+
+    [Fact]
+    public void ArmourTakesHitsFirstAndAssistOptionsChangeTheNumbers()
+    {
+        GoToLevel("C1L3");
+        Stats.PickupHealth(0, 50);
+        // The mine's 40 with more armour than that: armour takes it all, health half of it.
+        WalkUntil(() => Stats.health < 100);
+        Assert.Equal((80, 10), (Stats.health, Stats.armor));
+        Assert.Contains("text Health: 80", Host.Screen());
+        Assert.Contains("text Armor: 10", Host.Screen());
+        // 30 with 10 armour: health loses half the armour, then the 20 the armour did not cover.
+        Stats.DoDamage(30, null);
+        Assert.Equal((55, 0), (Stats.health, Stats.armor));
+
+        // Damage buffer: a second hit inside the window is dropped; one after it lands.
+        GameManager.AssistOptions.damageBuffer = true;
+        Stats.DoDamage(10, null);
+        Stats.DoDamage(10, null);
+        Assert.Equal(45, Stats.health);
+        Host.Frames(12);
+        Stats.DoDamage(10, null);
+        Assert.Equal(35, Stats.health);
+
+        // Min health: health loaded from a save below the minimum comes back at the minimum.
+        GameManager.AssistOptions.minHealth = true;
+        Stats.SaveHealth(0);
+        Stats.LoadHealth(0);
+        Assert.Equal(GameManager.instance.assistOptionValuesSO.minHealth, Stats.health);
+    }
 }
