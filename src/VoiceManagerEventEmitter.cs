@@ -25,9 +25,11 @@ public class VoiceManagerEventEmitter : MonoBehaviour
     void Start()
     {
         // An empty attachedTo array is passed on as null.
-        clip = new VoiceClip(PlayerReferences.instance.voiceManager, studioEvent, priority, chance, coolOff, attachedTo.Length == 0 ? null : attachedTo);
+        clip = NewClip(studioEvent);
         if (playOnAwake) Play();
     }
+
+    VoiceClip NewClip(string e) => new VoiceClip(PlayerReferences.instance.voiceManager, e, priority, chance, coolOff, attachedTo.Length == 0 ? null : attachedTo);
 
     public void Play()
     {
@@ -60,7 +62,6 @@ public class VoiceManagerEventEmitter : MonoBehaviour
     {
         yield return new WaitForSeconds(delayOnPlay);
         clip.PlayClip(0);
-        clip.studioEvent = studioEvent;
 
         clip.GetInstance().getPlaybackState(out var state);
     
@@ -70,6 +71,8 @@ public class VoiceManagerEventEmitter : MonoBehaviour
             clip.GetInstance().getPlaybackState(out state);
             yield return null;
         }
+        // After another event has played, the clip goes back to this emitter's own event.
+        if (clip.studioEvent != studioEvent) clip = NewClip(studioEvent);
 
         // Counts only listeners assigned in the inspector; listeners added only from code will not
         // fire here.
@@ -83,11 +86,12 @@ public class VoiceManagerEventEmitter : MonoBehaviour
     }
 
     /// <summary>
-    /// Swaps the event on the existing clip; Play still refuses while one is playing.
+    /// Plays another event once on a new clip; refused while one is playing.
     /// </summary>
     public void PlayOtherEvent(string newEvent)
     {
-        clip.studioEvent = newEvent;
+        if (playing) return;
+        clip = NewClip(newEvent);
         Play();
     }
 }
