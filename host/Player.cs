@@ -249,6 +249,18 @@ public static class Player
         Assets.Set(voice, "landingGruntSO", Assets.VoiceLine("event:/Player/Caroline/Landing Grunt", 3, 100, 0.5f));
         Assets.Set(voice, "painGruntSO", Assets.VoiceLine("event:/Player/Caroline/Pain", 4, 100, 0.5f));
         Assets.Set(voice, "idleLineSO", Assets.VoiceLine("event:/Player/Caroline/Idle", 1, 100, 10));
+        // Her lines go to the Caroline bus (paused with the game, stopped on death); grunts are short.
+        FMODUnity.RuntimeManager.eventBuses["event:/Player/Caroline"] = "bus:/Master/Caroline Internal";
+        FMODUnity.RuntimeManager.eventLengths["event:/Player/Caroline/Landing Grunt"] = 0.4f;
+        FMODUnity.RuntimeManager.eventLengths["event:/Player/Caroline/Pain"] = 0.4f;
+        // Audio rooms are met by the player's colliders; the legs' run state steps twice a loop.
+        player.AddComponent<AudioRoomSizeController>();
+        legs.AddComponent<FootstepPlayer>().emit = MenuScene.Emitter("Footsteps", "event:/Player/Footstep", legs.transform);
+        legs.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { name = "Legs" }
+            .AddState("Idle", 1f, true).AddState("Run", 0.6f, true).AddState("Air", 1f, true)
+            .AddEvent("Run", 0f, "PlaySound").AddEvent("Run", 0.5f, "PlaySound")
+            .AddTransition(null, "Grounded", false, "Air").AddTransition("Air", "Grounded", true, "Idle")
+            .AddTransition("Idle", "Speed", 2f, true, "Run").AddTransition("Run", "Speed", 2f, false, "Idle");
 
         // Collectables, objectives, save beacons, watcher drain and notifications.
         collectables.collectSound = "event:/Pickups/Skully";

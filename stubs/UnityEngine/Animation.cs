@@ -1,8 +1,9 @@
 // Plain stand-in for UnityEngine's Animator and legacy Animation, written from this project's calls.
 // No clips: an Animator keeps its parameters and current state, normalizedTime advances one per
 // second of a state's length, and the controller may carry the host's plain data: the default state,
-// state lengths, the state a finished state moves on to, moves when a bool or trigger is set, and
-// animation events (a method name at a normalized time, sent to the object as Unity sends them).
+// state lengths, the state a finished state moves on to, moves when a bool or trigger is set or a
+// float passes a threshold, and animation events (a method name at a normalized time, sent to the
+// object as Unity sends them).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,7 +19,7 @@ namespace UnityEngine
             internal string next;
             internal readonly List<(float time, string method)> events = new List<(float, string)>();
         }
-        internal sealed class Transition { internal string from, parameter, to; internal bool value = true; }
+        internal sealed class Transition { internal string from, parameter, to; internal bool value = true; internal float? threshold; }
 
         internal string defaultState = "Idle";
         internal readonly Dictionary<string, State> states = new Dictionary<string, State>();
@@ -41,6 +42,12 @@ namespace UnityEngine
         internal RuntimeAnimatorController AddTransition(string from, string parameter, bool value, string to)
         {
             transitions.Add(new Transition { from = from, parameter = parameter, value = value, to = to });
+            return this;
+        }
+        /// <summary>A move when the float parameter is above threshold (above true) or not above it (false).</summary>
+        internal RuntimeAnimatorController AddTransition(string from, string parameter, float threshold, bool above, string to)
+        {
+            transitions.Add(new Transition { from = from, parameter = parameter, value = above, threshold = threshold, to = to });
             return this;
         }
     }
@@ -162,7 +169,7 @@ namespace UnityEngine
                 {
                     if (t.from != null && t.from != Current) continue;
                     bool met = triggers.Contains(t.parameter) ? triggers.Remove(t.parameter) && t.value
-                        : parameters.TryGetValue(t.parameter, out var v) && v is bool b && b == t.value;
+                        : parameters.TryGetValue(t.parameter, out var v) && (v is bool b && b == t.value || t.threshold.HasValue && v is float f && f > t.threshold == t.value);
                     if (met && t.to != Current) { state = t.to; normalized = 0; break; }
                 }
             var s = data?.Get(Current);

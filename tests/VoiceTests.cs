@@ -1,0 +1,46 @@
+using System.Linq;
+using FMODUnity;
+using UnityEngine;
+using Xunit;
+
+public class VoiceTests : GameTest
+{
+    [Fact]
+    public void HigherPriorityLineWinsAndTheOtherPlaysAfterItsCooldown()
+    {
+        GoToLevel("C1L6");
+        var vm = PlayerReferences.instance.voiceManager;
+        int n = RuntimeManager.started.Count;
+
+        Assert.Equal(VoiceClip.ReturnReason.Complete, vm.painGrunt.PlayClip());
+        Assert.Equal(VoiceClip.ReturnReason.PlayingHigherPrioritySound, vm.landingGrunt.PlayClip());
+        Assert.Equal(new[] { "event:/Player/Caroline/Pain" }, RuntimeManager.started.Skip(n));
+
+        Assert.True(Host.Until(() => vm.painGrunt.currentCoolOff <= 0));
+        Assert.Equal(VoiceClip.ReturnReason.Complete, vm.landingGrunt.PlayClip());
+        Assert.Equal("event:/Player/Caroline/Landing Grunt", RuntimeManager.started.Last());
+    }
+
+    /// <summary>The radio's line, then its event: the alarm ambience and the intercom's other
+    /// line (PlayOtherEvent); after that the intercom's trigger plays its own line again.</summary>
+    [Fact]
+    public void RadioLineFiresAlarmAndIntercomReplyThenIntercomPlaysItsOwnLine()
+    {
+        GoToLevel("C1L6");
+        var intercom = Find("Intercom").GetComponent<VoiceManagerEventEmitter>();
+        int n = RuntimeManager.started.Count;
+        string[] Heard() => RuntimeManager.started.Skip(n).Where(e => e.StartsWith("event:/Dialogue") || e.StartsWith("event:/Ambience")).ToArray();
+
+        PlayerReferences.instance.transform.position = new Vector3(40, 1.1f, 40);
+        Assert.True(Host.Until(() => Heard().Length == 3 && !intercom.IsPlaying()), string.Join(", ", Heard()));
+        Assert.Equal(new[] { "event:/Dialogue/C1L6/Radio", "event:/Ambience/C1L6/Alarm", "event:/Dialogue/C1L6/Intercom Reply" }, Heard());
+        Assert.False(Find("Radio").activeSelf);
+        Assert.False(Find("Ambience Hum").GetComponent<StudioEventEmitter>().IsPlaying());
+
+        Host.Frames(2);
+        PlayerReferences.instance.transform.position = new Vector3(-40, 1.1f, 40);
+        Assert.True(Host.Until(() => Heard().Length == 4));
+        Assert.Equal("event:/Dialogue/C1L6/Intercom", Heard()[3]);
+        Assert.Equal(0, Engine.errorCount);
+    }
+}
