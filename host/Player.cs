@@ -72,6 +72,7 @@ public static class Player
         Ui.Fill(refs, hud);
         refs.waterPlayer = Child("Water Check", player.transform, Vector3.zero).AddComponent<SphereCollider>();
         refs.waterPlayer.isTrigger = true;
+        refs.waterPlayer.gameObject.layer = Layer; // explosions' line of sight to the player passes it
         foreach (var effects in new[] { refs.armorTextEffects = Ui.Text("Armor", hud).gameObject.AddComponent<UIEffects>(), refs.healthTextEffects = Ui.Text("Health", hud).gameObject.AddComponent<UIEffects>(), refs.skullyTextEffects = Ui.Text("Skullies", hud).gameObject.AddComponent<UIEffects>() })
             effects.enabled = true;
 

@@ -1,0 +1,48 @@
+using FMODUnity;
+using UnityEngine;
+using Xunit;
+
+public class WorldTests : GameTest
+{
+    [Fact]
+    public void KeyLockedDoorRefusesUntilThePlayerPicksUpTheKey()
+    {
+        GoToLevel("C1L4");
+        var player = PlayerReferences.instance;
+        var door = Find("Blue Key Door").GetComponent<Door>();
+        var closed = door.transform.position;
+        // In front of the door, with the blue key lying behind the player.
+        player.playerTransform.position = new Vector3(20, 1.1f, 37.5f);
+        Host.Frames(70); // an interactable takes a press once its first second has passed
+        Assert.Equal(player.GetComponent<PlayerInteract>().interactCrosshair, player.GetComponent<PlayerInteract>().crosshair.sprite);
+
+        Host.Press(KeyCode.E);
+        Host.Frames(60);
+        Assert.Contains("event:/Misc. SFX/Doors/No Key Error", RuntimeManager.started);
+        Assert.False(door.open);
+        Assert.Equal(closed, door.transform.position);
+
+        Input.SetKey(KeyCode.S, true);
+        Assert.True(Host.Until(() => player.stats.blueKey, 120), Host.Pos("Player"));
+        Input.SetKey(KeyCode.S, false);
+        Assert.Null(Find("Blue Key"));
+        Host.Hold(KeyCode.W, 60);
+
+        Host.Press(KeyCode.E);
+        Assert.True(Host.Until(() => door.transform.position == door.openPosition, 120), Host.Pos("Blue Key Door"));
+        Assert.True(door.open);
+        Assert.False(player.stats.blueKey);
+    }
+
+    [Fact]
+    public void PowerSwitchStateIsSavedFromItsFreshSaveSlots()
+    {
+        GoToLevel("C1L4");
+        Host.Frames(5);
+
+        // The level's autosave at start serializes the switch, whose save list starts with one slot.
+        var saved = Find("Power Switch").GetComponent<GenericSerializationClass>().genericAttributes.specialSerialization;
+        Assert.Equal(new[] { 0, 1, 0 }, saved);
+        Assert.Equal(0, Engine.errorCount);
+    }
+}
