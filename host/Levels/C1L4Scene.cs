@@ -18,7 +18,7 @@ public static class C1L4Scene
         // rotating door, and an elevator door with its button.
         var keyDoor = SlidingDoor("Blue Key Door", new Vector3(20, 2, 40), new Vector3(4, 4, 0.5f));
         Interact(keyDoor.gameObject, keyDoor.ToggleOpen).needsBlueKey = true;
-        var key = Sprite("Blue Key", new Vector3(20, 1, 34)).AddComponent<Key>();
+        var key = SpriteObject("Blue Key", new Vector3(20, 1, 34)).AddComponent<Key>();
         key.keyColor = Key.KeyColor.Blue;
         Trigger(key.gameObject, new Vector3(1, 2, 1));
 
@@ -46,7 +46,7 @@ public static class C1L4Scene
 
         // The power switch turns on by interact; shooting the power supply cuts its power.
         Sprite[] powerSprites = { Assets.Sprite("Switch Off"), Assets.Sprite("Switch On"), Assets.Sprite("Switch No Power") };
-        var powerSwitch = Sprite("Power Switch", new Vector3(-24, 1.5f, 39.5f));
+        var powerSwitch = SpriteObject("Power Switch", new Vector3(-24, 1.5f, 39.5f));
         powerSwitch.GetComponent<SpriteRenderer>().sprite = powerSprites[0];
         var hum = Child("Switch Hum", powerSwitch.transform, Vector3.zero).AddComponent<StudioEventEmitter>();
         hum.Event = "event:/Misc. SFX/Switch Hum";
@@ -64,7 +64,7 @@ public static class C1L4Scene
         switchToggle.behv = switchInteract;
         switchInteract.interactEvent.AddListener(switchToggle.Toggle);
 
-        var supply = Sprite("Power Supply", new Vector3(-20, 2, 40));
+        var supply = SpriteObject("Power Supply", new Vector3(-20, 2, 40));
         supply.tag = "Power Supply";
         supply.AddComponent<BoxCollider>().size = new Vector3(1, 2, 1);
         supply.AddComponent<StudioEventEmitter>().Event = "event:/Misc. SFX/Power Supply Hum";
@@ -120,7 +120,7 @@ public static class C1L4Scene
         var broken = wall.AddComponent<BrokenWallScript>();
         broken.brokenWallObject = Remnants("Broken Wall", wall.transform);
 
-        var barrelObject = Sprite("Barrel", new Vector3(0, 1, -37));
+        var barrelObject = SpriteObject("Barrel", new Vector3(0, 1, -37));
         barrelObject.tag = "Barrel";
         barrelObject.AddComponent<BoxCollider>().size = new Vector3(1, 2, 1);
         var barrel = barrelObject.AddComponent<Barrel>();
@@ -132,7 +132,7 @@ public static class C1L4Scene
         barrel.destroyedSprite = Assets.Sprite("Barrel Destroyed");
         barrel.remnants = Remnants("Barrel Remnants", barrelObject.transform);
 
-        var prop = Sprite("Prop", new Vector3(3, 1, -37));
+        var prop = SpriteObject("Prop", new Vector3(3, 1, -37));
         prop.AddComponent<BoxCollider>();
         var propHealth = prop.AddComponent<PropHealth>();
         prop.GetComponent<GenericSerializationClass>().genericAttributes.specialSerialization.AddRange(new[] { 0, 0, 0, 0 });
@@ -252,7 +252,7 @@ public static class C1L4Scene
         box.isTrigger = true;
     }
 
-    static GameObject Sprite(string name, Vector3 position)
+    static GameObject SpriteObject(string name, Vector3 position)
     {
         var go = Child(name, null, position);
         go.AddComponent<SpriteRenderer>().sprite = Assets.Sprite(name);
