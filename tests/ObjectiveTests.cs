@@ -10,7 +10,7 @@ public class ObjectiveTests : GameTest
         GoToLevel("C1L5");
         var player = PlayerReferences.instance.transform;
         var end = PlayerReferences.instance.endGameManager;
-        Assert.Equal(1, LevelSaveData.LoadLevels());
+        Assert.Equal((int)StoryProgression.C1L5, LevelSaveData.LoadLevels());
 
         // Ahead of the spawn: the objective trigger and item, a skully, the secret room, an enemy.
         Walk(player, 38);
@@ -27,7 +27,7 @@ public class ObjectiveTests : GameTest
         Assert.Contains(screen, l => l.StartsWith("text TimeText: Time - 00.0"));
         // The skully left standing (removed with the level's billboards) was never collected.
         Assert.Contains("text Skullies: 1", screen);
-        Assert.Equal(2, LevelSaveData.LoadLevels());
+        Assert.Equal((int)StoryProgression.C1L6, LevelSaveData.LoadLevels());
 
         Assert.True(Host.Until(() => Find("Next Buttons").transform.localPosition.y > -301));
         Assert.True(Host.Click("Next Level"));

@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public static class C1L2Scene
 {
-    public static void Build() => Level.Build("C1L2", StoryProgression.C1L1, "C1L3", new Vector3(0, 1.1f, 0), Content);
+    public static void Build() => Level.Build("C1L2", StoryProgression.C1L2, "C1L3", new Vector3(0, 1.1f, 0), Content);
 
     static void Content()
     {

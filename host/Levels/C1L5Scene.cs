@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public static class C1L5Scene
 {
-    public static void Build() => Level.Build("C1L5", StoryProgression.C1L1, "C1L6", new Vector3(0, 1.1f, 0), Content);
+    public static void Build() => Level.Build("C1L5", StoryProgression.C1L5, "C1L6", new Vector3(0, 1.1f, 0), Content);
 
     static void Content()
     {
