@@ -369,8 +369,13 @@ namespace UnityEngine
 
         static bool IsSerializableClass(Type t) =>
             t.IsClass && !typeof(Object).IsAssignableFrom(t) && t != typeof(string) && !t.IsArray && !t.IsAbstract
-            && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && !(t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-            && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+            && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && !(t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>));
+
+        /// <summary>A serializable class's instance as Unity makes one: through its parameterless
+        /// constructor, or with no constructor run where it has none.</summary>
+        static object NewSerializable(Type t) =>
+            t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 
         internal static void ApplyDefaults(object obj, int depth = 0)
         {
@@ -384,7 +389,7 @@ namespace UnityEngine
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(obj, Activator.CreateInstance(ft));
                 else if (IsSerializableClass(ft))
                 {
-                    var inst = Activator.CreateInstance(ft, true);
+                    var inst = NewSerializable(ft);
                     ApplyDefaults(inst, depth + 1);
                     f.SetValue(obj, inst);
                 }
@@ -431,7 +436,7 @@ namespace UnityEngine
             if (v is ICloneRemap r) return r.CloneRemapped(remap);
             if (IsSerializableClass(t))
             {
-                var inst = Activator.CreateInstance(t, true);
+                var inst = NewSerializable(t);
                 CopyFields(v, inst, remap);
                 return inst;
             }
