@@ -54,7 +54,7 @@ public class EnemyProjectile : MonoBehaviour
             if (explosionScript)
             {
                 // When the impact carries an explosion, the explosion takes the damage and the
-                // direct hit deals 0; this reads damage as set at enable time, before SetVars.
+                // direct hit deals 0; SetVars hands its damage on to the explosion.
                 explosionScript.damage = damage;
                 damage = 0;
             }
@@ -74,7 +74,7 @@ public class EnemyProjectile : MonoBehaviour
     public void SetVars(Transform org, int dmg, float speed)
     {
         originator = org;
-        damage = dmg;
+        if (explosionScript) explosionScript.damage = dmg; else damage = dmg;
         travelSpeed = speed;
     }
 

@@ -273,9 +273,8 @@ public class EvisceratorProjectile : MonoBehaviour
             }
 
 
-            // Add throws if the key already exists with a different count, which happens when an
-            // enemy is hit again after a bounce.
-            hitEnemies.Add(obj, bounces);
+            // Records or updates the count, as an enemy is hit again after a bounce.
+            hitEnemies[obj] = bounces;
         }
         else
         {
