@@ -210,6 +210,22 @@ public static class PauseMenuScene
 
         pause.behavioursToDisableWhenPaused = new Behaviour[0];
         canvas.gameObject.SetActive(false);
+
+        // The modifiers ModifierManager finds (off until toggled); enemies' deaths and the
+        // player's projectile hits ask Boom Power and Rocket Woman for an explosion.
+        var modifiers = new GameObject("Modifiers");
+        modifiers.transform.SetParent(managerObject.transform);
+        modifiers.AddComponent<ModifierManager>();
+        Modifier<BoomPower>("Boom Power", modifiers.transform).explosionPrefab = Weapons.Explosion();
+        Modifier<RocketWoman>("Rocket Woman", modifiers.transform).explosionPrefab = Weapons.Explosion();
+    }
+
+    static T Modifier<T>(string name, Transform parent) where T : BaseModifier
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent);
+        go.SetActive(false);
+        return go.AddComponent<T>();
     }
 
     /// <summary>An options category: a button in the options list that opens its panel, and the panel's back button.</summary>

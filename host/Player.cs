@@ -155,15 +155,16 @@ public static class Player
         // The gun, the weapons and the inventory.
         gun.gunSpr = gunSprite;
         gun.bulletSpawn = bulletSpawn;
-        gun.bulletSpawnAR = new[] { bulletSpawn, bulletSpawn };
         gun.controllerLock = Child("Controller Lock", hud, Vector3.zero).transform;
         Child("Lock Icon", gun.controllerLock, Vector3.zero);
         gun.hitmarker = Ui.Image("Hitmarker", hud, true, 0).transform;
         gun.mask = ~(1 << Layer | 1 << 2);
         gun.dryFireSound = "event:/Weapons/Dry Fire";
         gun.hitmarkerSound = "event:/Weapons/Hitmarker";
-        gun.assaultRifle1 = gunSprite;
-        gun.assaultRifle2 = Child("Gun 2", gunPivot.transform, Vector3.zero).AddComponent<SpriteRenderer>();
+        // The assault rifle's two guns, left and right, fire in turn from their own muzzles.
+        gun.assaultRifle1 = Child("Gun 1", gunPivot.transform, new Vector3(-0.4f, 0, 0)).AddComponent<SpriteRenderer>();
+        gun.assaultRifle2 = Child("Gun 2", gunPivot.transform, new Vector3(0.4f, 0, 0)).AddComponent<SpriteRenderer>();
+        gun.bulletSpawnAR = new[] { Child("Bullet Spawn 1", gun.assaultRifle1.transform, new Vector3(0, 0.3f, 0.5f)).transform, Child("Bullet Spawn 2", gun.assaultRifle2.transform, new Vector3(0, 0.3f, 0.5f)).transform };
         gun.assaultRifleAnimators = new[] { gun.assaultRifle1.gameObject.AddComponent<Animator>(), gun.assaultRifle2.gameObject.AddComponent<Animator>() };
         gun.sticky = 1f;
         gun.waitToShootAfterSwitch = 0.2f;
@@ -177,7 +178,7 @@ public static class Player
         inventory.gunPickupSound = "event:/Pickups/Gun";
         inventory.switchSound = "event:/Weapons/Switch";
         inventory.ammoPickup = "event:/Pickups/Ammo";
-        inventory.skipNumbers = new int[0];
+        inventory.skipNumbers = new int[inventory.weapons.Count];
         inventory.ammoCount = gun.ammoCount;
         inventory.ammoCount.gameObject.AddComponent<UIEffects>();
         inventory.cursor = (RectTransform)Ui.Obj("Wheel Cursor", hud).transform;
@@ -201,6 +202,22 @@ public static class Player
             });
         }
         inventory.slots = slots.ToArray();
+        // The HUD ammo counters, one per ammo type, lit while the held weapon uses it.
+        foreach (var type in inventory.ammo)
+        {
+            var counter = Ui.Image(type.ammoName + " Counter", hud).gameObject.AddComponent<NewAmmoCounter>();
+            counter.ammoType = type.ammoName;
+            counter.ammoText = Ui.Text(type.ammoName + " Count", counter.transform);
+            counter.weaponNames = inventory.weapons.FindAll(w => w.ammoType == type.ammoName).ConvertAll(w => w.itemName);
+            counter.usingColor = Color.white;
+            counter.notUsingColor = Color.gray;
+        }
+        var emission = gunSprite.gameObject.AddComponent<WeaponSpriteEmissionHandler>();
+        emission.blankEmit = new Texture2D(1, 1);
+        emission.sprites = inventory.weapons.ConvertAll(w => new WeaponSpriteEmissionHandler.Images
+        {
+            weaponName = w.itemName, diffuseImage = new[] { w.icon }, emissionImage = new[] { Assets.Sprite(w.itemName + " Emission") },
+        }).ToArray();
         inventory.weaponWheelSlots = wheel.ToArray();
         Ui.Fill(inventory, hud);
 
