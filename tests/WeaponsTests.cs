@@ -1,0 +1,68 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class WeaponsTests : GameTest
+{
+    static PlayerReferences P => PlayerReferences.instance;
+
+    /// <summary>In C1L1: walks east along the pickup row from just before that weapon's pickup until
+    /// the weapon is found and in hand, then stands in the range's door facing its gunner.</summary>
+    EnemyStats TakeToTheRange(string weapon)
+    {
+        GoToLevel("C1L1");
+        var pickup = Find(weapon + " Pickup").transform.position;
+        P.transform.position = new Vector3(pickup.x - 3, 1.1f, pickup.z);
+        P.mouseLook.yRotation = 90;
+        Input.SetKey(KeyCode.W, true);
+        Assert.True(Host.Until(() => P.inventory.weapons.Single(w => w.itemName == weapon).found, 120), Log.ToString());
+        Input.SetKey(KeyCode.W, false);
+        Assert.True(Host.Until(() => P.gunScript.weapon.itemName == weapon && !P.inventory.switching && P.gunScript.waitTilNextShot < 0));
+        P.transform.position = new Vector3(37, 1.1f, -60);
+        return Object.FindObjectsOfType<EnemyStats>().Single(e => e.transform.position == new Vector3(60, 0, -60));
+    }
+
+    [Fact]
+    public void APickedUpWeaponShootsAnEnemyDeadSpendingItsAmmo()
+    {
+        var enemy = TakeToTheRange("Repeater");
+        var weapon = P.gunScript.weapon;
+        int ammo = P.inventory.CheckAmmo(weapon.ammoType), health = enemy.health;
+
+        Input.SetKey(KeyCode.Mouse0, true);
+        Assert.True(Host.Until(() => enemy.dead, 300), Log.ToString());
+        Input.SetKey(KeyCode.Mouse0, false);
+        Host.Frames(2);
+
+        int shots = (health + weapon.damage - 1) / weapon.damage;
+        Assert.Equal(health - shots * weapon.damage, enemy.health);
+        Assert.Equal(ammo - shots * weapon.fireCost, P.inventory.CheckAmmo(weapon.ammoType));
+        Assert.Equal((ammo - shots * weapon.fireCost).ToString("00"), Find("Rounds Count").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.Equal(1, P.endGameManager.KilledEnemies);
+        Assert.Equal(0, Engine.errorCount);
+    }
+
+    [Fact]
+    public void ABladeBackFromAReflectorHitsTheSameEnemyAgain()
+    {
+        var enemy = TakeToTheRange("Eviscerator");
+        int health = enemy.health, damage = P.gunScript.weapon.damage;
+
+        Host.Press(KeyCode.Mouse0);
+        // Through the gunner, off the reflector behind it, and through the gunner again.
+        Assert.True(Host.Until(() => enemy.health <= health - 2 * damage, 180), Log.ToString());
+        Assert.Equal(health - 2 * damage, enemy.health);
+        Assert.Equal(0, Engine.errorCount);
+    }
+
+    [Fact]
+    public void AGunnersBurstingShotHurtsThePlayerByItsBalanceDamage()
+    {
+        GoToLevel("C1L1");
+        var enemy = Object.FindObjectsOfType<EnemyStats>().Single(e => e.transform.position == new Vector3(60, 0, -60));
+        P.transform.position = new Vector3(37, 1.1f, -60);
+
+        Assert.True(Host.Until(() => P.stats.health < 100, 600), Log.ToString());
+        Assert.Equal(100 - enemy.balance.balance.projectileDamage, P.stats.health);
+    }
+}
