@@ -43,10 +43,9 @@ public static class Weapons
     };
 
     /// <summary>A weapon lying in a level: walking onto it gives the player that weapon.</summary>
-    public static GameObject Pickup(Weapon weapon, Vector3 position, Transform parent = null)
+    public static GameObject Pickup(Weapon weapon, Vector3 position)
     {
         var go = new GameObject(weapon.itemName + " Pickup") { layer = 2 };
-        if (parent != null) go.transform.SetParent(parent, false);
         go.transform.position = position;
         go.AddComponent<SpriteRenderer>().sprite = weapon.icon;
         var trigger = go.AddComponent<SphereCollider>();
@@ -95,12 +94,12 @@ public static class Weapons
     }
 
     /// <summary>A Projectile moving itself and sweeping for hits; hitscan tracers and rockets leave a trail.</summary>
-    static GameObject Shot(string name, int speed, bool trail) => Assets.Prefab(name, go => Projectile(go, name, speed, trail));
+    static GameObject Shot(string name, int speed, bool trail) => Assets.Prefab(name, go => AddProjectile(go, name, speed, trail));
 
-    static Projectile Projectile(GameObject go, string name, int speed, bool trail)
+    static Projectile AddProjectile(GameObject go, string name, int speed, bool trail)
     {
         var p = go.AddComponent<Projectile>();
-        p.type = global::Projectile.Type.New;
+        p.type = Projectile.Type.New;
         p.travelSpeed = speed;
         p.radius = 0.3f;
         p.geoRadius = 0.1f;
@@ -123,7 +122,7 @@ public static class Weapons
         // WaitToEnable holds the rocket at the muzzle a moment before it flies and checks for hits.
         var wait = go.AddComponent<WaitToEnable>();
         wait.disableTime = 0.05f;
-        var p = wait.proj = Projectile(go, "Rocket", 30, true);
+        var p = wait.proj = AddProjectile(go, "Rocket", 30, true);
         p.impact = p.enemyImpact = explosion;
         p.inheritBloodColor = false;
         p.executeHitOnMaxLifetimeReached = true;
@@ -152,7 +151,7 @@ public static class Weapons
     /// <summary>The Cremator's short-lived flame; an enemy it hits burns until it dies.</summary>
     static GameObject Flame() => Assets.Prefab("Cremator Flame", go =>
     {
-        var p = Projectile(go, "Cremator Flame", 30, false);
+        var p = AddProjectile(go, "Cremator Flame", 30, false);
         p.maxLifetime = 0.5f;
         p.hasBurnAttribute = true;
         p.enemyImpact = Assets.Prefab("Cremator Burn", fx =>

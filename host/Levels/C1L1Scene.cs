@@ -9,18 +9,18 @@ public static class C1L1Scene
 
     static void Content()
     {
-        Weapons();
+        WeaponsArea();
     }
 
     /// <summary>The south-east: a row of weapon pickups (z -30), and south of it two walled rooms
     /// (x 40 to 100) entered by doors in their west walls: the range (z -70 to -50, door at z -60)
     /// with a gunner before a reflecting plate and shoot targets, and the pit (z -100 to -70, door
     /// at z -93.5) with two gunners and a target.</summary>
-    static void Weapons()
+    static void WeaponsArea()
     {
-        var weapons = global::Weapons.All();
+        var weapons = Weapons.All();
         for (int i = 0; i < weapons.Count; i++)
-            global::Weapons.Pickup(weapons[i], new Vector3(45 + 5 * i, 0.5f, -30));
+            Weapons.Pickup(weapons[i], new Vector3(45 + 5 * i, 0.5f, -30));
 
         Level.Box("Range North Wall", new Vector3(70, 3, -50), new Vector3(60, 6, 1));
         Level.Box("Range West Wall 1", new Vector3(40, 3, -54), new Vector3(1, 6, 8));
