@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.AddressableAssets;
+using UnityEngine.Rendering.PostProcessing;
 
 /// <summary>
 /// The project's assets the scenes refer to, as plain data: names, values and blank art.
@@ -56,6 +57,17 @@ public static class Assets
         var library = ScriptableObject.CreateInstance<SerializableMaterialDictionarySO>();
         library.library = new[] { new Material((Shader)null) { name = "Default" } };
         Addressables.assets["MaterialLibrary"] = library;
+    }
+
+    /// <summary>A scene's post-processing volume, its profile holding the effects the graphics options switch.</summary>
+    public static void PostProcessVolume()
+    {
+        var profile = ScriptableObject.CreateInstance<PostProcessProfile>();
+        profile.AddSettings<Bloom>();
+        profile.AddSettings<AmbientOcclusion>();
+        profile.AddSettings<Vignette>();
+        profile.AddSettings<ColorGrading>();
+        new GameObject("Post Process Volume").AddComponent<PostProcessVolume>().profile = profile;
     }
 
     /// <summary>The default binds: slot 0 the keyboard and mouse, slot 1 the controller.</summary>

@@ -28,6 +28,7 @@ public static class Level
         stats.objSprite = Assets.Sprite("Objective");
         stats.gameObject.AddComponent<FMODUnity.StudioEventEmitter>().Event = "event:/Music/Level";
 
+        Assets.PostProcessVolume();
         var player = Player.Build(spawn);
         content?.Invoke();
         return player;

@@ -14,6 +14,7 @@ public static class MenuScene
     {
         var camera = new GameObject("Menu Camera") { tag = "MainCamera" };
         camera.AddComponent<Camera>();
+        Assets.PostProcessVolume();
 
         var canvas = Ui.Canvas("Menu Canvas");
         var root = canvas.transform;

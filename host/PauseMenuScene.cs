@@ -70,10 +70,13 @@ public static class PauseMenuScene
         pause.audioButtons = Category("Audio", options, s);
         pause.controlButtons = Category("Controls", options, s);
         pause.assistOptionScreen = Category("Assist", options, s);
-        gm.backBtnOptions = Ui.Button("Options Back", options.transform, "Back", () => { options.SetActive(false); menu.SetActive(true); });
+        gm.backBtnOptions = Back("Options Back", options.transform, () => { options.SetActive(false); menu.SetActive(true); });
+        gm.backBtnOptions.onClick.AddPersistentListener(gs, nameof(GeneralSettings.SaveSettings));
 
         // Gameplay, graphics, video and audio settings: each change is applied through GeneralSettings.
-        var g = pause.gameplayButtons.transform;
+        var gameplayView = Ui.Obj("Gameplay View", pause.gameplayButtons.transform).AddComponent<ScrollRect>();
+        gameplayView.viewport = (RectTransform)gameplayView.transform;
+        var g = gameplayView.content = (RectTransform)Ui.Obj("Gameplay List", gameplayView.transform).transform;
         gs.controllerModeToggle = SettingToggle("Controller Mode", g, gs);
         gs.doNothingToggle = SettingToggle("Do Nothing", g, gs);
         gs.autoSwapToggle = SettingToggle("Auto Swap", g, gs);
@@ -91,6 +94,12 @@ public static class PauseMenuScene
         gs.gibsSlider = Ui.Slider<CustomSlider>("Gibs", g, 1, 3, 2, true, v => gs.PingSettingsChange());
         gs.fovLabel = Ui.Text("Field Of View Label", g);
         gs.fovSlider = Ui.Slider<CustomSlider>("Field Of View", g, 10, 179, 100, true, v => { gs.PingFOVText(); gs.PingSettingsChange(); });
+        foreach (var item in g.GetComponentsInChildren<Selectable>(true))
+        {
+            var keep = item.gameObject.AddComponent<KeepInScrollViewScrollBar>();
+            keep.scroll = gameplayView;
+            keep.window = gameplayView.viewport;
+        }
 
         var gr = pause.graphicsButtons.transform;
         gs.lightEffectsToggle = SettingToggle("Light Effects", gr, gs);
@@ -126,15 +135,41 @@ public static class PauseMenuScene
         gm.doubleSaveBeaconPickupToggle = Ui.Toggle("Double Save Beacon Pickup", assist);
 
         // Controls: key bindings and the controller screens.
+        // The key bindings: a scroll view of one row per action, the keyboard bind and the pad bind,
+        // scrolled by a slider; the weapon slots in both of their bind sets.
         pause.keybindingButtons = Ui.Panel("Key Bindings", s, false);
         Ui.Button("Key Bindings Open", pause.controlButtons.transform, "Key Bindings", () => { pause.controlButtons.SetActive(false); pause.keybindingButtons.SetActive(true); });
-        Ui.Button("Key Bindings Back", pause.keybindingButtons.transform, "Back", () => { pause.keybindingButtons.SetActive(false); pause.controlButtons.SetActive(true); });
+        Back("Key Bindings Back", pause.keybindingButtons.transform, () => { pause.keybindingButtons.SetActive(false); pause.controlButtons.SetActive(true); });
+        var bindView = Ui.Obj("Key Bindings View", pause.keybindingButtons.transform).AddComponent<ScrollRect>();
+        bindView.content = (RectTransform)Ui.Obj("Key Bindings List", bindView.transform).transform;
+        var bindScroll = Ui.Slider("Key Bindings Scroll", pause.keybindingButtons.transform, 0, 1, 1);
+        var scrollBar = bindScroll.gameObject.AddComponent<SliderAsScrollBar>();
+        scrollBar.ourView = bindView;
+        bindScroll.onValueChanged.AddListener(v => scrollBar.PingChange());
+        bindView.onValueChanged.AddListener(p => scrollBar.PingChangeInWindow());
+        for (var bind = InputBindButton.BindType.forwardsKey; bind <= InputBindButton.BindType.lastWeapon; bind++)
+        {
+            if (bind == InputBindButton.BindType.slot) continue;
+            for (int i = 0; i < 2; i++) BindButton("Bind " + bind + " " + (i + 1), bindView.content, bind, i, -1, bindScroll);
+        }
+        for (int set = 1; set <= 2; set++)
+            for (int i = 0; i < 9; i++) BindButton("Bind slot " + (i + 1) + " " + set, bindView.content, InputBindButton.BindType.slot, i, set, bindScroll);
         var controller = Ui.Panel("Controller Settings", s, false);
         pause.controllerSettingsScreen = controller;
         var layoutScreen = Ui.Panel("Controller Layout", controller.transform);
         var axisScreen = Ui.Panel("Axis Setup", controller.transform, false);
         var defaultsScreen = Ui.Panel("Controller Defaults", controller.transform, false);
-        Ui.Button("Controller Settings Open", pause.controlButtons.transform, "Controller", () => { pause.controlButtons.SetActive(false); controller.SetActive(true); });
+        Ui.Button("Controller Settings Open", pause.controlButtons.transform, "Controller", () =>
+        {
+            pause.controlButtons.SetActive(false);
+            controller.SetActive(true);
+            layoutScreen.SetActive(true);
+            defaultsScreen.SetActive(false);
+            gm.UpdateControllerUI();
+        });
+        Ui.Button("Axis Setup Open", layoutScreen.transform, "Axis Setup", () => { layoutScreen.SetActive(false); axisScreen.SetActive(true); });
+        for (var bind = InputBindButton.BindType.forwardAxis; bind <= InputBindButton.BindType.lookXAxis; bind++)
+            BindButton("Bind " + bind, axisScreen.transform, bind, 0, -1, null);
         gm.controllerWizardHeader = Ui.Text("Controller Wizard Header", layoutScreen.transform);
         gm.controllerDefaultTypeHeader = Ui.Text("Controller Default Type Header", defaultsScreen.transform);
         gm.controllerIcon = Ui.Image("Controller Icon", layoutScreen.transform);
@@ -144,7 +179,8 @@ public static class PauseMenuScene
         for (int i = 0; i < 4; i++)
         {
             int t = i;
-            Ui.Button("Controller Default " + (i + 1), defaultsScreen.transform, "Layout " + (i + 1), () => gm.ApplyControllerDefaultType(t));
+            var b = Ui.Button("Controller Default " + (i + 1), defaultsScreen.transform, "Layout " + (i + 1), () => gm.ApplyControllerDefaultType(t));
+            b.gameObject.AddComponent<OnHover>().HoverEvent.AddListener(() => gm.PingWizardHeaderText(t));
         }
         gm.axisToggles = new Toggle[12];
         for (int i = 0; i < 12; i++)
@@ -153,7 +189,7 @@ public static class PauseMenuScene
         for (int i = 0; i < 6; i++) gm.stickIconsForBinding[i] = Ui.Panel("Stick Icon " + (i + 1), axisScreen.transform, false);
         Ui.Button("Calibrate Axes", axisScreen.transform, "Calibrate", gm.CalibrateAxises);
         Ui.Button("Bind Axes", axisScreen.transform, "Bind", gm.StartBindAxis);
-        gm.wizardBindingBackButton = Ui.Button("Controller Back", controller.transform, "Back", () => { controller.SetActive(false); pause.controlButtons.SetActive(true); });
+        gm.wizardBindingBackButton = Back("Controller Back", controller.transform, () => { controller.SetActive(false); pause.controlButtons.SetActive(true); });
         gm.controllerPopupMessage = Ui.Panel("Controller Popup", controller.transform, false);
 
         // Loading a save slot, with its snapshot.
@@ -169,7 +205,7 @@ public static class PauseMenuScene
             });
             b.gameObject.AddComponent<OnHover>().HoverEvent.AddListener(() => gm.PaintLoadSnapshot(slot));
         }
-        Ui.Button("Load Back", pause.loadSlotsButtons.transform, "Back", gm.CloseLoadScreen);
+        Back("Load Back", pause.loadSlotsButtons.transform, gm.CloseLoadScreen);
         gm.loadScreen = Ui.Panel("Loading Screen", canvas.transform, false);
 
         // Help pages.
@@ -188,7 +224,7 @@ public static class PauseMenuScene
                 if (label != "GUI") pause.helpInfoScreen.SetActive(true);
                 pause.ChangeHelpInfo(label);
             });
-        Ui.Button("Help Back", pause.helpList.transform, "Back", () => { pause.helpList.SetActive(false); pause.helpInfoScreen.SetActive(false); pause.helpUIScreen.SetActive(false); menu.SetActive(true); });
+        Back("Help Back", pause.helpList.transform, () => { pause.helpList.SetActive(false); pause.helpInfoScreen.SetActive(false); pause.helpUIScreen.SetActive(false); menu.SetActive(true); });
 
         // Changing difficulty: pick one, then confirm.
         pause.difficultyChangeCanvas = Ui.Panel("Difficulty Change", s, false);
@@ -210,6 +246,32 @@ public static class PauseMenuScene
 
         pause.behavioursToDisableWhenPaused = new Behaviour[0];
         canvas.gameObject.SetActive(false);
+
+        var cursor = new GameObject("Cursor Settings").AddComponent<CursorSettings>();
+        cursor.normalCursor = new Texture2D(1, 1) { name = "Cursor" };
+        cursor.hoverCursor = new Texture2D(1, 1) { name = "Cursor Hover" };
+        cursor.pressCursor = new Texture2D(1, 1) { name = "Cursor Press" };
+    }
+
+    /// <summary>A back button: the cancel button presses it too.</summary>
+    static Button Back(string name, Transform parent, UnityEngine.Events.UnityAction onClick)
+    {
+        var b = Ui.Button(name, parent, "Back", onClick);
+        b.gameObject.AddComponent<BackButtonInvoke>();
+        return b;
+    }
+
+    /// <summary>A text button that rebinds one bind of an action and shows its key; in a scroll view
+    /// it keeps itself in sight.</summary>
+    static void BindButton(string name, Transform parent, InputBindButton.BindType bind, int index, int slot, Slider scroll)
+    {
+        var text = Ui.Text(name, parent);
+        text.gameObject.AddComponent<Button>().targetGraphic = text;
+        var b = text.gameObject.AddComponent<InputBindButton>();
+        b.bind = bind;
+        b.bindIndex = index;
+        b.slotIndex = slot;
+        if (scroll != null) b.gameObject.AddComponent<KeepInScrollView>().scroll = scroll;
     }
 
     /// <summary>An options category: a button in the options list that opens its panel, and the panel's back button.</summary>
@@ -217,7 +279,7 @@ public static class PauseMenuScene
     {
         var panel = Ui.Panel(name + " Options", screen, false);
         Ui.Button(name, options.transform, name, () => { options.SetActive(false); panel.SetActive(true); });
-        Ui.Button(name + " Back", panel.transform, "Back", () => { panel.SetActive(false); options.SetActive(true); });
+        Back(name + " Back", panel.transform, () => { panel.SetActive(false); options.SetActive(true); });
         return panel;
     }
 

@@ -870,7 +870,7 @@ public class GameManager : MonoBehaviour
     }
     public void ApplyControllerDefaultType(int t)
     {
-        INPUT.controllerLayout = t;
+        InputSetup.CurrentControllerLayout = t;
         UpdateControllerDefaults();
         ApplyControllerDefaults();
 
@@ -1265,7 +1265,7 @@ public class GameManager : MonoBehaviour
         string fileName = appPath + "/" + loadedFileName + "/";
         BinaryFormatter bf = new BinaryFormatter();
         FileStream file = new FileStream(fileName + "difficulty.visc", FileMode.OpenOrCreate);
-        bf.Serialize(file, DifficultyManager.difficultyLevel);
+        bf.Serialize(file, (int)DifficultyManager.difficultyLevel);
         file.Flush();
         file.Close();
     }

@@ -364,8 +364,7 @@ public class GeneralSettings : MonoBehaviour
 
     public void PingGibsText()
     {
-        // The index is level minus one, so level 1 shows the first description. GetSafeSettings
-        // lets level 0 through, and 0 would read index -1 and throw.
+        // The index is level minus one, so level 1 shows the first description.
         gibsInteractivityLabel.text = gibsInteractivityDescriptions[globalSettings.gibsInteractivityLevel - 1];
     }
 
@@ -454,7 +453,7 @@ public class GeneralSettings : MonoBehaviour
         {
             globalSettings.fullscreenMode = 0;
         }
-        if (globalSettings.gibsInteractivityLevel < 0 || globalSettings.gibsInteractivityLevel > 3)
+        if (globalSettings.gibsInteractivityLevel < 1 || globalSettings.gibsInteractivityLevel > 3)
         {
             globalSettings.gibsInteractivityLevel = 3;
         }

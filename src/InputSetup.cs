@@ -41,15 +41,13 @@ public class InputSetup
 
     /// <summary>
     /// Wraps out-of-range values instead of rejecting them, so stepping past either end cycles the
-    /// layout. With four layout options, setting 4 gives 0 and setting -1 gives 3. The getter reads
-    /// GameManager.INPUT.controllerLayout, not _currentControllerLayout, so the layout the game
-    /// sees is the one stored on the shared input instance.
+    /// layout. With four layout options, setting 4 gives 0 and setting -1 gives 3.
     /// </summary>
     public static int CurrentControllerLayout
     {
         get
         {
-            return GameManager.INPUT.controllerLayout;
+            return _currentControllerLayout;
         }
         set
         {

@@ -133,7 +133,7 @@ public class PauseScript : MonoBehaviour
                 case "End Demo":
                     GameManager.GAME_STATE = GameManager.GameState.DemoEnd;
                     break;
-                case "MainMenu":
+                case "Menu":
                     GameManager.GAME_STATE = GameManager.GameState.MainMenu;
                     pauseScreenParent.GetComponent<AspectRatioFitter>().enabled = true;
                     break;

@@ -28,15 +28,21 @@ public abstract class GameTest : IDisposable
 
     protected string ActiveScene => SceneManager.GetActiveScene().name;
 
-    /// <summary>From the menu: press a key, make a profile with that name in slot 1, choose the
-    /// difficulty and start a new game, until the first level is loaded.</summary>
-    protected void NewGame(string profile = "Tester", int difficulty = 2)
+    /// <summary>From the start: press a key, until the main buttons are in.</summary>
+    protected void MainMenu()
     {
         Assert.True(Host.Until(() => GameManager.instance != null && Find("Press Any Key") != null));
         Host.Frames(60);
         Host.Press(KeyCode.Return);
         // The main buttons slide in once the logo has faded and the profiles are read.
         Assert.True(Host.Until(() => Find("Play").GetComponent<FocusOnEnable>().enabled), Log.ToString());
+    }
+
+    /// <summary>From the menu: press a key, make a profile with that name in slot 1, choose the
+    /// difficulty and start a new game, until the first level is loaded.</summary>
+    protected void NewGame(string profile = "Tester", int difficulty = 2)
+    {
+        MainMenu();
         Assert.True(Host.Click("Play"), Log.ToString());
         Assert.True(Host.Click("Profile 1"), Log.ToString());
         Assert.True(Host.Set("Profile Name", profile), Log.ToString());

@@ -160,7 +160,7 @@ namespace UnityEngine
             var list = new List<T>();
             foreach (var t in transform.SelfAndDescendants())
             {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
+                if (!includeInactive && t != transform && !t.gameObject.activeInHierarchy) continue;
                 list.AddRange(t.gameObject.GetComponents<T>());
             }
             return list.ToArray();
