@@ -134,9 +134,8 @@ public static class PauseMenuScene
         gm.minCellsToggle = Ui.Toggle("Min Cells", assist);
         gm.doubleSaveBeaconPickupToggle = Ui.Toggle("Double Save Beacon Pickup", assist);
 
-        // Controls: key bindings and the controller screens.
-        // The key bindings: a scroll view of one row per action, the keyboard bind and the pad bind,
-        // scrolled by a slider; the weapon slots in both of their bind sets.
+        // Controls. The key bindings: a scroll view, scrolled by a slider, with the keyboard and the
+        // pad bind of each action and the weapon slots in both of their bind sets.
         pause.keybindingButtons = Ui.Panel("Key Bindings", s, false);
         Ui.Button("Key Bindings Open", pause.controlButtons.transform, "Key Bindings", () => { pause.controlButtons.SetActive(false); pause.keybindingButtons.SetActive(true); });
         Back("Key Bindings Back", pause.keybindingButtons.transform, () => { pause.keybindingButtons.SetActive(false); pause.controlButtons.SetActive(true); });
@@ -165,7 +164,6 @@ public static class PauseMenuScene
             controller.SetActive(true);
             layoutScreen.SetActive(true);
             defaultsScreen.SetActive(false);
-            gm.UpdateControllerUI();
         });
         Ui.Button("Axis Setup Open", layoutScreen.transform, "Axis Setup", () => { layoutScreen.SetActive(false); axisScreen.SetActive(true); });
         for (var bind = InputBindButton.BindType.forwardAxis; bind <= InputBindButton.BindType.lookXAxis; bind++)
