@@ -72,6 +72,7 @@ public static class Player
         Ui.Fill(refs, hud);
         refs.waterPlayer = Child("Water Check", player.transform, Vector3.zero).AddComponent<SphereCollider>();
         refs.waterPlayer.isTrigger = true;
+        refs.waterPlayer.gameObject.layer = Layer; // explosions' line of sight to the player passes it
         foreach (var effects in new[] { refs.armorTextEffects = Ui.Text("Armor", hud).gameObject.AddComponent<UIEffects>(), refs.healthTextEffects = Ui.Text("Health", hud).gameObject.AddComponent<UIEffects>(), refs.skullyTextEffects = Ui.Text("Skullies", hud).gameObject.AddComponent<UIEffects>() })
             effects.enabled = true;
 
@@ -140,17 +141,26 @@ public static class Player
         stats.hurtHud = Ui.Image("Hurt", hud, true, 0);
         stats.keyNotif = Ui.Image("Key Notification", hud, true, 0);
         stats.lookAheadDeathTransform = Child("Death Look", player.transform, new Vector3(0, 0.8f, 2)).transform;
-        stats.deathObject = Child("Dead Player", null, Vector3.zero);
-        stats.deathObject.SetActive(false);
+        stats.blueAcidCover = Ui.Panel("Blue Acid Cover", hud, false);
         stats.enemyTypes = new GameObject[0];
-        Ui.Fill(stats, hud);
 
-        var death = Child("Death Camera", player.transform, new Vector3(0, 0.8f, 0));
-        death.AddComponent<Camera>().enabled = false;
+        // The dead body: under the player until Die unparents it, falling with the death camera
+        // and its own screen (the HUD goes with the player).
+        var dead = stats.deathObject = Child("Dead Player", player.transform, new Vector3(0, 0.8f, 0));
+        dead.AddComponent<SphereCollider>().radius = 0.3f;
+        dead.AddComponent<Rigidbody>();
+        dead.AddComponent<PlayerGibScript>();
+        var death = Child("Death Camera", dead.transform, Vector3.zero);
+        death.AddComponent<Camera>().fieldOfView = 100;
         stats.deathCamera = death.AddComponent<DeathCamera>();
-        stats.deathCamera.enabled = false;
-        stats.deathCamera.fader = Ui.Image("Death Fader", hud, true, 0).gameObject.AddComponent<ImageFader>();
-        Ui.Fill(stats.deathCamera, hud);
+        var deathScreen = Ui.Canvas("Death Canvas", dead.transform).transform;
+        stats.deathCamera.fade = Ui.Image("Death Fade", deathScreen, true, 0);
+        stats.deathCamera.text = Ui.Text("Death Text", deathScreen, "Press any key to continue");
+        stats.deathCamera.fader = Ui.Image("Death Fader", deathScreen, true, 0).gameObject.AddComponent<ImageFader>();
+        dead.SetActive(false);
+        Ui.Fill(stats, hud);
+        foreach (var icon in new[] { stats.blueKeyIcon, stats.greenKeyIcon, stats.pinkKeyIcon })
+            icon.color = stats.missingColor;
 
         // The gun, the weapons and the inventory.
         gun.gunSpr = gunSprite;
@@ -249,13 +259,36 @@ public static class Player
         Assets.Set(voice, "landingGruntSO", Assets.VoiceLine("event:/Player/Caroline/Landing Grunt", 3, 100, 0.5f));
         Assets.Set(voice, "painGruntSO", Assets.VoiceLine("event:/Player/Caroline/Pain", 4, 100, 0.5f));
         Assets.Set(voice, "idleLineSO", Assets.VoiceLine("event:/Player/Caroline/Idle", 1, 100, 10));
+        // Her lines go to the Caroline bus (paused with the game, stopped on death); grunts are short.
+        FMODUnity.RuntimeManager.eventBuses["event:/Player/Caroline"] = "bus:/Master/Caroline Internal";
+        FMODUnity.RuntimeManager.eventLengths["event:/Player/Caroline/Landing Grunt"] = 0.4f;
+        FMODUnity.RuntimeManager.eventLengths["event:/Player/Caroline/Pain"] = 0.4f;
+        // Audio rooms are met by the player's colliders; the legs' run state steps twice a loop.
+        player.AddComponent<AudioRoomSizeController>();
+        legs.AddComponent<FootstepPlayer>().emit = MenuScene.Emitter("Footsteps", "event:/Player/Footstep", legs.transform);
+        legs.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { name = "Legs" }
+            .AddState("Idle", 1f, true).AddState("Run", 0.6f, true).AddState("Air", 1f, true)
+            .AddEvent("Run", 0f, "PlaySound").AddEvent("Run", 0.5f, "PlaySound")
+            .AddTransition(null, "Grounded", false, "Air").AddTransition("Air", "Grounded", true, "Idle")
+            .AddTransition("Idle", "Speed", 2f, true, "Run").AddTransition("Run", "Speed", 2f, false, "Idle");
 
         // Collectables, objectives, save beacons, watcher drain and notifications.
+        // The skully panel (the profile's total) slides up on each pickup; the objective panel
+        // slides in once the objective is found and out and back on its key.
         collectables.collectSound = "event:/Pickups/Skully";
-        Ui.Fill(collectables, hud);
-        collectables.collectibleBar = (RectTransform)Ui.Obj("Skully Bar", hud).transform;
-        Ui.Fill(objectives, hud);
+        collectables.collectibleBar = (RectTransform)Ui.Image("Skully Bar", hud).transform;
+        collectables.collectibleText = refs.skullyTextEffects.GetComponent<TextMeshProUGUI>();
+        collectables.collectibleText.transform.SetParent(collectables.collectibleBar, false);
+        collectables.skullyPanelOnPosition = new Vector2(0, 60);
+        collectables.skullyPanelOffPosition = new Vector2(0, -100);
+        collectables.collectibleBar.anchoredPosition = collectables.skullyPanelOffPosition;
         objectives.objectivePanelTransform = (RectTransform)Ui.Obj("Objective Panel", hud).transform;
+        objectives.objectivePanelImg = objectives.objectivePanelTransform.gameObject.AddComponent<Image>();
+        objectives.objectiveText = Ui.Text("Objective Text", objectives.objectivePanelTransform);
+        objectives.offScreenLocation = new Vector3(-600, 0, 0);
+        objectives.shownOnScreenLocation = new Vector3(0, 0, 0);
+        objectives.shownOffScreenLocation = new Vector3(-250, 0, 0);
+        objectives.objectivePanelTransform.anchoredPosition = objectives.offScreenLocation;
         objectives.objectiveOnSprite = Assets.Sprite("Objective On");
         objectives.objectiveOffSprite = Assets.Sprite("Objective Off");
         objectives.objectiveImgs = new[] { Ui.Image("Objective 1", objectives.objectivePanelTransform), Ui.Image("Objective 2", objectives.objectivePanelTransform), Ui.Image("Objective 3", objectives.objectivePanelTransform) };
@@ -267,9 +300,11 @@ public static class Player
         watcher.scareSound = "event:/Enemies/Watcher/Scare";
         watcher.whisperEventEmitter = MenuScene.Emitter("Watcher Whisper", "event:/Enemies/Watcher/Whisper", player.transform);
         Ui.Fill(watcher, hud);
-        foreach (var n in new[] { "health", "armor", "ammo", "saveBeacon", "skully", "item" })
+        // Each pickup text shows its running count; the item text names the item. Hidden until a pickup.
+        foreach (var (n, text) in new[] { ("health", "+<value> Health"), ("armor", "+<value> Armour"), ("ammo", "+<value> <value-name>"), ("saveBeacon", "+<value> Save Beacon"), ("skully", "+<value> Skully"), ("item", "<value-name>") })
         {
-            var container = new PickupNotificationScript.TextNotifContainer { text = Ui.Text(n + " Notification", hud), defaultString = "", changingNameString = "" };
+            var container = new PickupNotificationScript.TextNotifContainer { text = Ui.Text(n + " Notification", hud), defaultString = text, changingNameString = "", incrementalIncrease = n != "item" };
+            container.text.gameObject.SetActive(false);
             typeof(PickupNotificationScript).GetField(n + "GrabNotif").SetValue(notifications, container);
         }
         notifications.outOfAmmoNotif = Ui.Text("Out Of Ammo", hud, "Out of ammo").gameObject.AddComponent<Animation>();
@@ -301,7 +336,9 @@ public static class Player
         tutorial.backdrop = Ui.Image("Tutorial Backdrop", hud, false);
     }
 
-    /// <summary>The end-of-level manager under the player, with the score screen and the in-game stats.</summary>
+    /// <summary>The end-of-level manager under the player, with the score screen (its animator
+    /// waits in "Score" until shown, moves to "Next" and "Exit" on their triggers), its next,
+    /// replay and menu buttons, and the in-game stats overlay.</summary>
     static void LevelEnd(Transform player, Transform hud)
     {
         var end = Child("End Game Manager", player, Vector3.zero).AddComponent<EndGameManager>();
@@ -309,18 +346,32 @@ public static class Player
         end.endscreen = screen;
         end.statsObj = screen;
         end.gamescreen = Ui.Panel("Game Screen", hud);
-        end.exitUI = Ui.Panel("Exit UI", hud, false);
+        end.exitUI = Ui.Text("Exit UI", hud, "Press to leave the level").gameObject;
+        end.exitUI.SetActive(false);
         end.fader = Ui.Image("End Fader", hud, true, 0).gameObject.AddComponent<ImageFader>();
         end.anim = screen.AddComponent<Animator>();
+        var states = new RuntimeAnimatorController { name = "Score Screen" }
+            .AddState("Score", 1.5f).AddState("Next", 1f, true).AddState("Exit", 0.5f)
+            .AddTransition("Score", "Next", true, "Next").AddTransition("Next", "Exit", true, "Exit");
+        states.defaultState = "Score";
+        end.anim.runtimeAnimatorController = states;
+        end.darkPanel = Ui.Image("Dark Panel", screen.transform, true, 0);
+        end.darkPanel.color = Color.clear;
+        foreach (var unlock in new[] { end.loreImg = Ui.Image("Lore", screen.transform), end.beastImg = Ui.Image("Beast", screen.transform), end.modImg = Ui.Image("Modifier", screen.transform) })
+            unlock.color = Color.gray;
         end.nextButtons = Ui.Obj("Next Buttons", screen.transform).transform;
-        Ui.Button("Next Level", end.nextButtons, "Next", end.LoadNextLevel);
+        end.nextButtons.localPosition = new Vector3(0, -1000, 0);
+        end.nextButtonsPosition = new Vector3(0, -300, 0);
+        end.nextText = Ui.Label(Ui.Button("Next Level", end.nextButtons, "Next", end.LoadNextLevel));
         end.replayButton = Ui.Button("Replay", end.nextButtons, "Replay", end.Replay).gameObject;
         end.menuButton = Ui.Button("Back To Menu", end.nextButtons, "Menu", end.LoadHub).gameObject;
         end.nextButtons.GetChild(2).gameObject.AddComponent<FocusOnEnable>().enabled = false;
         end.gunParent = end.gamescreen;
-        end.behaviours = new MonoBehaviour[0];
+        // What the player controls stops when the level ends.
+        end.behaviours = new MonoBehaviour[] { player.GetComponent<PlayerMovement>(), player.GetComponent<PlayerMelee>(), player.GetComponent<GunScript>(),
+            player.GetComponent<Inventory>(), player.GetComponent<PlayerInteract>(), player.GetComponent<PlayerSaveBeaconSpawn>(), player.GetComponentInChildren<MouseLook>() };
+        end.inGameStatsDisplay = Ui.Text("In Game Stats", hud);
         Ui.Fill(end, screen.transform);
-        end.inGameStatsDisplay.transform.SetParent(hud, false);
     }
 
     static GameObject Child(string name, Transform parent, Vector3 localPosition)
