@@ -72,7 +72,7 @@ public static class Weapons
         var w = ScriptableObject.CreateInstance<Weapon>();
         w.name = w.itemName = w.realItemName = name;
         w.pickupString = "You got the " + name;
-        w.tutorialBodyText = "";
+        w.tutorialBodyText = "Press <shoot> to fire the " + name + ".";
         w.damage = damage;
         w.ammo = ammo;
         w.fireCost = 1;

@@ -17,6 +17,10 @@ public class WeaponsTests : GameTest
         Input.SetKey(KeyCode.W, true);
         Assert.True(Host.Until(() => P.inventory.weapons.Single(w => w.itemName == weapon).found, 120), Log.ToString());
         Input.SetKey(KeyCode.W, false);
+        // A weapon's first pickup shows its tutorial, with time stopped until the interact key.
+        Assert.True(Host.Until(() => Time.timeScale == 0, 120));
+        Host.Frames(60);
+        Host.Press(KeyCode.E);
         Assert.True(Host.Until(() => P.gunScript.weapon.itemName == weapon && !P.inventory.switching && P.gunScript.waitTilNextShot < 0));
         P.transform.position = new Vector3(37, 1.1f, -60);
         return Object.FindObjectsOfType<EnemyStats>().Single(e => e.transform.position == new Vector3(60, 0, -60));
