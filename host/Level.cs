@@ -29,6 +29,10 @@ public static class Level
         stats.gameObject.AddComponent<FMODUnity.StudioEventEmitter>().Event = "event:/Music/Level";
 
         var player = Player.Build(spawn);
+        // The developer's free camera, off until flown; FlyCamera removes it outside developer mode.
+        var fly = new GameObject("Fly Camera");
+        fly.AddComponent<Camera>().enabled = false;
+        fly.AddComponent<FlyCamera>();
         content?.Invoke();
         return player;
     }
