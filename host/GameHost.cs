@@ -32,6 +32,7 @@ public class GameHost
         Engine.Reset();
         ResetStatics(typeof(GameManager).Assembly);
         PlayerPrefs.Reload();
+        Weapons.Reset();
         UnityEngine.Random.InitState(1);
         Engine.logHandler = (type, message) => output.WriteLine(type == LogType.Log ? message : $"[{type}] {message}");
         SceneManager.onSceneLoad = name => output.WriteLine($"Scene loaded: {name}");

@@ -10,8 +10,17 @@ public static class Weapons
 {
     const int Geometry = 1, Enemy = 1 << Enemies.Layer;
 
-    /// <summary>The inventory's weapons in slot order; the pistol is found from the start.</summary>
-    public static List<Weapon> All()
+    static List<Weapon> assets;
+
+    /// <summary>The inventory's weapons in slot order; the pistol is found from the start. They are
+    /// project assets: made once a launch, so what the game sets on them (found) lasts from scene
+    /// to scene, as it does in Unity.</summary>
+    public static List<Weapon> All() => new List<Weapon>(assets ??= Make());
+
+    /// <summary>A new launch makes the assets afresh.</summary>
+    public static void Reset() => assets = null;
+
+    static List<Weapon> Make()
     {
         var explosion = Explosion();
         var pistol = Make("Pistol", "Bullets", 10, 20, 0.3f, Color.yellow, Shot("Pistol Tracer", 600, true));
