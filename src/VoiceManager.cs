@@ -58,15 +58,16 @@ public class VoiceManager : MonoBehaviour
         currentVoiceClip = null;
     }
 
+    Coroutine idleCoolOff;
+
     /// <summary>
     /// Restarts the idle line's full cool-off after a one-liner, delaying the next idle line.
-    /// StopAllCoroutines also cancels any other coroutine on this manager.
     /// </summary>
     public void ResetOneLiner()
     {
         idleLine.currentCoolOff = idleLine.coolOff;
-        StopAllCoroutines();
-        StartCoroutine(idleLine.CoolOffRoutine());
+        if (idleCoolOff != null) StopCoroutine(idleCoolOff);
+        idleCoolOff = StartCoroutine(idleLine.CoolOffRoutine());
     }
 
     public void PlayIdleLine()

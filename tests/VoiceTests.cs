@@ -21,6 +21,20 @@ public class VoiceTests : GameTest
         Assert.Equal("event:/Player/Caroline/Landing Grunt", RuntimeManager.started.Last());
     }
 
+    [Fact]
+    public void ALineComesOffCooldownWhileThePlayerMoves()
+    {
+        GoToLevel("C1L6");
+        var vm = PlayerReferences.instance.voiceManager;
+        Assert.Equal(VoiceClip.ReturnReason.Complete, vm.painGrunt.PlayClip());
+
+        // Moving restarts the idle line's cool-off every physics step.
+        Input.SetKey(KeyCode.W, true);
+        Assert.True(Host.Until(() => vm.painGrunt.currentCoolOff <= 0, 120));
+        Input.SetKey(KeyCode.W, false);
+        Assert.Equal(VoiceClip.ReturnReason.Complete, vm.painGrunt.PlayClip());
+    }
+
     /// <summary>The radio's line, then its event: the alarm ambience and the intercom's other
     /// line (PlayOtherEvent); after that the intercom's trigger plays its own line again.</summary>
     [Fact]
