@@ -250,13 +250,16 @@ public static class PauseMenuScene
         cursor.hoverCursor = new Texture2D(1, 1) { name = "Cursor Hover" };
         cursor.pressCursor = new Texture2D(1, 1) { name = "Cursor Press" };
 
-        // The modifiers ModifierManager finds (off until toggled); enemies' deaths and the
-        // player's projectile hits ask Boom Power and Rocket Woman for an explosion.
+        // The modifiers ModifierManager finds (off until toggled, indexes 0-3 in this order);
+        // enemies' deaths and the player's projectile hits ask Boom Power and Rocket Woman for an
+        // explosion.
         var modifiers = new GameObject("Modifiers");
         modifiers.transform.SetParent(managerObject.transform);
         modifiers.AddComponent<ModifierManager>();
         Modifier<BoomPower>("Boom Power", modifiers.transform).explosionPrefab = Weapons.Explosion();
         Modifier<RocketWoman>("Rocket Woman", modifiers.transform).explosionPrefab = Weapons.Explosion();
+        Modifier<LowGravModifier>("Low Gravity", modifiers.transform);
+        Modifier<VisceraHot>("Viscera Hot", modifiers.transform);
     }
 
     /// <summary>A back button: the cancel button presses it too.</summary>

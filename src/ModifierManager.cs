@@ -22,7 +22,7 @@ public class ModifierManager : MonoBehaviour
     public void ToggleModifier(int index, bool active)
     {
         modifiers[index].gameObject.SetActive(active);
-        modifiers[index].Init();
+        if (active) modifiers[index].Init();
     }
     // Called when the active scene is changed
     public void OnSceneChange(Scene oldScene, Scene newScene)

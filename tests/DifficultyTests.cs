@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class DifficultyTests : GameTest
+{
+    static PlayerReferences P => PlayerReferences.instance;
+
+    [Fact]
+    public void EachDifficultyKeepsItsOwnEnemyGroupAndItsBalanceDamage()
+    {
+        var damage = new int[2];
+        for (int run = 0; run < 2; run++)
+        {
+            int difficulty = run * 4;
+            if (run == 1)
+            {
+                // A new launch on fresh data, this time in new game plus.
+                Directory.Delete(DataPath, true);
+                Directory.CreateDirectory(DataPath);
+                Restart();
+                DifficultyManager.newGamePlus = true;
+            }
+            GoToLevel("C1L6", difficulty);
+            for (int i = 0; i < 5; i++)
+                Assert.Equal(i == difficulty, Find("Difficulty " + (i + 1)) != null);
+            Assert.Equal(run == 1, Find("NG+") != null);
+
+            // The kept group's gunner shoots the player: one shot takes its difficulty's entry.
+            var gunner = Find("Difficulty " + (difficulty + 1)).GetComponentInChildren<EnemyStats>();
+            P.transform.position = gunner.transform.position + new Vector3(-10, 1.1f, 0);
+            Assert.True(Host.Until(() => P.stats.health < 100, 600), Log.ToString());
+            damage[run] = 100 - P.stats.health;
+            Assert.Equal(gunner.balance.balanceObject.balance[difficulty].projectileDamage, damage[run]);
+        }
+        Assert.NotEqual(damage[0], damage[1]);
+        Assert.Equal(0, Engine.errorCount);
+    }
+
+    [Fact]
+    public void LowGravityTurnedOffKeepsTheLevelsGravityAndIsNotRedoneOnTheNextLevel()
+    {
+        GoToLevel("C1L6");
+        var manager = Find("Modifiers").GetComponent<ModifierManager>();
+        int lowGravity = Array.FindIndex(manager.modifiers, m => m is LowGravModifier);
+        float gravity = P.movement.gravity;
+
+        manager.ToggleModifier(lowGravity);
+        Assert.Equal(gravity / 3, P.movement.gravity);
+        NextLevel();
+        Assert.Equal(gravity / 3, P.movement.gravity);
+        manager.ToggleModifier(lowGravity);
+        Assert.Equal(gravity / 3, P.movement.gravity);
+        NextLevel();
+        Assert.Equal(gravity, P.movement.gravity);
+    }
+
+    void NextLevel()
+    {
+        var before = P;
+        SceneManager.LoadScene("C1L7");
+        Assert.True(Host.Until(() => P != before && P != null), Log.ToString());
+    }
+}
