@@ -1,0 +1,40 @@
+using UnityEngine;
+using Xunit;
+using Phase = C1L7LaserDoors.SequenceSegment;
+
+public class ScriptedEventTests : GameTest
+{
+    static Transform Player => PlayerReferences.instance.playerTransform;
+
+    [Fact]
+    public void KillingTheArenaOpensTheExitAndALoadRestoresTheSavedLaserPhase()
+    {
+        GoToLevel("C1L7");
+        var lasers = Find("Laser Doors").GetComponent<C1L7LaserDoors>();
+        var exit = Find("Arena Exit Door").GetComponent<Door>();
+        // The corridor lasers cycle: each interval hides its own laser.
+        Assert.True(Host.Until(() => lasers.segment == Phase.Interval2 && !Find("Laser Door 2").activeSelf, 200));
+        Assert.True(Find("Laser Door 1").activeSelf && Find("Laser Door 3").activeSelf && !Find("Arena Laser Door").activeSelf);
+
+        // Into the arena: the fight shuts the entrance and stops the cycle; a save beacon there.
+        Player.position = new Vector3(-40, 1.1f, -56);
+        Assert.True(Host.Until(() => lasers.segment == Phase.Fighting && Find("Arena Laser Door").activeSelf, 120));
+        PlayerReferences.instance.playerSaveBeaconSpawn.currentSaves = 1;
+        Host.Press(KeyCode.F5);
+        Host.Frames(5);
+
+        foreach (var gunner in Find("Arena Gunners").GetComponentsInChildren<EnemyStats>())
+            gunner.DoDamage(1000);
+        Assert.True(Host.Until(() => exit.open && exit.transform.position == exit.openPosition, 300), Log.ToString());
+        Assert.True(Host.Until(() => lasers.segment == Phase.Finished && !Find("Exit Laser Door").activeSelf && !Find("Arena Laser Door").activeSelf, 120));
+
+        Host.Press(KeyCode.F9);
+        Assert.True(Host.Until(() => Find("Laser Doors") != null && Find("Laser Doors").GetComponent<C1L7LaserDoors>() != lasers, 120));
+        Host.Frames(60);
+        lasers = Find("Laser Doors").GetComponent<C1L7LaserDoors>();
+        Assert.Equal(Phase.Fighting, lasers.segment);
+        Assert.True(Find("Exit Laser Door").activeSelf && Find("Arena Laser Door").activeSelf);
+        Assert.False(Find("Arena Exit Door").GetComponent<Door>().open);
+        Assert.Equal(0, Engine.errorCount);
+    }
+}
