@@ -140,9 +140,9 @@ public static class C1L7Scene
         door.closedPosition = pedestal.transform.position;
         door.openPosition = new Vector3(40, 4, -40);
         door.finishSound = "event:/Misc. SFX/Crusher Stop";
-        Level.Box("Crusher Ceiling", new Vector3(40, 5.75f, -40), new Vector3(4, 0.5f, 4));
+        var ceiling = Level.Box("Crusher Ceiling", new Vector3(40, 5.75f, -40), new Vector3(4, 0.5f, 4));
         var crush = pedestal.AddComponent<CrushScript>();
-        crush.detectsAgainst = new[] { GameObject.Find("Crusher Ceiling").GetComponent<Collider>() };
+        crush.detectsAgainst = new[] { ceiling.GetComponent<Collider>() };
         crush.detectionMask = 1 | 1 << Player.Layer;
         crush.center = new Vector3(0, 2, 0);
         crush.size = new Vector3(0.9f, 1, 0.9f);
