@@ -22,7 +22,7 @@ public static class Scenes
         Add("C1L6", C1L6Scene.Build);
         Add("C1L7", C1L7Scene.Build);
         Add("C2L4", C2L4Scene.Build);
-        Add("End Game", () => { });
+        Add("End Game", EndGameScene.Build);
         Add("Pause Menu", PauseMenuScene.Build);
     }
 

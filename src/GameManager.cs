@@ -1208,7 +1208,7 @@ public class GameManager : MonoBehaviour
         {
             info.killedEnemies = saveInfo.killedEnemies;
         }
-        if (info.time > saveInfo.time)
+        if (saveInfo.time > 0 && info.time > saveInfo.time)
         {
             info.time = saveInfo.time;
         }

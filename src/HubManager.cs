@@ -95,7 +95,7 @@ public class HubManager : MonoBehaviour
     private void Start()
     {
         // Writes -1 to the auto-save slot key on hub entry.
-        PlayerPrefs.SetInt(GameManager.AutoSaveDesignationString, -1);
+        PlayerPrefs.SetFloat(GameManager.AutoSaveDesignationString, -1);
         // Level names must be built before DisplayShow runs, because that method indexes the
         // dictionary directly.
         SetupLevelNames();
@@ -298,7 +298,6 @@ public class HubManager : MonoBehaviour
     public void DisplayShow(string level)
     {
         LevelSaveInformation info = null;
-        int index = -1;
 
         // No break, so if several entries share the name, the last match wins.
         for (int i = 0; i < GameManager.levelInformation.Count; i++)
@@ -306,19 +305,16 @@ public class HubManager : MonoBehaviour
             if (GameManager.levelInformation[i].levelName == levelNames[level])
             {
                 info = GameManager.levelInformation[i];
-                index = i;
             }
             
         }
 
-        // If no entry matches, index stays -1 and this indexing throws. The levelNamesSO order is
-        // assumed to follow levelInformation.
-        var name = levelNamesSO.levelNames[index].displayName == "" ? levelNames[level] : levelNamesSO.levelNames[index].displayName;
+        // The display name comes from this level's own levelNamesSO entry; a blank one shows the
+        // real name.
+        var entry = Array.Find(levelNamesSO.levelNames, n => n.loadName == level);
+        var name = entry.displayName == "" ? levelNames[level] : entry.displayName;
 
         levelNameLabel.text = name;
-        // This overwrites the display name set just above, so the label always shows the real
-        // name.
-        levelNameLabel.text = levelNames[level];
 
         if (info != null)
         {

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public static class C1L7Scene
 {
-    public static void Build() => Level.Build("C1L7", StoryProgression.C1L7, "Hub", new Vector3(0, 1.1f, 0), Content);
+    public static void Build() => Level.Build("C1L7", StoryProgression.C1L7, "End Game", new Vector3(0, 1.1f, 0), Content);
 
     static void Content()
     {
