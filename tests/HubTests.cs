@@ -36,6 +36,7 @@ public class HubTests : GameTest
         Assert.Contains("text Time Counter: Time: " + time, screen);
         Assert.Contains("text Secret Counter: Secrets: 1/1", screen);
         Assert.Contains("text Skully Counter: Skullies: 1/2", screen);
+        Assert.Equal(1, GameManager.levelInformation.Find(i => i.levelName == "C1L5").killedEnemies);
 
         // A level never played shows its own name and "N/A".
         screen = Hover("C1L3");
