@@ -12,7 +12,7 @@ using UnityEngine.UI;
 /// </summary>
 public static class C1L7Scene
 {
-    public static void Build() => Level.Build("C1L7", StoryProgression.C1L7, "Hub", new Vector3(0, 1.1f, 0), Content);
+    public static void Build() => Level.Build("C1L7", StoryProgression.C1L7, "End Game", new Vector3(0, 1.1f, 0), Content);
 
     const C1L7LaserDoors.SequenceSegment I1 = C1L7LaserDoors.SequenceSegment.Interval1, I2 = C1L7LaserDoors.SequenceSegment.Interval2,
         I3 = C1L7LaserDoors.SequenceSegment.Interval3, Finished = C1L7LaserDoors.SequenceSegment.Finished;
