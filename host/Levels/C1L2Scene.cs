@@ -4,7 +4,8 @@ using UnityEngine;
 /// "C1L2": Pickups and powerups (job 8). Ahead of the spawn (x 0, along +z): health, ammo, the
 /// blue key and a second ammo pickup. West (x -20): armour, a large health, the green and pink
 /// keys, a save beacon and a respawning ammo pickup. East (x 20): the four powerups and an enemy
-/// for the eldritch walker. Far west (x -40): a locker with health and ammo inside.
+/// for the eldritch walker. Far west (x -40): a locker with health and ammo inside. Far north
+/// (x -50, job 18): a power cell and the power station that takes it and lights its switch.
 /// </summary>
 public static class C1L2Scene
 {
@@ -37,5 +38,56 @@ public static class C1L2Scene
         var inside = Pickups.Locker("Locker", new Vector3(-40, 0, 20));
         Pickups.Health("Locker Health", inside.position, 10, 0).shouldHavePhysics = false;
         Pickups.Ammo("Locker Ammo", inside.position, "Bullets", 15);
+
+        PowerCell("Power Cell", new Vector3(-50, 1, 70));
+        PowerStation("Power Station", new Vector3(-50, 1.5f, 86));
+    }
+
+    /// <summary>A power cell: an objective item the player walks into (its save keeps it taken).</summary>
+    internal static void PowerCell(string name, Vector3 position)
+    {
+        var go = Level.Box(name, position, new Vector3(1, 2, 1));
+        go.AddComponent<GenericSerializationClass>();
+        go.layer = 2;
+        go.GetComponent<BoxCollider>().isTrigger = true;
+        Assets.Set(go.AddComponent<ObjectiveItem>(), "collectSound", "event:/Pickups/Objective");
+        go.GetComponent<ObjectiveItem>().powerCoreNotif = Assets.Sprite("Power Cell");
+    }
+
+    /// <summary>A power station (its save keeps the cell placed). Its interact, on the south face,
+    /// shows once a cell is carried and places it; then the station's switch lights.</summary>
+    internal static L2VilePlacement PowerStation(string name, Vector3 position)
+    {
+        var station = Level.Box(name, position, new Vector3(2, 3, 1));
+        station.AddComponent<MeshRenderer>().materials = new[] { new Material((Shader)null) { name = "Power Station" } };
+        station.AddComponent<GenericSerializationClass>();
+        var vile = station.AddComponent<L2VilePlacement>();
+        vile.offsetForAnimation = 1f / 16;
+        vile.animationCycleSpeed = 0.1f;
+        vile.frames = 10;
+        vile.placeSound = "event:/Misc. SFX/Power Cell Place";
+        vile.noPlaceSound = "event:/Misc. SFX/Power Cell Refuse";
+        vile.noPlaceVoiceClip = "event:/Player/Caroline/Global/Won't Open";
+        var slot = Level.Box(name + " Slot", Vector3.zero, new Vector3(2, 3, 0.1f), station.transform);
+        slot.transform.localPosition = new Vector3(0, 0, -0.55f);
+        slot.tag = "Interactable";
+        var use = slot.AddComponent<InteractScript>();
+        use.needsToBePressed = true;
+        use.needsObjective = 1;
+        use.enabled = false;
+        use.interactEvent.AddListener(vile.Place);
+        slot.AddComponent<C1L2HeadPlacement>();
+        vile.powerStationInteract = slot;
+        var light = new GameObject(name + " Switch");
+        light.transform.SetParent(station.transform, false);
+        light.transform.localPosition = new Vector3(0, 2, -0.6f);
+        light.AddComponent<SpriteRenderer>().sprite = Assets.Sprite("Switch On");
+        var changer = light.AddComponent<SpriteChanger>();
+        changer.animationInformation = new SpriteAnimation { diffuseMaps = new Sprite[0], emitMaps = new Sprite[0] };
+        changer.enabled = false;
+        vile.switchSpriteChangers = new[] { changer };
+        vile.endSwitchObject = light;
+        light.SetActive(false);
+        return vile;
     }
 }

@@ -6,7 +6,8 @@ using UnityEngine.Events;
 /// "C1L4": World interaction: doors, switches, puzzles, breakables (job 10).
 /// North row (z 40): the doors, the power supply and switch, the targets and shootables.
 /// South row (z -40): the barrel by the breakable wall and the prop, the push blocks, the
-/// player trigger and the wall the player walks through.
+/// player trigger and the wall the player walks through. Far south-west (job 18): two power
+/// cells and two power stations; once both stations' switches are lit, their door opens.
 /// </summary>
 public static class C1L4Scene
 {
@@ -189,6 +190,14 @@ public static class C1L4Scene
         send.collisionEvent.AddListener(alarmToggle.Toggle);
         send.outOfCollisionEvent.AddListener(alarmToggle.Toggle);
         Level.Box("Fake Wall", new Vector3(-30, 2.5f, -40), new Vector3(6, 5, 1)).AddComponent<IgnorePhysicsWithPlayer>();
+
+        C1L2Scene.PowerCell("Power Cell 1", new Vector3(-66, 1, -90));
+        C1L2Scene.PowerCell("Power Cell 2", new Vector3(-74, 1, -90));
+        var placements = new GameObject("Power Stations").AddComponent<L4VilePlacements>();
+        placements.blankChecks = new[] { C1L2Scene.PowerStation("Power Station 1", new Vector3(-66, 1.5f, -74)).endSwitchObject, C1L2Scene.PowerStation("Power Station 2", new Vector3(-74, 1.5f, -74)).endSwitchObject };
+        var powerDoor = SlidingDoor("Power Door", new Vector3(-84, 2, -74), new Vector3(4, 4, 0.5f));
+        placements.eventInvoke.AddListener(() => powerDoor.ToggleOpen(true));
+        placements.backwardsEvent.AddListener(() => powerDoor.ToggleOpen(false));
     }
 
     static Door SlidingDoor(string name, Vector3 position, Vector3 size)

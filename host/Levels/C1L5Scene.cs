@@ -4,7 +4,9 @@ using UnityEngine;
 /// <summary>
 /// "C1L5": Objectives, secrets, collectables and the level's end (job 12). Ahead of the spawn
 /// (+z): the objective trigger, the objective item, a skully, the secret room, a plain enemy and
-/// the exit switch; a second skully stands off to the side.
+/// the exit switch; a second skully stands off to the side. Far west (x -70), the portal room
+/// (job 18): its switch starts the sequence (lights, tubes, the portal's glow, the white-out)
+/// that ends the level.
 /// </summary>
 public static class C1L5Scene
 {
@@ -42,6 +44,51 @@ public static class C1L5Scene
         use.needsToBePressed = true;
         use.exit = true;
         use.interactEvent.AddListener(end.FinishLevel);
+        Portal();
+    }
+
+    static void Portal()
+    {
+        var sequence = new GameObject("L5 Sequence").AddComponent<L5Sequence>();
+        sequence.transform.position = new Vector3(-70, 1, 20);
+        sequence.musicGeneric = new GameObject("L5 Music").AddComponent<GenericSerializationClass>();
+        sequence.musicPlayer = sequence.musicGeneric.gameObject.AddComponent<FMODUnity.StudioEventEmitter>();
+        sequence.musicPlayer.Event = "event:/Music/C1L5/Portal";
+        sequence.musicPlayer.PlayEvent = FMODUnity.EmitterGameEvent.ObjectStart;
+        sequence.sceneSound = "event:/Misc. SFX/Portal Start";
+        sequence.convoLine = "event:/Dialogue/C1L5/Portal";
+        sequence.lightOnSprite = Assets.Sprite("Light On");
+        sequence.lightsToEnable = new GameObject[4];
+        for (int i = 0; i < 4; i++)
+        {
+            var light = new GameObject("Portal Light " + (i + 1));
+            light.transform.position = new Vector3(i % 2 == 0 ? -76 : -64, 4, 14 + 4 * i);
+            light.AddComponent<SpriteRenderer>().sprite = Assets.Sprite("Light Off");
+            light.AddComponent<Light>().enabled = false;
+            sequence.lightsToEnable[i] = light;
+        }
+        sequence.tubeAnimations = new Animation[2];
+        for (int i = 0; i < 2; i++)
+        {
+            sequence.tubeAnimations[i] = Level.Box("Portal Tube " + (i + 1), new Vector3(i == 0 ? -74 : -66, 2, 26), new Vector3(1, 4, 1)).AddComponent<Animation>();
+            sequence.tubeAnimations[i].clip = new AnimationClip { length = 0.5f };
+        }
+        sequence.shakeAmount = 0.5f;
+        var portal = new GameObject("Portal").AddComponent<MeshRenderer>();
+        portal.transform.position = new Vector3(-70, 2, 28);
+        portal.material.SetColor("_EmissionColor", new Color(0.2f, 0.4f, 1));
+        portal.enabled = false;
+        sequence.portalRenderer = portal;
+        sequence.whiteCanvas = Ui.Canvas("White Canvas");
+        sequence.whiteCanvas.enabled = false;
+        sequence.whiteImage = Ui.Image("White Out", sequence.whiteCanvas.transform, true, 0);
+
+        var start = Level.Box("Portal Switch", new Vector3(-70, 1.9f, 12), new Vector3(2, 2, 1));
+        start.tag = "Interactable";
+        var use = start.AddComponent<InteractScript>();
+        use.needsToBePressed = true;
+        use.oneshot = true;
+        use.interactEvent.AddListener(sequence.StartRoutine);
     }
 
     /// <summary>A trigger volume the player walks into, on "Ignore Raycast" so shots and looks pass it.</summary>

@@ -5,7 +5,9 @@ using UnityEngine;
 /// "C1L6": Voice lines and sound (job 16). North-east, a radio switched on by its trigger: it
 /// speaks while no idle lines play, then sounds the alarm ambience and has the north-west
 /// intercom answer with another line (its own trigger plays its own line). South-west, a hall and
-/// a corridor as audio rooms; south-east, a pool of shallow water.
+/// a corridor as audio rooms; south-east, a pool of shallow water. Far south (z -56..-96), the
+/// level's end (job 18): segment 0's elevator trigger knocks the player out into the video, which
+/// ends in segment 1, where a bridge appears piece by piece and the finale trigger ends the level.
 /// </summary>
 public static class C1L6Scene
 {
@@ -37,6 +39,67 @@ public static class C1L6Scene
         Room("Corridor", new Vector3(-40, 3, -28), 1);
 
         Trigger("Water", new Vector3(40, 0.45f, -40), new Vector3(10, 0.9f, 10)).AddComponent<WaterSoundPlayer>();
+        Sequence();
+    }
+
+    static void Sequence()
+    {
+        var screen = Ui.Canvas("Sequence Canvas").transform;
+        var blackout = Ui.Image("Blackout", screen, true, 0);
+        blackout.color = new Color(0, 0, 0, 0);
+        var handler = new GameObject("Level Segments").AddComponent<LevelSegmentHandler>();
+        handler.gameObject.AddComponent<GenericSerializationClass>();
+        handler.blackout = blackout;
+        var first = new GameObject("Segment 0");
+        var second = new GameObject("Segment 1");
+        second.SetActive(false);
+        handler.segments = new[] { Segment(first, new Vector3(0, 1.1f, -60), Color.gray), Segment(second, new Vector3(0, 1.1f, -92), new Color(0.2f, 0.2f, 0.3f)) };
+
+        var sequence = new GameObject("L6 Sequence").AddComponent<L6Sequence>();
+        sequence.gameObject.AddComponent<Camera>().enabled = false;
+        sequence.segmentHandler = handler;
+        sequence.knockoutLine = "event:/Dialogue/C1L6/Knockout";
+        sequence.musicEmitter = MenuScene.Emitter("L6 Music", "event:/Music/C1L6/Finale", sequence.transform);
+        sequence.videoSound = MenuScene.Emitter("L6 Video Sound", "event:/Cutscenes/C1L6 Video", sequence.transform);
+        sequence.waitToFade = 1;
+        sequence.blackoutImage = blackout;
+        sequence.videoPlayer = sequence.gameObject.AddComponent<UnityEngine.Video.VideoPlayer>();
+        sequence.videoPlayer.playOnAwake = false;
+        sequence.videoPlayer.clip = new UnityEngine.Video.VideoClip { length = 12 };
+        sequence.skipCircle = Ui.Image("Skip Circle", screen);
+        sequence.skipText = Ui.Text("Skip Text", screen, "Hold to skip");
+
+        Once("Elevator Trigger", new Vector3(0, 1, -64), first.transform).interactEvent.AddListener(sequence.StartElevatorSequence);
+        var bridge = new GameObject("Bridge").AddComponent<L6BridgeController>();
+        bridge.transform.SetParent(second.transform);
+        bridge.bridgePieces = new Transform[5];
+        for (int i = 0; i < 5; i++)
+        {
+            var piece = new GameObject("Bridge Piece " + (i + 1));
+            piece.transform.SetParent(bridge.transform);
+            piece.transform.position = new Vector3(0, 0, -88 + 4 * i);
+            piece.AddComponent<Animation>().clip = new AnimationClip { length = 0.5f };
+            piece.SetActive(i == 0);
+            bridge.bridgePieces[i] = piece.transform;
+        }
+        Once("Finale Trigger", new Vector3(0, 1, -66), second.transform).interactEvent.AddListener(sequence.StartFinale);
+    }
+
+    static SegmentStructure Segment(GameObject parent, Vector3 spawn, Color ambient)
+    {
+        var point = new GameObject(parent.name + " Spawn").transform;
+        point.position = spawn;
+        return new SegmentStructure { segmentParent = parent, otherParents = new GameObject[0], segmentSpawn = point, ambiantLightColor = ambient, transitionTime = 2 };
+    }
+
+    /// <summary>A trigger that fires its event the first time the player walks in.</summary>
+    static InteractScript Once(string name, Vector3 position, Transform parent)
+    {
+        var go = Trigger(name, position, new Vector3(6, 2, 2));
+        go.transform.SetParent(parent);
+        var interact = go.AddComponent<InteractScript>();
+        interact.oneshot = true;
+        return interact;
     }
 
     static VoiceManagerEventEmitter Emitter(string name, Vector3 position, string studioEvent)

@@ -1,7 +1,12 @@
 using UnityEngine;
+using UnityEngine.Events;
 
 /// <summary>
-/// "C2L4": A chapter 2 level.
+/// "C2L4": Scripted events (job 18). North-east (x 20..40, z 35..70): the puzzle room, where
+/// entering raises two sliding pieces in front of a wall's gap (the manager's phase 1); walking
+/// through the gap solves it (phase 2) and frees the elevator north of it, whose three floors are
+/// called from a console, with the pod switch and the pod's shoot target. West (x -30): the
+/// sacrifice creature, its mark further north and the gate its death opens.
 /// </summary>
 public static class C2L4Scene
 {
@@ -9,5 +14,126 @@ public static class C2L4Scene
 
     static void Content()
     {
+        // The elevator: floors 0 (middle), 1 (bottom), 2 (top); its save holds the floor and phase.
+        var elevatorObject = Level.Box("Puzzle Elevator", new Vector3(30, 4, 62), new Vector3(4, 0.5f, 4));
+        elevatorObject.AddComponent<GenericSerializationClass>().genericAttributes.specialSerialization.Add(0);
+        var elevator = elevatorObject.AddComponent<C2L4PuzzleElevator>();
+        elevator.locations = new[] { new Vector3(30, 4, 62), new Vector3(30, 0, 62), new Vector3(30, 9, 62) };
+        elevator.buttonDisabledMaterial = Mat("Button Disabled");
+        elevator.buttonEnabledMaterial = Mat("Button Enabled");
+        elevator.buttonActiveMaterial = Mat("Button Active");
+        elevator.laserDoors = new[] { Level.Box("Elevator Laser 1", new Vector3(28, 2, 60), new Vector3(2, 4, 0.1f)), Level.Box("Elevator Laser 2", new Vector3(32, 2, 60), new Vector3(2, 4, 0.1f)) };
+        elevator.middleButtons = new[] { Button("Middle Button", new Vector3(26, 1.8f, 57.5f), () => elevator.PressElevatorButton(0)) };
+        elevator.bottomButtons = new[] { Button("Bottom Button", new Vector3(24, 1.8f, 57.5f), () => elevator.PressElevatorButton(1)) };
+        elevator.topButtons = new[] { Button("Top Button", new Vector3(28, 1.8f, 57.5f), () => elevator.PressElevatorButton(2)) };
+        Button("Pod Switch", new Vector3(34, 1.8f, 57.5f), () => elevator.phase = 4);
+        // The pod is shot once the elevator has carried it up; the hit plays the elevator's success.
+        elevator.elevatorAnim = elevatorObject.AddComponent<Animator>();
+        elevator.elevatorAnim.runtimeAnimatorController = new RuntimeAnimatorController { name = "Puzzle Elevator" }
+            .AddState("Idle", 1, true).AddState("Raised", 1, true).AddState("Success", 2)
+            .AddTransition("Idle", "Collision", true, "Raised").AddTransition("Raised", "Collision", false, "Idle").AddTransition("Raised", "Shot", true, "Success");
+        var pod = Level.Box("Pod Target", new Vector3(30, 11, 65), new Vector3(1, 1, 0.2f));
+        pod.AddComponent<MeshRenderer>().materials = new[] { Mat("Target On") };
+        pod.AddComponent<FMODUnity.StudioEventEmitter>().Event = "event:/Misc. SFX/Target Hit";
+        pod.AddComponent<InteractScript>().interactEvent.AddListener(() => elevator.elevatorAnim.SetTrigger("Shot"));
+        pod.AddComponent<ShootTarget>().offMat = Mat("Target Off");
+        elevator.shootTarget = pod.GetComponent<BoxCollider>();
+        elevator.shootTarget.enabled = false;
+
+        // The puzzle: a wall with a gap at x 30, two pieces on a row of slots in front of it.
+        Level.Box("Puzzle Wall West", new Vector3(24.5f, 2.5f, 45), new Vector3(9, 5, 1));
+        Level.Box("Puzzle Wall East", new Vector3(35.5f, 2.5f, 45), new Vector3(9, 5, 1));
+        var manager = new GameObject("Puzzle Manager").AddComponent<C2L4PuzzleManager>();
+        manager.gameObject.AddComponent<GenericSerializationClass>();
+        manager.pieceTargetYEnabled = 1;
+        var slots = new[] { new Vector3(24, 1, 43.5f), new Vector3(27, 1, 43.5f), new Vector3(30, 1, 43.5f), new Vector3(33, 1, 43.5f), new Vector3(36, 1, 43.5f) };
+        manager.puzzlePieces = new[] { Piece("Puzzle Piece 1", 30, slots), Piece("Puzzle Piece 2", 36, slots) };
+        Once("Puzzle Start", new Vector3(30, 1, 38), () => manager.phase = 1);
+        Once("Puzzle Solved", new Vector3(30, 1, 48), () => manager.phase = 2);
+
+        // The sacrifice: pressed, it follows the player; at its mark it dies and opens the gate.
+        var gate = Level.Box("Sacrifice Gate", new Vector3(-30, 2.5f, 66), new Vector3(6, 5, 1));
+        var mark = Trigger("Sacrifice Mark", new Vector3(-30, 1, 60), new Vector3(2, 2, 2));
+        var creature = new GameObject("Sacrifice") { tag = "Interactable" };
+        creature.transform.position = new Vector3(-30, 1, 30);
+        creature.AddComponent<CapsuleCollider>().height = 2;
+        creature.AddComponent<Rigidbody>().isKinematic = true;
+        creature.AddComponent<UnityEngine.AI.NavMeshAgent>().stoppingDistance = 1.5f;
+        creature.AddComponent<GenericSerializationClass>();
+        var sprite = new GameObject("Sacrifice Sprite");
+        sprite.transform.SetParent(creature.transform, false);
+        sprite.AddComponent<SpriteRenderer>();
+        sprite.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { name = "Sacrifice" }.AddState("Idle", 1, true).AddState("Die", 1);
+        var sacrifice = creature.AddComponent<SacrificeScript>();
+        sacrifice.speed = 8;
+        sacrifice.stopDistance = 2;
+        sacrifice.hint = mark.transform;
+        sacrifice.mask = 1;
+        sacrifice.idleSoundCooloff = 3;
+        sacrifice.idleSound = "event:/Enemies/Sacrifice/Idle";
+        sacrifice.stopSound = "event:/Enemies/Sacrifice/Stop";
+        sacrifice.followSound = "event:/Enemies/Sacrifice/Follow";
+        sacrifice.deathSound = "event:/Enemies/Sacrifice/Death";
+        sacrifice.successEvent.AddListener(() => gate.SetActive(false));
+        var use = creature.AddComponent<InteractScript>();
+        use.needsToBePressed = true;
+        use.interactEvent.AddListener(sacrifice.ToggleFollowing);
     }
+
+    /// <summary>A piece standing sunk below the floor on its slot row, raised by the puzzle; its two
+    /// interacts (one a push direction) on its south face slide it.</summary>
+    static C2L4PuzzlePiece Piece(string name, float x, Vector3[] slots)
+    {
+        var go = Level.Box(name, new Vector3(x, -1.5f, 43.5f), new Vector3(2, 2, 2));
+        go.AddComponent<MeshRenderer>().materials = new[] { Mat("Piece 0") };
+        go.AddComponent<GenericSerializationClass>();
+        var piece = go.AddComponent<C2L4PuzzlePiece>();
+        piece.possiblePositions = slots;
+        piece.materials = new[] { Mat("Piece 0"), Mat("Piece 1") };
+        piece.interacts = new GameObject[2];
+        for (int i = 0; i < 2; i++)
+        {
+            var face = Level.Box(name + " Push " + (i + 1), Vector3.zero, new Vector3(2, 2, 0.1f), go.transform);
+            face.transform.localPosition = new Vector3(0, 0, -1.05f);
+            face.tag = "Interactable";
+            var interact = face.AddComponent<InteractScript>();
+            interact.needsToBePressed = true;
+            interact.interactEvent.AddListener(piece.GetTarget);
+            face.SetActive(i == 0);
+            piece.interacts[i] = face;
+        }
+        return piece;
+    }
+
+    static GameObject Button(string name, Vector3 position, UnityAction press)
+    {
+        var go = Level.Box(name, position, new Vector3(0.6f, 0.6f, 0.2f));
+        go.tag = "Interactable";
+        go.AddComponent<MeshRenderer>().materials = new[] { Mat("Button Enabled") };
+        var interact = go.AddComponent<InteractScript>();
+        interact.needsToBePressed = true;
+        interact.interactEvent.AddListener(press);
+        return go;
+    }
+
+    /// <summary>A room-wide volume that fires once; its save keeps it spent.</summary>
+    static void Once(string name, Vector3 position, UnityAction action)
+    {
+        var go = Trigger(name, position, new Vector3(20, 2, 2));
+        go.AddComponent<GenericSerializationClass>();
+        var interact = go.AddComponent<InteractScript>();
+        interact.oneshot = true;
+        interact.interactEvent.AddListener(action);
+    }
+
+    /// <summary>A volume the player walks into, on "Ignore Raycast" so shots and looks pass it.</summary>
+    static GameObject Trigger(string name, Vector3 position, Vector3 size)
+    {
+        var go = Level.Box(name, position, size);
+        go.layer = 2;
+        go.GetComponent<BoxCollider>().isTrigger = true;
+        return go;
+    }
+
+    static Material Mat(string name) => new Material((Shader)null) { name = name };
 }
