@@ -54,6 +54,7 @@ public static class C2L4Scene
         // The sacrifice: pressed, it follows the player; at its mark it dies and opens the gate.
         var gate = Level.Box("Sacrifice Gate", new Vector3(-30, 2.5f, 66), new Vector3(6, 5, 1));
         var mark = Trigger("Sacrifice Mark", new Vector3(-30, 1, 60), new Vector3(2, 2, 2));
+        mark.AddComponent<GenericSerializationClass>();
         var creature = new GameObject("Sacrifice") { tag = "Interactable" };
         creature.transform.position = new Vector3(-30, 1, 30);
         creature.AddComponent<CapsuleCollider>().height = 2;

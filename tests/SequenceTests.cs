@@ -1,0 +1,66 @@
+using UnityEngine;
+using Xunit;
+
+public class SequenceTests : GameTest
+{
+    [Fact]
+    public void SolvedPuzzleFreesTheElevatorAndAQuickLoadKeepsThePhases()
+    {
+        GoToLevel("C2L4");
+        var player = PlayerReferences.instance;
+        player.playerTransform.position = new Vector3(30, 1.1f, 34);
+        // Entering the room raises the pieces and locks the elevator; the first piece blocks the gap.
+        Walk(player.transform, 41.5f);
+        Host.Frames(60);
+        Assert.Equal(2, Find("Puzzle Elevator").GetComponent<C2L4PuzzleElevator>().phase);
+        Host.Press(KeyCode.E);
+        // It slides to the farthest slot it can reach: the second piece bars the east ones.
+        Assert.True(Host.Until(() => Find("Puzzle Piece 1").transform.position == new Vector3(24, 1, 43.5f), 120), Host.Pos("Puzzle Piece 1"));
+        Walk(player.transform, 49);
+        Assert.Equal(2, Find("Puzzle Manager").GetComponent<C2L4PuzzleManager>().phase);
+        Assert.True(player.playerSaveBeaconSpawn.canSave);
+
+        QuickSaveAndLoad(player);
+        Host.Frames(5);
+        Assert.Equal(2, Find("Puzzle Manager").GetComponent<C2L4PuzzleManager>().phase);
+        Assert.Equal(3, Find("Puzzle Elevator").GetComponent<C2L4PuzzleElevator>().phase);
+        Assert.Equal(new Vector3(24, 1, 43.5f), Find("Puzzle Piece 1").transform.position);
+    }
+
+    [Fact]
+    public void PlacingAPowerCellUsesItsObjectiveOnceEvenAfterALoad()
+    {
+        GoToLevel("C1L2");
+        var player = PlayerReferences.instance;
+        player.playerTransform.position = new Vector3(-50, 1.1f, 68);
+        Walk(player.transform, 83.5f);
+        Assert.Equal(1, player.objectiveController.objectivesCollected);
+        Host.Frames(60);
+        Host.Press(KeyCode.E);
+        Assert.True(Host.Until(() => Find("Power Station Switch").activeSelf, 120));
+        Assert.Equal(0, player.objectiveController.objectivesCollected);
+
+        QuickSaveAndLoad(player);
+        Assert.True(Host.Until(() => Find("Power Station Switch").activeSelf, 120));
+        Assert.Equal(0, PlayerReferences.instance.objectiveController.objectivesCollected);
+        Assert.Null(Find("Power Cell"));
+    }
+
+    /// <summary>A beacon as a pickup gives it, the quick save (F5), then the quick load (F9).</summary>
+    void QuickSaveAndLoad(PlayerReferences player)
+    {
+        player.playerSaveBeaconSpawn.currentSaves = 1;
+        Host.Press(KeyCode.F5);
+        Host.Frames(60);
+        Host.Press(KeyCode.F9);
+        Assert.True(Host.Until(() => PlayerReferences.instance != null && PlayerReferences.instance != player, 300), Log.ToString());
+    }
+
+    void Walk(Transform player, float z)
+    {
+        Input.SetKey(KeyCode.W, true);
+        Assert.True(Host.Until(() => player.position.z > z), Log.ToString());
+        Input.SetKey(KeyCode.W, false);
+        Host.Frames(10);
+    }
+}
