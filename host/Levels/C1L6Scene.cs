@@ -67,7 +67,9 @@ public static class C1L6Scene
         sequence.videoPlayer.playOnAwake = false;
         sequence.videoPlayer.clip = new UnityEngine.Video.VideoClip { length = 12 };
         sequence.skipCircle = Ui.Image("Skip Circle", screen);
+        sequence.skipCircle.fillAmount = 0;
         sequence.skipText = Ui.Text("Skip Text", screen, "Hold to skip");
+        sequence.skipText.color = new Color(1, 1, 1, 0);
 
         Once("Elevator Trigger", new Vector3(0, 1, -64), first.transform).interactEvent.AddListener(sequence.StartElevatorSequence);
         var bridge = new GameObject("Bridge").AddComponent<L6BridgeController>();
