@@ -165,10 +165,10 @@ namespace UnityEngine
                 if (t is Behaviour b && b.isActiveAndEnabled && b.gameObject.IsLive) t.Tick(Time.deltaTime);
             CallAll("LateUpdate");
             FMODUnity.RuntimeManager.Update(Time.unscaledDeltaTime);
+            ProcessDestroys();
             GUI.labels.Clear();
             CallAll("OnGUI");
             Resume(c => c.waitFor is WaitForEndOfFrame);
-            ProcessDestroys();
         }
 
         static void RunInvokes()
