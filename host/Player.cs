@@ -231,13 +231,15 @@ public static class Player
         inventory.weaponWheelSlots = wheel.ToArray();
         Ui.Fill(inventory, hud);
 
-        // Melee: the hand's three-punch combo and the charged punch.
+        // Melee: the hand's three-punch combo and the charged punch (held full, it throws the
+        // third, heavy move). The box reaches from the eyes 1.5 ahead, 2 wide and 2 high; a target
+        // is in view when the line from it to the eyes meets the player before any geometry.
         melee.hand = hand;
-        melee.radius = 1.5f;
-        melee.fov = 60f;
+        melee.radius = 2f;
+        melee.fov = 90f;
         melee.range = 3f;
         melee.barrelRange = 4f;
-        melee.verticality = 1f;
+        melee.verticality = 2f;
         melee.timeToCombo = 0.6f;
         melee.chargeTime = 0.75f;
         melee.dashPredictionLooseness = 1f;
@@ -245,7 +247,7 @@ public static class Player
         melee.enemyHitSound = "event:/Player/Melee/Hit";
         melee.wallHitSound = "event:/Player/Melee/Wall";
         melee.mask = ~(1 << Layer | 1 << 2);
-        melee.visionMask = 1;
+        melee.visionMask = 1 | 1 << Layer;
         melee.guns = new[] { gunSprite };
         melee.castCollider = Child("Melee Cast", cameraObject.transform, new Vector3(0, 0, 1.5f)).transform;
         melee.impactEffect = Child("Melee Impact", null, Vector3.zero).AddComponent<ParticleSystem>();
@@ -254,8 +256,12 @@ public static class Player
             new PlayerMelee.Move { animation = "Punch 1", cooldown = 0.3f, damage = 25, timeToMeleeFor = 0.1f, movementBump = 0 },
             new PlayerMelee.Move { animation = "Punch 2", cooldown = 0.3f, damage = 25, timeToMeleeFor = 0.1f, movementBump = 0 },
             new PlayerMelee.Move { animation = "Punch 3", cooldown = 0.5f, damage = 40, timeToMeleeFor = 0.1f, movementBump = 2 },
-            new PlayerMelee.Move { animation = "Uppercut", cooldown = 0.8f, damage = 100, timeToMeleeFor = 0.15f, movementBump = 5 },
         };
+        // The hand shows only while a swing runs; PlayerMelee waits on each move's state to near
+        // its end (normalizedTime 0.95). The states hold at their end until the next Play.
+        hand.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { name = "Hand" }
+            .AddState("Idle", 1f, true).AddState("Punch 1", 0.25f).AddState("Punch 2", 0.25f).AddState("Punch 3", 0.4f);
+        hand.SetActive(false);
 
         // Looking at what can be used.
         interact.range = 3f;

@@ -483,8 +483,9 @@ public class PlayerMelee : MonoBehaviour
                         }
                     }
                 }
-                else if (entity != null)
+                else if (entity != null && targetInVision && !esList.Contains(c[i].transform))
                 {
+                    esList.Add(c[i].transform);
                     entity.Shot((int)damage, transform.position, transform);
                 }
             }

@@ -60,6 +60,48 @@ public static class C1L3Scene
         var mine = Trigger("Mine", new Vector3(0, 1.5f, 10), null).transform;
         mine.GetComponent<SendEventOnCollision>().collisionEvent.AddListener(() =>
             Object.Instantiate(explosion, mine.position, Quaternion.identity).GetComponent<EnemyExplosionScript>().SetVars(mine, 40, 4));
+
+        // Melee (job 6), far west: each thing a punch's reach (1.5) north of a spot where the
+        // player stands facing +z. At (-70, 0): a gunner in front, a second one beside it behind a
+        // wall. At (-70, -10): a prop with two damage stages, a shootable target behind a wall.
+        // At (-80, -10) a barrel; at (-80, 0) a corpse's gibs.
+        Enemies.Make(Enemies.Kind.Gunner, new Vector3(-70, 0, 1.5f), 180).name = "Melee Gunner";
+        Enemies.Make(Enemies.Kind.Gunner, new Vector3(-68.8f, 0, 1.5f), 180).name = "Walled Gunner";
+        Level.Box("Melee Wall", new Vector3(-69.4f, 1.5f, 1.5f), new Vector3(0.1f, 3, 2.4f));
+        var prop = Level.Box("Melee Prop", new Vector3(-70, 1, -8.5f), new Vector3(1, 1, 1));
+        prop.AddComponent<SpriteRenderer>();
+        prop.AddComponent<SpriteChanger>().animationInformation = new SpriteAnimation { diffuseMaps = new Sprite[0], emitMaps = new Sprite[0] };
+        var propHealth = prop.AddComponent<PropHealth>();
+        prop.GetComponent<GenericSerializationClass>().genericAttributes.specialSerialization.AddRange(new[] { 0, 0, 0, 0 });
+        propHealth.healthLevels = new[] { 100, 80, 1 };
+        propHealth.hitLevelSprites = new[] { Assets.Sprite("Crate Broken"), Assets.Sprite("Crate Damaged"), Assets.Sprite("Crate") };
+        propHealth.hitLevelEmitSprites = propHealth.hitLevelSprites;
+        propHealth.hitLevelSounds = new[] { "event:/Misc. SFX/Props/Break", "event:/Misc. SFX/Props/Crack" };
+        propHealth.damageEffects = new[] { new GameObject("Crate Dust 1").AddComponent<ParticleSystem>(), new GameObject("Crate Dust 2").AddComponent<ParticleSystem>() };
+        propHealth.gib = new GameObject("Crate Pieces");
+        propHealth.gib.SetActive(false);
+        propHealth.disableCol = true;
+        Level.Box("Target Wall", new Vector3(-69.4f, 1.5f, -8.5f), new Vector3(0.1f, 3, 2.4f));
+        Level.Box("Melee Target", new Vector3(-68.6f, 1, -8.5f), new Vector3(1, 2, 1)).AddComponent<GenericShootable>()._health = 30;
+        var barrel = Level.Box("Melee Barrel", new Vector3(-80, 1, -8.5f), new Vector3(1, 2, 1));
+        barrel.tag = "Barrel";
+        barrel.AddComponent<SpriteRenderer>();
+        var blast = barrel.AddComponent<Barrel>();
+        blast.radius = 3;
+        blast.visionMask = ~(1 << 2);
+        blast.destroyedSprite = Assets.Sprite("Barrel Destroyed");
+        blast.remnants = new GameObject("Barrel Remnants");
+        blast.remnants.SetActive(false);
+        // A corpse: its gib body takes melee damage until it bursts into pieces.
+        var gib = Level.Box("Gib", new Vector3(-80, 0.5f, 1.5f), new Vector3(1, 1, 1), new GameObject("Corpse").transform);
+        gib.tag = "Enemy";
+        var gibs = gib.AddComponent<GibParent>();
+        gibs.gibHealth = 30;
+        gibs.gibSounds = new[] { "event:/Enemies/Gib" };
+        gibs.piecesParent = Level.Box("Gib Piece", gib.transform.position, new Vector3(0.3f, 0.3f, 0.3f), gib.transform);
+        gibs.piecesParent.AddComponent<Rigidbody>();
+        gibs.gibs = new[] { new GibPart { gib = gibs.piecesParent } };
+        gibs.piecesParent.SetActive(false);
     }
 
     /// <summary>A damage zone trigger on the Ignore Raycast layer, with its liquid's stats.</summary>

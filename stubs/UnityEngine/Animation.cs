@@ -121,6 +121,9 @@ namespace UnityEngine
 
         internal override void OnAttached() => Engine.tickers.Add(this);
         internal override void OnRemoved() => Engine.tickers.Remove(this);
+        bool enabledBefore;
+        /// <summary>Enabled again (its object re-activated), it starts over from the default state, as Unity's does.</summary>
+        internal override void OnEngineEnable() { if (enabledBefore && !keepAnimatorStateOnDisable) Rebind(); enabledBefore = true; }
 
         public RuntimeAnimatorController runtimeAnimatorController
         {
