@@ -64,7 +64,12 @@ public static class C1L3Scene
         // Melee (job 6), far west: each thing a punch's reach (1.5) north of a spot where the
         // player stands facing +z. At (-70, 0): a gunner in front, a second one beside it behind a
         // wall. At (-70, -10): a prop with two damage stages, a shootable target behind a wall.
-        // At (-80, -10) a barrel; at (-80, 0) a corpse's gibs.
+        // At (-80, -10) a barrel; at (-80, 0) a corpse's gibs. A room walls them off from the rest
+        // of the level (the gunners would spot the player anywhere in sight); its door is at the
+        // south-west corner.
+        Level.Box("Melee Room East", new Vector3(-60, 2.5f, -2.5f), new Vector3(1, 5, 35));
+        Level.Box("Melee Room North", new Vector3(-80, 2.5f, 15), new Vector3(40, 5, 1));
+        Level.Box("Melee Room South", new Vector3(-75, 2.5f, -20), new Vector3(30, 5, 1));
         Enemies.Make(Enemies.Kind.Gunner, new Vector3(-70, 0, 1.5f), 180).name = "Melee Gunner";
         Enemies.Make(Enemies.Kind.Gunner, new Vector3(-68.8f, 0, 1.5f), 180).name = "Walled Gunner";
         Level.Box("Melee Wall", new Vector3(-69.4f, 1.5f, 1.5f), new Vector3(0.1f, 3, 2.4f));
