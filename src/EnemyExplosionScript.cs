@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// An enemy's explosion: when it goes off it hurts the player once if the player is inside its
-/// radius, credited to the enemy that caused it, and is removed a second later.
+/// radius, credited to the enemy that caused it. It stays, so what it carries (a Ratakthul's acid
+/// pool) lives out its own time.
 /// </summary>
 public class EnemyExplosionScript : MonoBehaviour
 {
@@ -24,6 +25,5 @@ public class EnemyExplosionScript : MonoBehaviour
         {
             PlayerReferences.instance.stats.DoDamage(damage, originator, true);
         }
-        Destroy(gameObject, 1);
     }
 }
