@@ -189,6 +189,11 @@ public static class C1L4Scene
         send.collisionEvent.AddListener(alarmToggle.Toggle);
         send.outOfCollisionEvent.AddListener(alarmToggle.Toggle);
         Level.Box("Fake Wall", new Vector3(-30, 2.5f, -40), new Vector3(6, 5, 1)).AddComponent<IgnorePhysicsWithPlayer>();
+
+        // East (x 70): a gunner walled in on all sides, so it never sees the player (saves, job 11).
+        foreach (var (x, z, width, depth) in new[] { (70f, 4f, 9f, 1f), (70f, -4f, 9f, 1f), (66f, 0f, 1f, 9f), (74f, 0f, 1f, 9f) })
+            Level.Box("Gunner Booth", new Vector3(x, 5, z), new Vector3(width, 10, depth));
+        Enemies.Make(Enemies.Kind.Gunner, new Vector3(70, 0, 0));
     }
 
     static Door SlidingDoor(string name, Vector3 position, Vector3 size)

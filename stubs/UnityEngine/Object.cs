@@ -281,7 +281,12 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) => Engine.StopCoroutine(this, c => c.methodName == methodName);
         public void StopAllCoroutines() => Engine.StopCoroutine(this, c => true);
 
-        public void Invoke(string methodName, float time) => invokes.Add(new Engine.Invocation(methodName, Time.time + time, -1f));
+        public void Invoke(string methodName, float time)
+        {
+            // As Unity: a method the script does not have is refused with an error.
+            if (!Messages.Has(this, methodName)) { Debug.LogError($"Trying to Invoke method: {GetType().Name}.{methodName} couldn't be called."); return; }
+            invokes.Add(new Engine.Invocation(methodName, Time.time + time, -1f));
+        }
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             invokes.Add(new Engine.Invocation(methodName, Time.time + time, repeatRate));
         public void CancelInvoke() => invokes.Clear();

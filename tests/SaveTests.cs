@@ -1,0 +1,88 @@
+using UnityEngine;
+using Xunit;
+
+public class SaveTests : GameTest
+{
+    static PlayerStats Stats => PlayerReferences.instance.stats;
+    static EnemyStats Gunner => Find("Gunner").GetComponent<EnemyStats>();
+    static RotateDoor Door => Find("Rotating Door").GetComponent<RotateDoor>();
+
+    /// <summary>The quicksave key with one beacon in hand, until the save is written.</summary>
+    void QuickSave()
+    {
+        PlayerReferences.instance.playerSaveBeaconSpawn.currentSaves = 1;
+        Host.Press(KeyCode.F5);
+        Host.Frames(2);
+        Assert.Contains("text SaveBeaconCounter: 00", Host.Screen());
+    }
+
+    /// <summary>Runs a load that reloads the scene, until the new player has had the save applied.</summary>
+    void Loads(System.Action load)
+    {
+        var before = PlayerReferences.instance;
+        load();
+        Assert.True(Host.Until(() => PlayerReferences.instance != before && !GameManager.LoadingQuickSave, 900), Log.ToString());
+        Host.Frames(5);
+    }
+
+    /// <summary>The interact key at the rotating door, until it has turned the other way.</summary>
+    void ToggleDoor()
+    {
+        bool open = !Door.open;
+        Host.Press(KeyCode.E);
+        Assert.True(Host.Until(() => Door.open == open && Quaternion.Angle(Door.transform.rotation, open ? Door.openRotation : Door.closedRotation) < 0.01f), Log.ToString());
+    }
+
+    [Fact]
+    public void QuickloadBringsBackHealthTheOpenDoorAndTheDeadEnemy()
+    {
+        GoToLevel("C1L4");
+        Stats.DoDamage(30, null);
+        PlayerReferences.instance.playerTransform.position = new Vector3(36, 1.1f, 37.5f);
+        Host.Frames(70); // an interactable takes a press once its first second has passed
+        ToggleDoor();
+        Gunner.DoDamage(100);
+        Assert.True(Gunner.dead);
+        QuickSave();
+
+        // Healed and the door shut; the reload itself brings the gunner back alive.
+        Stats.PickupHealth(30, 0);
+        ToggleDoor();
+        Assert.Equal((100, false), (Stats.health, Door.open));
+
+        Loads(() => Host.Press(KeyCode.F9));
+        Assert.Equal(("C1L4", 70, true, true), (ActiveScene, Stats.health, Door.open, Gunner.dead));
+        Assert.True(Quaternion.Angle(Door.transform.rotation, Door.openRotation) < 0.01f);
+        Assert.Equal(0, Engine.errorCount);
+    }
+
+    [Fact]
+    public void LoadsTakeTheLatestSaveAndTheSnapshotComesAfterTheSave()
+    {
+        GoToLevel("C1L4");
+        Stats.DoDamage(30, null);
+        // A gunner removed before the save stays removed by the load, and the load goes on.
+        Object.Destroy(Gunner.gameObject);
+        QuickSave();
+
+        // The autosave, as the pause menu's load slot loads it, then the quickload key: the
+        // quicksave, the latest.
+        Loads(() => GameManager.instance.LoadSaveFromSlot(0));
+        Assert.Equal(100, Stats.health);
+        Loads(() => Host.Press(KeyCode.F9));
+        Assert.Equal(70, Stats.health);
+        Assert.Null(Find("Gunner"));
+
+        // The autosave again, then quit and continue from the main menu: the quicksave again.
+        Loads(() => GameManager.instance.LoadSaveFromSlot(0));
+        GameManager.instance.QuitToMenu();
+        Assert.True(Host.Until(() => ActiveScene == "Menu" && Find("Press Any Key") != null));
+        Host.Frames(60);
+        Host.Press(KeyCode.Return);
+        Assert.True(Host.Until(() => Find("Play").GetComponent<FocusOnEnable>().enabled), Log.ToString());
+        Assert.True(Host.Click("Play"));
+        Loads(() => Host.Click("Profile 1"));
+        Assert.Equal(("C1L4", 70), (ActiveScene, Stats.health));
+        Assert.DoesNotContain("Failed", Log.ToString());
+    }
+}
