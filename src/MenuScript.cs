@@ -322,7 +322,7 @@ public class MenuScript : MonoBehaviour
         {
             if (Directory.Exists(appPath + "/" + loadedFileName + string.Format("/Save {0}", PlayerPrefs.GetInt("Latest Save"))))
             {
-                GameManager.instance.LoadSave(SlotSaveData.saveScenes.slots[PlayerPrefs.GetInt("Latest Save")]);
+                GameManager.instance.LoadSaveFromSlot(PlayerPrefs.GetInt("Latest Save"));
             }
         }
     }

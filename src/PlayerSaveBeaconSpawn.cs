@@ -182,7 +182,7 @@ public class PlayerSaveBeaconSpawn : MonoBehaviour
                         SlotSaveData.Init2();
                     }
                     //RELOAD FROM FILES
-                    GameManager.instance.LoadSave(SlotSaveData.saveScenes.slots[PlayerPrefs.GetInt("Latest Save", 0)]);
+                    GameManager.instance.LoadSaveFromSlot(PlayerPrefs.GetInt("Latest Save", 0));
                 }
             }
         }
@@ -196,7 +196,7 @@ public class PlayerSaveBeaconSpawn : MonoBehaviour
         yield return new WaitForEndOfFrame();
         if (SaveState(1))
         {
-            GameManager.instance.Invoke("CallScreenshots", 1);
+            Invoke("CallScreenShots", 1);
         }
     }
     /// <summary>

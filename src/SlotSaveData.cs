@@ -249,7 +249,7 @@ public class SlotSaveData
         for (int i = 0; i < enemies.Length; i++) //For all the enemies, deserialize the transform data and the stats data
         {
             if (enemies[i] == null) continue;
-            if (enemyTransformData[i] == null) Object.Destroy(enemies[i]);
+            if (enemyTransformData[i] == null) { Object.Destroy(enemies[i]); continue; }
 
             enemyTransformData[i].UpdateTransform(enemies[i].transform); //update transform data
             if (enemies[i].GetComponent<EnemyStats>())

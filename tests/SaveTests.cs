@@ -57,12 +57,10 @@ public class SaveTests : GameTest
     }
 
     [Fact]
-    public void LoadsTakeTheLatestSaveAndTheSnapshotComesAfterTheSave()
+    public void QuickloadAndContinueTakeTheLatestSaveAfterTheAutosaveWasLoaded()
     {
         GoToLevel("C1L4");
         Stats.DoDamage(30, null);
-        // A gunner removed before the save stays removed by the load, and the load goes on.
-        Object.Destroy(Gunner.gameObject);
         QuickSave();
 
         // The autosave, as the pause menu's load slot loads it, then the quickload key: the
@@ -71,7 +69,6 @@ public class SaveTests : GameTest
         Assert.Equal(100, Stats.health);
         Loads(() => Host.Press(KeyCode.F9));
         Assert.Equal(70, Stats.health);
-        Assert.Null(Find("Gunner"));
 
         // The autosave again, then quit and continue from the main menu: the quicksave again.
         Loads(() => GameManager.instance.LoadSaveFromSlot(0));

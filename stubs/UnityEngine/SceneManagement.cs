@@ -91,7 +91,9 @@ namespace UnityEngine.SceneManagement
                 pending.Remove(p);
                 Load(p.name, p.mode);
                 p.op?.Complete();
-                if (p.mode == LoadSceneMode.Single) break;
+                // As Unity: a plain LoadScene asked after an async load is done in the same step,
+                // before any Start of the async scene runs.
+                if (p.mode == LoadSceneMode.Single && (p.op == null || !pending.Any(q => q.op == null))) break;
             }
         }
 
