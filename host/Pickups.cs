@@ -128,6 +128,7 @@ public static class Pickups
         var go = new GameObject(name) { layer = Layer };
         go.transform.position = position;
         go.AddComponent<SpriteRenderer>().sprite = Assets.Sprite(name);
+        go.AddComponent<GenericSerializationClass>(); // saved, so a pickup taken stays gone after a load
         var col = go.AddComponent<SphereCollider>();
         col.radius = 0.5f;
         col.isTrigger = true;
