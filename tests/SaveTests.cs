@@ -53,6 +53,7 @@ public class SaveTests : GameTest
         Loads(() => Host.Press(KeyCode.F9));
         Assert.Equal(("C1L4", 70, true, true), (ActiveScene, Stats.health, Door.open, Gunner.dead));
         Assert.True(Quaternion.Angle(Door.transform.rotation, Door.openRotation) < 0.01f);
+        // No error either, such as a quicksave invoking a method its target lacks.
         Assert.Equal(0, Engine.errorCount);
     }
 
