@@ -457,11 +457,12 @@ public static class Enemies
         return values;
     }
 
-    /// <summary>The gib parent Die activates: the corpse (shot further it bursts) whose pieces fly
-    /// apart once its gib health is spent.</summary>
+    /// <summary>The gib parent Die activates: the corpse, named "Gib" as PlayerMelee tells it from a
+    /// live enemy (shot or punched further it bursts), whose pieces fly apart once its gib health
+    /// is spent.</summary>
     static GameObject Gibs(GameObject enemy, SpriteRenderer sprite)
     {
-        var gibs = Child(enemy, "Gibs", Vector3.up);
+        var gibs = Child(enemy, "Gib", Vector3.up);
         gibs.tag = "Enemy";
         gibs.layer = Layer;
         gibs.AddComponent<BoxCollider>().size = new Vector3(1, 1, 1);

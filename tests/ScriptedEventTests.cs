@@ -35,6 +35,6 @@ public class ScriptedEventTests : GameTest
         Assert.Equal(Phase.Fighting, lasers.segment);
         Assert.True(Find("Exit Laser Door").activeSelf && Find("Arena Laser Door").activeSelf);
         Assert.False(Find("Arena Exit Door").GetComponent<Door>().open);
-        Assert.Equal(0, Engine.errorCount);
+        Assert.True(Engine.errorCount == 0, Log.ToString());
     }
 }

@@ -73,7 +73,6 @@ public static class C1L7Scene
         {
             var armour = Pickups.Health("Reward Armour " + (i + 1), new Vector3(-44 + 8 * i, 1, -70), 0, 50);
             armour.transform.SetParent(rewards.transform, true);
-            armour.gameObject.AddComponent<GenericSerializationClass>();
             armour.gameObject.SetActive(false);
         }
         var enable = rewards.AddComponent<EnableGameObjects>();
@@ -119,7 +118,6 @@ public static class C1L7Scene
 
         var cell = Pickups.Health("Gate Cell", new Vector3(26, 1, -64), 10, 0);
         cell.despawn = false;
-        cell.gameObject.AddComponent<GenericSerializationClass>();
         var gateCheck = new GameObject("Gate Check").AddComponent<CheckInstancesExist>();
         gateCheck.objectsToCheck.Add(captain.gameObject);
         gateCheck.objectsToCheck.Add(cell.gameObject);
@@ -160,7 +158,6 @@ public static class C1L7Scene
         health.shouldHavePhysics = false;
         health.despawn = false;
         health.pickupRadius = 2;
-        health.gameObject.AddComponent<GenericSerializationClass>();
         crushers.pickup = health.transform;
         door.openEvent.AddPersistentListener(crushers, nameof(L7Crushers.FirstLower));
 
