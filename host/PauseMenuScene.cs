@@ -202,6 +202,7 @@ public static class PauseMenuScene
                 gm.LoadSaveFromSlot(slot);
             });
             b.gameObject.AddComponent<OnHover>().HoverEvent.AddListener(() => gm.PaintLoadSnapshot(slot));
+            b.gameObject.AddComponent<DisableIfSaveIsNotSaved>().slot = slot;
         }
         Back("Load Back", pause.loadSlotsButtons.transform, gm.CloseLoadScreen);
         gm.loadScreen = Ui.Panel("Loading Screen", canvas.transform, false);

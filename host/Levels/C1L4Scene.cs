@@ -19,9 +19,7 @@ public static class C1L4Scene
         // rotating door, and an elevator door with its button.
         var keyDoor = SlidingDoor("Blue Key Door", new Vector3(20, 2, 40), new Vector3(4, 4, 0.5f));
         Interact(keyDoor.gameObject, keyDoor.ToggleOpen).needsBlueKey = true;
-        var key = SpriteObject("Blue Key", new Vector3(20, 1, 34)).AddComponent<Key>();
-        key.keyColor = Key.KeyColor.Blue;
-        Trigger(key.gameObject, new Vector3(1, 2, 1));
+        Pickups.Key("Blue Key", new Vector3(20, 1, 34), Key.KeyColor.Blue);
 
         var objectiveDoor = SlidingDoor("Objective Door", new Vector3(28, 2, 40), new Vector3(4, 4, 0.5f));
         Interact(objectiveDoor.gameObject, objectiveDoor.ToggleOpen).needsObjective = 1;
