@@ -10,8 +10,6 @@ using UnityEngine;
 namespace FMOD
 {
     public enum RESULT { OK, ERR_INVALID_HANDLE = 30, ERR_EVENT_NOTFOUND = 74 }
-    public struct VECTOR { public float x, y, z; }
-    public struct ATTRIBUTES_3D { public VECTOR position, velocity, forward, up; }
 }
 
 namespace FMOD.Studio
@@ -55,7 +53,6 @@ namespace FMOD.Studio
         public RESULT setVolume(float volume) => Do(s => s.volume = volume);
         public RESULT getVolume(out float volume) { volume = state?.volume ?? 0f; return isValid() ? RESULT.OK : RESULT.ERR_INVALID_HANDLE; }
         public RESULT setPitch(float pitch) => Do(s => s.pitch = pitch);
-        public RESULT set3DAttributes(ATTRIBUTES_3D attributes) => isValid() ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
         /// <summary>The event path, for the host and tests.</summary>
         internal string Path => state?.path;
     }
@@ -69,7 +66,6 @@ namespace FMOD.Studio
         public RESULT getPaused(out bool p) { p = State.paused; return RESULT.OK; }
         public RESULT setVolume(float v) { State.volume = v; return RESULT.OK; }
         public RESULT getVolume(out float v) { v = State.volume; return RESULT.OK; }
-        public RESULT setMute(bool m) { State.muted = m; return RESULT.OK; }
     }
 
     public struct VCA
@@ -120,7 +116,6 @@ namespace FMODUnity
         internal static readonly List<string> started = new List<string>();
 
         public static FMOD.Studio.System StudioSystem => default;
-        public static bool IsInitialized => true;
 
         internal static BusState BusStateOf(string path)
         {
@@ -202,10 +197,6 @@ namespace FMODUnity
         {
             if (instance.state != null) instance.state.attachedTo = transform;
         }
-        public static void DetachInstanceFromGameObject(EventInstance instance)
-        {
-            if (instance.state != null) instance.state.attachedTo = null;
-        }
         public static Bus GetBus(string path) => new Bus { path = path };
         public static VCA GetVCA(string path) => new VCA { path = path };
     }
@@ -217,9 +208,6 @@ namespace FMODUnity
         public EmitterGameEvent StopEvent = EmitterGameEvent.None;
         public bool AllowFadeout = true;
         public bool TriggerOnce;
-        public bool Preload;
-        public bool OverrideAttenuation;
-        public float OverrideMinDistance = -1f, OverrideMaxDistance = -1f;
         EventInstance instance;
         bool hasTriggered;
 
@@ -260,11 +248,6 @@ namespace FMODUnity
             return s != PLAYBACK_STATE.STOPPED;
         }
 
-        public void SetParameter(string name, float value, bool ignoreseekspeed = false)
-        {
-            if (instance.isValid()) instance.setParameterByName(name, value, ignoreseekspeed);
-        }
     }
 
-    public class StudioListener : MonoBehaviour { }
 }

@@ -12,7 +12,6 @@ using UnityEngine.UI;
 namespace TMPro
 {
     public enum TextAlignmentOptions { TopLeft = 257, Top = 258, TopRight = 260, Left = 513, Center = 514, Right = 516, BottomLeft = 1025, Bottom = 1026, BottomRight = 1028 }
-    [Flags] public enum FontStyles { Normal = 0, Bold = 1, Italic = 2, Underline = 4, LowerCase = 8, UpperCase = 16 }
 
     public class TMP_FontAsset : ScriptableObject { }
 
@@ -20,8 +19,6 @@ namespace TMPro
     {
         public static int ID_FaceColor = Shader.PropertyToID("_FaceColor");
         public static int ID_UnderlayColor = Shader.PropertyToID("_UnderlayColor");
-        public static int ID_OutlineColor = Shader.PropertyToID("_OutlineColor");
-        public static int ID_GlowColor = Shader.PropertyToID("_GlowColor");
     }
 
     public class TMP_Text : MaskableGraphic
@@ -30,20 +27,11 @@ namespace TMPro
         Material fontMat;
         public virtual string text { get => value; set => this.value = value ?? ""; }
         public float fontSize { get; set; } = 36f;
-        public float fontSizeMin { get; set; } = 18f;
         public float fontSizeMax { get; set; } = 72f;
-        public bool enableAutoSizing { get; set; }
         public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
-        public FontStyles fontStyle { get; set; }
         public TMP_FontAsset font { get; set; }
-        public bool richText { get; set; } = true;
-        public int maxVisibleCharacters { get; set; } = 99999;
-        public Color32 faceColor { get; set; } = new Color32(255, 255, 255, 255);
-        public Color32 outlineColor { get; set; } = new Color32(0, 0, 0, 255);
         public float outlineWidth { get; set; }
         public Material fontMaterial { get => fontMat ??= new Material((Shader)null); set => fontMat = value; }
-        public Material fontSharedMaterial { get => fontMaterial; set => fontMaterial = value; }
-        public bool isTextOverflowing => false;
         public void SetText(string t) => text = t;
         public void SetText(string format, float arg0) => text = format.Replace("{0}", arg0.ToString());
         public void ForceMeshUpdate() { }
@@ -71,7 +59,6 @@ namespace TMPro
         string Limit(string v) { v ??= ""; return characterLimit > 0 && v.Length > characterLimit ? v.Substring(0, characterLimit) : v; }
         void Show() { if (textComponent != null) textComponent.text = value; }
         public void SetTextWithoutNotify(string input) { value = Limit(input); Show(); }
-        public void ActivateInputField() { isFocused = true; }
         public void DeactivateInputField() { if (isFocused) { isFocused = false; onEndEdit.Invoke(value); } }
         public void OnSubmit(BaseEventData eventData) { onSubmit.Invoke(value); DeactivateInputField(); }
     }

@@ -20,7 +20,6 @@ namespace UnityEngine.AI
 
     public static class NavMesh
     {
-        public const int AllAreas = -1;
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
             hit = new NavMeshHit { position = sourcePosition, hit = true, distance = 0 };
@@ -43,13 +42,8 @@ namespace UnityEngine.AI
         public bool isStopped { get; set; }
         public bool updateRotation { get; set; } = true;
         public bool updatePosition { get; set; } = true;
-        public bool autoBraking { get; set; } = true;
-        public ObstacleAvoidanceType obstacleAvoidanceType { get; set; } = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
         public Vector3 velocity { get; set; }
         public bool isOnOffMeshLink => false;
-        public bool isOnNavMesh => isActiveAndEnabled;
-        public bool hasPath => hasTarget;
-        public bool pathPending => false;
         public NavMeshPath path => new NavMeshPath { corners = hasTarget ? new[] { transform.position, target } : new Vector3[0] };
         public float remainingDistance => hasTarget ? Vector3.Distance(Flat(transform.position), Flat(target)) : 0f;
         public Vector3 destination
@@ -57,7 +51,6 @@ namespace UnityEngine.AI
             get => hasTarget ? target : transform.position;
             set => SetDestination(value);
         }
-        public Vector3 nextPosition => transform.position;
 
         internal override void OnAttached() => Engine.tickers.Add(this);
         internal override void OnRemoved() => Engine.tickers.Remove(this);
@@ -71,9 +64,7 @@ namespace UnityEngine.AI
             return true;
         }
         public void ResetPath() { hasTarget = false; velocity = Vector3.zero; }
-        public bool Warp(Vector3 p) { transform.position = p; hasTarget = false; return true; }
         public void Move(Vector3 offset) { transform.position += new Vector3(offset.x, 0, offset.z); }
-        public void CompleteOffMeshLink() { }
 
         void Engine.IEngineTick.Tick(float dt)
         {
@@ -91,8 +82,4 @@ namespace UnityEngine.AI
         }
     }
 
-    public class NavMeshObstacle : Behaviour
-    {
-        public bool carving { get; set; }
-    }
 }

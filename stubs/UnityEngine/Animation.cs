@@ -102,10 +102,7 @@ namespace UnityEngine
         public float length { get; internal set; }
         public float speed { get; internal set; }
         public bool loop { get; internal set; }
-        public int shortNameHash => Animator.StringToHash(state ?? "");
-        public int fullPathHash => Animator.StringToHash("Base Layer." + state);
         public bool IsName(string name) => name == state || name == "Base Layer." + state;
-        public bool IsTag(string tag) => false;
     }
 
     public class Animator : Behaviour, Engine.IEngineTick
@@ -116,7 +113,6 @@ namespace UnityEngine
         string state;
         float normalized;
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
         public bool keepAnimatorStateOnDisable { get; set; }
 
         internal override void OnAttached() => Engine.tickers.Add(this);
@@ -133,10 +129,7 @@ namespace UnityEngine
 
         RuntimeAnimatorController Data => controller is AnimatorOverrideController o && o.states.Count == 0 ? o.runtimeAnimatorController : controller;
         string Current => state ?? Data?.defaultState;
-        /// <summary>The state now playing, for the host and tests.</summary>
-        internal string CurrentState => Current;
 
-        public static int StringToHash(string name) => name.GetHashCode();
 
         public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
         public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
@@ -146,16 +139,12 @@ namespace UnityEngine
                 normalized = float.IsNegativeInfinity(normalizedTime) ? 0 : normalizedTime;
             state = stateName;
         }
-        public void CrossFade(string stateName, float duration) => Play(stateName, -1, 0);
 
         public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
         public void SetInteger(string name, int value) { parameters[name] = value; }
-        public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
         public void SetTrigger(string name) => triggers.Add(name);
-        public void ResetTrigger(string name) => triggers.Remove(name);
         public void Rebind() { state = null; normalized = 0; }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -195,7 +184,6 @@ namespace UnityEngine
     {
         float left;
         public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
         public bool isPlaying => left > 0;
         internal override void OnAttached() => Engine.tickers.Add(this);
         internal override void OnRemoved() => Engine.tickers.Remove(this);

@@ -545,7 +545,6 @@ namespace UnityEngine
         }
         public static string dataPath => persistentDataPath;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isEditor => false;
         public static bool isPlaying => true;
         public static string version => "1.0";
         public static void Quit() { Engine.quitRequested = true; }

@@ -22,14 +22,12 @@ namespace UnityEngine.EventSystems
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-        public GameObject selectedObject => EventSystem.current?.currentSelectedGameObject;
         public bool used { get; private set; }
         public void Use() { used = true; }
     }
     public class PointerEventData : BaseEventData
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public GameObject pointerEnter { get; set; }
         public Vector2 position { get; set; }
     }
     public class AxisEventData : BaseEventData
@@ -75,7 +73,6 @@ namespace UnityEngine.EventSystems
         public bool sendNavigationEvents { get; set; } = true;
         public bool alreadySelecting { get; private set; }
         public GameObject currentSelectedGameObject => selected;
-        public BaseInputModule currentInputModule => GetComponent<BaseInputModule>();
 
         protected void OnEnable() { if (currentSystem == null) currentSystem = this; }
         protected void OnDisable() { if (currentSystem == this) currentSystem = null; }
@@ -103,8 +100,6 @@ namespace UnityEngine.EventSystems
         public string verticalAxis { get; set; } = "Vertical";
         public string submitButton { get; set; } = "Submit";
         public string cancelButton { get; set; } = "Cancel";
-        public float inputActionsPerSecond { get; set; } = 10f;
-        public float repeatDelay { get; set; } = 0.5f;
         Vector2 lastMove;
 
         /// <summary>The move the axes ask for this frame; a derived module may change it.</summary>

@@ -22,8 +22,6 @@ namespace UnityEngine.Events
         internal void AddPersistentListener(Object target, string method, object arg = null) => persistent.Add((target, method, arg));
 
         public int GetPersistentEventCount() => persistent.Count;
-        public Object GetPersistentTarget(int index) => persistent[index].target;
-        public string GetPersistentMethodName(int index) => persistent[index].method;
 
         protected void InvokePersistent(object[] eventArgs)
         {

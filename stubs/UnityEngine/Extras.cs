@@ -80,7 +80,6 @@ namespace UnityEngine.Rendering.PostProcessing
     public class PostProcessVolume : MonoBehaviour
     {
         public PostProcessProfile profile;
-        public bool isGlobal;
         public float weight = 1f;
         public float priority;
     }
@@ -96,7 +95,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         internal Op op;
         public TObject Result => op.result;
         public AsyncOperationStatus Status => op.status;
-        public bool IsDone => op.status != AsyncOperationStatus.None;
         /// <summary>Called once the asset is ready; at once when it already is.</summary>
         public event Action<AsyncOperationHandle<TObject>> Completed
         {

@@ -20,8 +20,6 @@ namespace UnityEngine
 
         // ---------- the host's side ----------
         internal static void SetKey(KeyCode key, bool pressed) { if (pressed) held.Add(key); else held.Remove(key); }
-        /// <summary>A held axis value (a stick position), kept until changed.</summary>
-        internal static void SetAxis(string name, float value) => axes[name] = value;
         /// <summary>An axis value for the next frame only (mouse movement, scroll).</summary>
         internal static void AddFrameAxis(string name, float value) => frameAxes[name] = (frameAxes.TryGetValue(name, out var v) ? v : 0) + value;
         internal static void Type(string text) => typed += text;
@@ -50,8 +48,6 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static bool anyKey => held.Count > 0;
         public static bool anyKeyDown => down.Count > 0;
         public static string inputString => typedNow;
@@ -78,9 +74,7 @@ namespace UnityEngine
             }
         }
 
-        public static bool GetButton(string buttonName) => ButtonKeys(buttonName).Any(GetKey);
         public static bool GetButtonDown(string buttonName) => ButtonKeys(buttonName).Any(GetKeyDown);
-        public static bool GetButtonUp(string buttonName) => ButtonKeys(buttonName).Any(GetKeyUp);
         static KeyCode[] ButtonKeys(string name)
         {
             switch (name)

@@ -23,30 +23,10 @@ namespace UnityEngine
         internal override void OnAttached() => all.Add(this);
         internal override void OnRemoved() => all.Remove(this);
         public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; }
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         public RenderTexture targetTexture { get; set; }
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5f;
-        public float aspect => (float)Screen.width / Screen.height;
         public void Render() { }
-        public Ray ScreenPointToRay(Vector3 p) => new Ray(transform.position, transform.forward);
-        public Ray ViewportPointToRay(Vector3 p) => new Ray(transform.position, transform.forward);
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            var l = transform.InverseTransformPoint(p);
-            float f = 0.5f * Screen.height / Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-            return l.z == 0 ? Vector3.zero : new Vector3(Screen.width * 0.5f + l.x / l.z * f, Screen.height * 0.5f + l.y / l.z * f, l.z);
-        }
-        public Vector3 WorldToViewportPoint(Vector3 p)
-        {
-            var s = WorldToScreenPoint(p);
-            return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
-        }
     }
 
     public class AudioClip : Object { public float length { get; set; } }
@@ -72,7 +52,6 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1f;
         public float range { get; set; } = 10f;
-        public float spotAngle { get; set; } = 30f;
         public LightType type { get; set; } = LightType.Point;
     }
 
@@ -86,11 +65,7 @@ namespace UnityEngine
     {
         public int width { get; set; } = 1;
         public int height { get; set; } = 1;
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
     public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
     public class Texture2D : Texture
@@ -98,9 +73,6 @@ namespace UnityEngine
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
         public static Texture2D whiteTexture => new Texture2D(4, 4);
-        public static Texture2D blackTexture => new Texture2D(4, 4);
-        public void SetPixel(int x, int y, Color c) { }
-        public Color GetPixel(int x, int y) => Color.black;
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
         public byte[] EncodeToPNG() => BlankPng.Bytes;
@@ -133,7 +105,6 @@ namespace UnityEngine
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         public Vector2 mainTextureOffset { get; set; }
-        public Vector2 mainTextureScale { get; set; } = Vector2.one;
         public void SetColor(string n, Color c) => props[n] = c;
         public Color GetColor(string n) => props.TryGetValue(n, out var v) && v is Color c ? c : Color.white;
         public void SetColor(int id, Color c) => props["#" + id] = c;
@@ -144,9 +115,7 @@ namespace UnityEngine
         public void SetVector(string n, Vector4 v) => props[n] = v;
         public void SetTexture(string n, Texture t) => props[n] = t;
         public Texture GetTexture(string n) => props.TryGetValue(n, out var v) ? v as Texture : null;
-        public bool HasProperty(string n) => props.ContainsKey(n);
         public void EnableKeyword(string k) => keywords.Add(k);
-        public void DisableKeyword(string k) => keywords.Remove(k);
         public bool IsKeywordEnabled(string k) => keywords.Contains(k);
     }
 
@@ -190,39 +159,27 @@ namespace UnityEngine
     }
 
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh { get; set; } }
-    public class MeshFilter : Component
-    {
-        public Mesh mesh { get => sharedMesh ??= new Mesh(); set => sharedMesh = value; }
-        public Mesh sharedMesh { get; set; }
-    }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
         public bool flipY { get; set; }
     }
 
     public class LineRenderer : Renderer
     {
         Vector3[] points = new Vector3[2];
-        public int positionCount { get => points.Length; set => Array.Resize(ref points, value); }
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
         public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public bool useWorldSpace { get; set; } = true;
         public void SetPosition(int i, Vector3 p) => points[i] = p;
         public Vector3 GetPosition(int i) => points[i];
-        public void SetPositions(Vector3[] ps) => points = (Vector3[])ps.Clone();
     }
 
     public class TrailRenderer : Renderer
     {
         public float time { get; set; } = 5f;
-        public bool emitting { get; set; } = true;
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
         public void Clear() { }
@@ -236,8 +193,6 @@ namespace UnityEngine
         public bool loop { get; set; } = true;
         public bool isPlaying => playing;
         public bool isStopped => !playing;
-        public bool isEmitting => playing;
-        public int particleCount => playing ? 1 : 0;
         public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule(this);
         public ShapeModule shape => new ShapeModule(this);
@@ -285,7 +240,6 @@ namespace UnityEngine
             readonly ParticleSystem ps;
             internal EmissionModule(ParticleSystem ps) { this.ps = ps; }
             public bool enabled { get => ps.emissionEnabled; set => ps.emissionEnabled = value; }
-            public MinMaxCurve rateOverTime { get => ps.rate; set => ps.rate = value.constant; }
             public float rateOverTimeMultiplier { get => ps.rate; set => ps.rate = value; }
         }
 
@@ -359,16 +313,11 @@ namespace UnityEngine
     public static class QualitySettings
     {
         public static int vSyncCount { get; set; }
-        public static int antiAliasing { get; set; }
-        public static void SetQualityLevel(int level) { }
     }
 
     public static class RenderSettings
     {
         public static Color ambientSkyColor { get; set; } = Color.gray;
-        public static Color ambientLight { get; set; } = Color.gray;
-        public static bool fog { get; set; }
-        public static Color fogColor { get; set; }
     }
 
     public static class Graphics
@@ -386,7 +335,6 @@ namespace UnityEngine
             File.WriteAllBytes(filename, BlankPng.Bytes);
         }
         public static void CaptureScreenshot(string filename, int superSize) => CaptureScreenshot(filename);
-        public static Texture2D CaptureScreenshotAsTexture() => new Texture2D(Screen.width, Screen.height);
     }
 
     /// <summary>A 1x1 black PNG: the blank picture every capture gives.</summary>

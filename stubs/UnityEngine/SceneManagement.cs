@@ -14,7 +14,6 @@ namespace UnityEngine.SceneManagement
         internal int handle;
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded { get { int h = handle; return SceneManager.loaded.Any(s => s.handle == h); } }
         public bool IsValid() => handle != 0;
         public GameObject[] GetRootGameObjects()
         {
@@ -47,11 +46,7 @@ namespace UnityEngine.SceneManagement
         internal static Scene TargetScene => building.IsValid() ? building : active;
 
         public static int sceneCount => loaded.Count;
-        public static int sceneCountInBuildSettings => buildSettings.Count;
         public static Scene GetActiveScene() => active;
-        public static bool SetActiveScene(Scene s) { var old = active; active = s; if (old != s) activeSceneChanged?.Invoke(old, s); return true; }
-        public static Scene GetSceneAt(int i) => loaded[i];
-        public static Scene GetSceneByName(string name) => loaded.FirstOrDefault(s => s.name == name);
 
         static string NameOf(int buildIndex)
         {
