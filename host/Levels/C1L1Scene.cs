@@ -57,6 +57,12 @@ public static class C1L1Scene
         // Two scientists, the second in a grinder that hurts the enemies in it.
         door = Room("Scientist Room", 48, 82);
         Enemies.Make(Enemies.Kind.Scientist, door + new Vector3(-4, 0, 20), 180);
+        // When the first scientist is dead, the health it kept locked away is left in the room.
+        var watch = new GameObject("Scientist Watch").AddComponent<WhenScientistsAreDead>();
+        watch.scientist = Object.FindObjectOfType<Scientist>();
+        var reward = Pickups.Health("Lab Health", door + new Vector3(-4, 1, 16), 25, 0).gameObject;
+        reward.SetActive(false);
+        watch.eventInvoke.AddListener(() => reward.SetActive(true));
         Enemies.Make(Enemies.Kind.Scientist, door + new Vector3(6, 0, 22), 180);
         var grinder = new GameObject("Grinder").AddComponent<EnemyDamageOverTime>();
         grinder.transform.position = door + new Vector3(6, 1, 22);
