@@ -12,7 +12,7 @@ public static class Enemies
     public const int Layer = 10;
     const int Geometry = 1, Sight = Geometry | 1 << Player.Layer, IgnoreRaycast = 2;
 
-    public enum Kind { Gunner, MultiAttack, Randomized, Stalker, Flyer, Spawnling, Pulper, Watcher, Turret, Ratakthul, Pung, Scientist }
+    public enum Kind { Gunner, MultiAttack, Randomized, Stalker, Flyer, Spawnling, Pulper, Watcher, Turret, Ratakthul, Pung, Scientist, Boss }
 
     /// <summary>An enemy of that kind standing at position (its feet), under the "Enemies" root's
     /// given group ("All Difficulties" unless told). Null for the kinds without EnemyStats: the
@@ -70,6 +70,11 @@ public static class Enemies
         stats.gibParent = gibs;
         var balance = ScriptableObject.CreateInstance<EnemyDifficultyBalance>();
         go.AddComponent<EnemyBalanceBehaviour>().balanceObject = balance;
+        if (kind == Kind.Boss)
+        {
+            Boss(stats, controller);
+            return stats;
+        }
 
         var paths = kind == Kind.Flyer ? go.AddComponent<ArialEnemyPathFinding>()
             : kind == Kind.Spawnling ? go.AddComponent<SpawnlingPathfinding>() : go.AddComponent<EnemyPathFinding>();
@@ -400,6 +405,115 @@ public static class Enemies
         Child(sprite.gameObject, "Muzzle Flash", new Vector3(0, 0.5f, 0.7f)).AddComponent<ParticleSystem>();
         controller.AddState("Windup", 0.5f, false, "Idle").AddState("Shoot", 0.2f, false, "Idle").AddEvent("Shoot", 0, "EmitParticle");
     }
+
+    /// <summary>The boss: no pathfinding, never stunned; its BossManager (off until the fight starts)
+    /// runs its moves through its BansheeProjectileManager. Here its body, animations, lights and the
+    /// prefabs its attacks fire; the level hands it the arena's parts and its phases.</summary>
+    static void Boss(EnemyStats stats, RuntimeAnimatorController controller)
+    {
+        var go = stats.gameObject;
+        stats._health = 1200;
+        stats.requiredDamageForStun = int.MaxValue;
+        var body = go.GetComponent<CapsuleCollider>();
+        body.center = new Vector3(0, 3, 0);
+        body.height = 6;
+        body.radius = 2;
+        // The states the attacks play and wait on; the area strike's loops until its finish.
+        controller.AddState("PA", 0.8f, false, "Idle").AddState("AA", 1, true).AddState("AA Finish", 0.5f, false, "Idle").AddState("SA", 0.6f, false, "Idle");
+
+        var m = go.AddComponent<BansheeProjectileManager>();
+        m.bulletSpawn = new[] { Child(go, "Left Hand", new Vector3(-2.5f, 4, 1)).transform, Child(go, "Right Hand", new Vector3(2.5f, 4, 1)).transform, Child(go, "Mouth", new Vector3(0, 5, 2.2f)).transform };
+        m.PABulletSpawns = new Transform[2];
+        for (int i = 0; i < 2; i++)
+        {
+            m.PABulletSpawns[i] = m.bulletSpawn[i];
+            for (int j = -1; j <= 1; j += 2) Child(m.bulletSpawn[i].gameObject, "Missile Spawn", new Vector3(0.5f * j, 0, 0.5f));
+        }
+        m.PAPrimeSound = "event:/Enemies/Boss/Puss Prime";
+        m.PAShootSound = "event:/Enemies/Boss/Puss Shoot";
+        m.pussMissileProjectile = Assets.Prefab("Puss Missile", p =>
+        {
+            p.layer = IgnoreRaycast;
+            p.AddComponent<SphereCollider>().radius = 0.4f;
+            p.AddComponent<Rigidbody>();
+            var missile = p.AddComponent<RatakthulProjectile>();
+            missile.destroyOnCollision = true;
+            missile.spriteParent = Child(p, "Sprite", Vector3.zero).transform;
+            missile.explosionObject = Child(p, "Burst", Vector3.zero);
+            missile.explosionObject.AddComponent<EnemyExplosionScript>();
+            missile.explosionObject.SetActive(false);
+        });
+        m.PADamage = PerDifficulty(i => 5 + 2 * i);
+        m.PASpeed = PerDifficulty(i => new Vector2(13, 14));
+        m.PAAngle = PerDifficulty(i => new Vector2(6, 7));
+        m.PARadius = PerDifficulty(i => 4f);
+        m.PATimeBetweenShots = PerDifficulty(i => 0.5f - 0.05f * i);
+        m.PALifetime = PerDifficulty(i => 4f);
+
+        m.AOEObject = Assets.Prefab("Boss Reticle", p =>
+        {
+            var reticle = p.AddComponent<TrackingReticle>();
+            reticle.groundRend = Child(p, "Ground", Vector3.zero).AddComponent<SpriteRenderer>();
+            reticle.groundRend.gameObject.AddComponent<Animator>();
+            reticle.squareRend = Child(p, "Square", Vector3.zero).AddComponent<SpriteRenderer>();
+            reticle.destroyedSprite = Assets.Sprite("Reticle Destroyed");
+            reticle.destroyedSpriteSquare = Assets.Sprite("Reticle Square Destroyed");
+            reticle.damage = PerDifficulty(i => 8 + 2 * i);
+            reticle.explosion = Child(p, "Blast", Vector3.zero).AddComponent<EnemyExplosionScript>();
+            reticle.explosion.gameObject.SetActive(false);
+        });
+        m.AOELifeTime = PerDifficulty(i => 2f - 0.2f * i);
+        m.aoeAttackPattern = Spread(2, 3);
+
+        m.SAPrimeSound = "event:/Enemies/Boss/Scream Prime";
+        m.SAShootSound = "event:/Enemies/Boss/Scream";
+        m.SAProjectile = Scream("Boss Scream", 0);
+        m.SASpeed = PerDifficulty(i => 25f + 5 * i);
+        m.SADamage = PerDifficulty(i => 8 + 2 * i);
+        m.laserRotateSpeed = PerDifficulty(i => 90f + 15 * i);
+        m.timeForTurretsToBeActive = PerDifficulty(i => 3f);
+
+        var light = Child(go, "Boss Light", new Vector3(0, 6, 0));
+        light.AddComponent<SpriteRenderer>();
+        m.bossLightSprites = new[] { light.AddComponent<SpriteChanger>() };
+        m.bossLightSprites[0].animationInformation = new SpriteAnimation
+        {
+            diffuseMaps = new[] { Assets.Sprite("Boss Light Off"), Assets.Sprite("Boss Light On") },
+            emitMaps = new[] { Assets.Sprite("Boss Light Off Emission"), Assets.Sprite("Boss Light On Emission") },
+        };
+        m.bossLights = new[] { light.AddComponent<Light>() };
+
+        // The third phase: faster turrets, lasers and strikes, a wider strike and a three-way scream.
+        var night = go.AddComponent<BansheeThirdPhaseOverrideController>();
+        night.turretTimeBetweenEachShotOverride = 0.12f;
+        night.laserSpinSpeedOverride = PerDifficulty(i => 140f + 20 * i);
+        night.AOELifeTimeOverride = PerDifficulty(i => 1.4f - 0.15f * i);
+        night.AOEAttackPatternOverride = Spread(3, 4);
+        night.SAProjectileOverride = Scream("Boss Scream Spread", 1);
+
+        go.AddComponent<BossManager>().enabled = false;
+    }
+
+    /// <summary>An area strike's pattern: rows of shots 3 apart.</summary>
+    static AttackSpread Spread(int rows, int shots)
+    {
+        var spread = new AttackSpread { ySpreadPerRow = 3, rows = new AtttackSpreadRow[rows] };
+        for (int i = 0; i < rows; i++) spread.rows[i] = new AtttackSpreadRow { shots = shots, xSpreadBetweenShots = 3 };
+        return spread;
+    }
+
+    /// <summary>The scream: one big shot at the player, with that many shots more each side, 20 degrees apart.</summary>
+    static GameObject Scream(string name, int sides) => Assets.Prefab(name, p =>
+    {
+        p.AddComponent<EnemyProjectileParent>();
+        for (int i = -sides; i <= sides; i++)
+        {
+            var shot = Child(p, "Shot", Vector3.zero);
+            shot.transform.localRotation = Quaternion.Euler(0, 20 * i, 0);
+            AddShot(shot, null);
+            shot.GetComponent<EnemyProjectile>().radius = 0.8f;
+        }
+    });
 
     /// <summary>The scientist: harmless, cowers while the player is near and facing it, and dies into
     /// gibs.</summary>

@@ -9,6 +9,7 @@ using UnityEngine.UI;
 /// shuts the lasers behind (the fight) and wakes the gunners; when all are dead the exit door and
 /// its laser open and a reward teleports in. East: the crusher guarding its pickup, the gate cell
 /// and the gate to the lower floor, a segment of its own with its spawn and ambient colour.
+/// North: the boss arena (BossArena).
 /// </summary>
 public static class C1L7Scene
 {
@@ -123,6 +124,218 @@ public static class C1L7Scene
         gateCheck.objectsToCheck.Add(cell.gameObject);
         gateCheck.checkConstant = true;
         gateCheck._event.AddListener(() => gate.SetActive(true));
+
+        BossArena();
+    }
+
+    /// <summary>
+    /// The boss arena (x -26..26, z 30..90), entered from the south. Walking in starts the
+    /// BossSequenceScript: the quarter doors open, the screen comes down for the conversation
+    /// (shooting it meanwhile breaks it), goes up, the boss is lowered, its crushers come down and
+    /// its health bar shows, which a moment later turns its BossManager on. The boss's phases raise
+    /// the music; the third brings its override values and the alarm. Its lasers spin on a hub in
+    /// the middle that rises for them; its turrets rise on a platform.
+    /// </summary>
+    static void BossArena()
+    {
+        Level.Box("Boss Arena South Wall West", new Vector3(-14.5f, 5, 30), new Vector3(23, 10, 1));
+        Level.Box("Boss Arena South Wall East", new Vector3(14.5f, 5, 30), new Vector3(23, 10, 1));
+        Level.Box("Boss Arena North Wall", new Vector3(0, 5, 90), new Vector3(52, 10, 1));
+        Level.Box("Boss Arena West Wall", new Vector3(-26, 5, 60), new Vector3(1, 10, 60));
+        Level.Box("Boss Arena East Wall", new Vector3(26, 5, 60), new Vector3(1, 10, 60));
+
+        var sequence = new GameObject("Boss Sequence").AddComponent<BossSequenceScript>();
+        // Slot 0: the fight began; slot 1: the music intensity.
+        sequence.gameObject.AddComponent<GenericSerializationClass>().genericAttributes.specialSerialization = new System.Collections.Generic.List<int> { 0, 0 };
+        var entry = Trigger("Boss Arena Entry", new Vector3(0, 2, 34), new Vector3(6, 4, 4));
+        entry.AddComponent<GenericSerializationClass>();
+        var send = entry.AddComponent<SendEventOnCollision>();
+        send.collisionEvent.AddListener(sequence.Initialize);
+        send.collisionEvent.AddListener(() => entry.SetActive(false));
+
+        // The quarter doors sink into the floor together (the sequence polls only the first).
+        sequence.quarterDoors = new Door[4];
+        for (int i = 0; i < 4; i++)
+        {
+            var at = new Vector3(i % 2 == 0 ? -26 : 26, 3, i < 2 ? 45 : 75);
+            sequence.quarterDoors[i] = Lift(Level.Box("Quarter Door " + (i + 1), at, new Vector3(1.2f, 6, 6)), at, at - new Vector3(0, 6, 0));
+        }
+
+        // The screen comes down in front of the boss for the conversation.
+        var screenLift = Lift(new GameObject("Boss Screen Lift"), new Vector3(0, 20, 62), new Vector3(0, 3, 62));
+        var screen = Level.Box("Boss Screen", screenLift.transform.position, new Vector3(10, 5, 0.5f), screenLift.transform);
+        screen.AddComponent<MeshRenderer>().material = Mat("Boss Screen");
+        var screenData = new RuntimeAnimatorController { name = "Boss Screen" };
+        screenData.AddState("Idle", 1, true).AddState("Play", 50, true);
+        screen.AddComponent<Animator>().runtimeAnimatorController = screenData;
+        var bossScreen = screen.AddComponent<L7BossScreen>();
+        bossScreen._health = 30;
+        bossScreen.breakSound = "event:/Misc. SFX/Boss Screen Break";
+        bossScreen.bossSequenceScript = sequence;
+        bossScreen.enabled = false;
+        sequence.screenLift = screenLift;
+        sequence.bossScreen = bossScreen;
+        sequence.screenAnimation = screen.GetComponent<Animator>();
+        sequence.crackedScreenMaterial = Mat("Boss Screen Cracked");
+        sequence.conversation = Voice("Boss Conversation", "event:/Voice/Boss/Conversation", 60);
+        sequence.madConversation = Voice("Boss Mad Conversation", "event:/Voice/Boss/Mad", 4);
+
+        // The boss hangs above the arena; it is its own lift.
+        var boss = Enemies.Make(Enemies.Kind.Boss, new Vector3(0, 20, 75), 180);
+        sequence.bossLift = Lift(boss.gameObject, boss.transform.position, new Vector3(0, 0, 75), 1);
+        var attacks = boss.GetComponent<BansheeProjectileManager>();
+        var manager = boss.GetComponent<BossManager>();
+        sequence.projectileManager = attacks;
+        sequence.bossManager = manager;
+        var tracker = new GameObject("Boss Strike Tracker").transform;
+        tracker.SetParent(GameObject.Find("Player").transform, false);
+        // Its up is the player's forward, so the strike's rows lie along the ground.
+        tracker.localRotation = Quaternion.Euler(90, 0, 0);
+        attacks.AOETrackingObject = tracker;
+
+        // The lasers: two beams on a hub that rises in the middle, turned so its z axis is up.
+        var hub = Lift(new GameObject("Boss Laser Hub"), new Vector3(0, -2, 60), new Vector3(0, 1, 60));
+        hub.transform.rotation = Quaternion.Euler(-90, 0, 0);
+        attacks.laserDoor = hub;
+        attacks.lasers = new GameObject[2];
+        for (int i = 0; i < 2; i++)
+        {
+            var beam = Level.Box("Boss Laser " + (i + 1), Vector3.zero, new Vector3(24, 0.4f, 1.6f), hub.transform);
+            beam.transform.localPosition = new Vector3(i == 0 ? 12.5f : -12.5f, 0, 0);
+            beam.layer = 2;
+            beam.GetComponent<BoxCollider>().isTrigger = true;
+            var burn = beam.AddComponent<DamagePlayerZone>();
+            burn.damageAmount = 10;
+            burn.tickTime = 0.5f;
+            beam.SetActive(false);
+            attacks.lasers[i] = beam;
+        }
+        attacks.laserSound = MenuScene.Emitter("Boss Laser Sound", "event:/Enemies/Boss/Lasers", hub.transform);
+        RuntimeManager.eventLengths[attacks.laserSound.Event] = 0;
+        // Once up, the hub makes one whole turn, then the lasers are put away.
+        hub.openEvent.AddPersistentListener(attacks, nameof(attacks.laserRotationLeft), 360f);
+        hub.openEvent.AddPersistentListener(attacks, nameof(attacks.laserCanGoBack), true);
+
+        // The turrets rise on their platform; once up they fire.
+        var platform = Lift(new GameObject("Boss Turret Platform"), new Vector3(0, -3, 60), new Vector3(0, 0, 60));
+        foreach (var at in new[] { new Vector3(-14, 0, 48), new Vector3(14, 0, 48), new Vector3(-14, 0, 72), new Vector3(14, 0, 72) })
+            Enemies.Make(Enemies.Kind.Turret, at - new Vector3(0, 3, 0), 180, platform.transform);
+        attacks.turretDoor = platform;
+        attacks.turrets = boss.GetComponent<BansheeThirdPhaseOverrideController>().turrets = platform.GetComponentsInChildren<Turret>(true);
+        platform.openEvent.AddPersistentListener(attacks, nameof(attacks.turretsUp), true);
+
+        // The crushers stand raised with their health until the boss is down.
+        sequence.crushers = new L7Crushers[2];
+        for (int i = 0; i < 2; i++)
+        {
+            var at = new Vector3(i == 0 ? -18 : 18, 4, 84);
+            var pedestal = Level.Box("Boss Crusher " + (i + 1), at, new Vector3(2, 2, 2));
+            pedestal.AddComponent<MeshRenderer>();
+            var lift = Lift(pedestal, new Vector3(at.x, 0.5f, at.z), at);
+            lift.open = true;
+            pedestal.transform.position = at;
+            var crusher = sequence.crushers[i] = pedestal.AddComponent<L7Crushers>();
+            crusher.matSetOn = new[] { Mat("Crusher Light On") };
+            crusher.matSetOff = new[] { Mat("Crusher Light Off") };
+            crusher.noItemHeight = -0.5f;
+            crusher.secondHeight = 0.5f;
+            crusher.eventEmitter = MenuScene.Emitter("Boss Crusher Alarm", "event:/Misc. SFX/Crusher Alarm", pedestal.transform);
+            var health = Pickups.Health("Boss Crusher Health " + (i + 1), at + new Vector3(0, 1.5f, 0), 25, 0, true, 0);
+            health.shouldHavePhysics = false;
+            health.despawn = false;
+            crusher.pickup = health.transform;
+        }
+
+        // The alarm lights blink once the alarm sounds; the first one keeps the ambient colour in step.
+        sequence.offSprite = Assets.Sprite("Alarm Light Off");
+        sequence.onSprite = Assets.Sprite("Alarm Light On");
+        sequence.basicLights = new SpriteChanger[2];
+        for (int i = 0; i < 2; i++)
+        {
+            var light = new GameObject("Boss Alarm Light " + (i + 1));
+            light.transform.position = new Vector3(i == 0 ? -25 : 25, 8, 60);
+            light.AddComponent<SpriteRenderer>().sprite = sequence.offSprite;
+            var blink = sequence.basicLights[i] = light.AddComponent<SpriteChanger>();
+            blink.animationInformation = new SpriteAnimation { diffuseMaps = new[] { sequence.offSprite, sequence.onSprite }, emitMaps = new[] { sequence.offSprite, sequence.onSprite }, cycleSpeed = 0.5f };
+            blink.enabled = false;
+        }
+        sequence.alarmSyncObject = sequence.basicLights[0].GetComponent<SpriteRenderer>();
+        sequence.alarmSound = "event:/Misc. SFX/Alarm";
+        sequence.ambientColorRed = new Color(0.6f, 0, 0);
+        sequence.ambiantColorNeutral = new Color(0.5f, 0.5f, 0.5f);
+
+        sequence.musicPlayer = MenuScene.Emitter("Boss Music", "event:/Music/Boss");
+        sequence.musicPlayer.PlayEvent = EmitterGameEvent.ObjectStart;
+        RuntimeManager.eventLengths[sequence.musicPlayer.Event] = 0;
+
+        // The ammo that respawns when the music reaches 75.
+        var ammo = new GameObject("Boss Ammo").AddComponent<AmmoSpawner>();
+        ammo.overrideSpawnTime = 10;
+        ammo.pickups = new AmmoPickup[2];
+        for (int i = 0; i < 2; i++)
+        {
+            ammo.pickups[i] = Pickups.Ammo("Boss Ammo " + (i + 1), new Vector3(i == 0 ? -20 : 20, 1, 40), "Bullets", 40, true, 0);
+            ammo.pickups[i].startDespawned = true;
+        }
+
+        // The health bar's showing starts the fight a moment later, on a load as well.
+        var bar = Ui.Image("Boss Health Bar", Ui.Canvas("Boss Canvas").transform);
+        bar.gameObject.AddComponent<EnemyHealthBar>();
+        var start = bar.gameObject.AddComponent<DoEventDelayed>();
+        start.delay = 2;
+        start.sendOnStart = true;
+        start._event.AddListener(() => manager.enabled = true);
+        bar.gameObject.SetActive(false);
+        sequence.healthBarObject = bar.gameObject;
+
+        // The phases: the music rises; at 75 the ammo comes; the third brings the night and the alarm.
+        var third = boss.GetComponent<BansheeThirdPhaseOverrideController>();
+        var basic = new[] { BossManager.Move.PussMissile, BossManager.Move.AOE, BossManager.Move.Scream };
+        var all = new[] { BossManager.Move.PussMissile, BossManager.Move.AOE, BossManager.Move.Scream, BossManager.Move.Lasers, BossManager.Move.Turrets };
+        manager.phases = new[] { new BossManager.Phase { health = boss._health, moves = basic }, new BossManager.Phase { health = 800, moves = all }, new BossManager.Phase { health = 400, moves = all } };
+        for (int i = 0; i < 3; i++)
+        {
+            float intensity = 50 + 25 * i;
+            (manager.phases[i].startEvent = new UnityEngine.Events.UnityEvent()).AddListener(() => sequence.musicIntensity = intensity);
+        }
+        manager.phases[2].startEvent.AddListener(third.ExitLightEnterNight);
+        manager.phases[2].startEvent.AddListener(sequence.AlarmSequence);
+
+        // The boss dead: the fight is over.
+        var over = new GameObject("Boss Check").AddComponent<CheckEnemiesDead>();
+        over.enemiesToCheck.Add(boss);
+        over.eventAfter.AddListener(() => bar.gameObject.SetActive(false));
+        over.eventAfter.AddListener(() => attacks.ToggleBossLights(false));
+        over.eventAfter.AddListener(sequence.musicPlayer.Stop);
+        over.eventAfter.AddListener(() => over.enabled = false);
+
+        var view = new GameObject("Boss Camera").AddComponent<Camera>();
+        view.targetTexture = new RenderTexture(1, 1, 0);
+        var depth = new GameObject("Boss Depth Camera").AddComponent<Camera>();
+        depth.transform.SetParent(view.transform, false);
+        depth.targetTexture = new RenderTexture(1, 1, 0);
+        view.gameObject.AddComponent<BossCamera>()._amount = 4;
+    }
+
+    /// <summary>A door (saved) that slides the object between closed and open, both in world space.</summary>
+    static Door Lift(GameObject go, Vector3 closed, Vector3 open, float speed = 5)
+    {
+        if (!go.GetComponent<GenericSerializationClass>()) go.AddComponent<GenericSerializationClass>();
+        go.transform.position = closed;
+        var door = go.AddComponent<Door>();
+        door.closedPosition = closed;
+        door.openPosition = open;
+        door.slideSpeed = speed;
+        return door;
+    }
+
+    static VoiceManagerEventEmitter Voice(string name, string studioEvent, float length)
+    {
+        var voice = new GameObject(name).AddComponent<VoiceManagerEventEmitter>();
+        voice.studioEvent = studioEvent;
+        voice.priority = 10;
+        RuntimeManager.eventLengths[studioEvent] = length;
+        return voice;
     }
 
     /// <summary>
