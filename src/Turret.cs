@@ -58,9 +58,9 @@ public class Turret : MonoBehaviour
     }
 
     void Update() {
-        // Shots fire until the index exceeds the burst size, so a burst of 3 fires three shots,
+        // Shots fire until the index reaches the burst size, so a burst of 3 fires three shots,
         // then the turret returns to idle.
-        if (shotIndex > timesToShootPerBurst[diff]) {
+        if (shotIndex >= timesToShootPerBurst[diff]) {
             if (animator.GetCurrentAnimatorStateInfo(0).IsName("Shoot")) animator.Play("Idle", 0, 0);
             return;
         }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -52,5 +53,20 @@ public class BossTests : GameTest
         Assert.False(Host.Until(() => Attack(attacks) != null, 600));
         Assert.Equal(health, P.stats.health);
         Assert.Equal(0, Engine.errorCount);
+    }
+
+    [Fact]
+    public void EachTurretFiresItsBurstOnceUp()
+    {
+        GoToLevel("C1L7");
+        P.transform.position = new Vector3(0, 1.1f, 45);
+        P.stats.invincible = true;
+        var attacks = Find("Boss").GetComponent<BansheeProjectileManager>();
+        int Shots() => Log.ToString().Split("Turret/Shoot").Length;
+        int before = Shots();
+        attacks.TriggerTurrets();
+        Assert.True(Host.Until(() => attacks.turretsUp));
+        Assert.True(Host.Until(() => !attacks.turretsUp, 300));
+        Assert.Equal(attacks.turrets.Sum(t => t.timesToShootPerBurst[(int)DifficultyManager.difficultyLevel]), Shots() - before);
     }
 }
