@@ -25,6 +25,8 @@ public static class Assets
         finally { Engine.buildingPrefab = was; }
     }
 
+    public static Material Material(string name) => new Material((Shader)null) { name = name };
+
     public static Sprite Sprite(string name) => new Sprite { name = name, texture = new Texture2D(1, 1) };
 
     public static VoiceLineSO VoiceLine(string studioEvent, int priority, float chanceToPlay, float coolOff)
@@ -55,7 +57,7 @@ public static class Assets
     public static void RegisterMaterialLibrary()
     {
         var library = ScriptableObject.CreateInstance<SerializableMaterialDictionarySO>();
-        library.library = new[] { new Material((Shader)null) { name = "Default" } };
+        library.library = new[] { Material("Default") };
         Addressables.assets["MaterialLibrary"] = library;
     }
 

@@ -48,6 +48,16 @@ public static class Level
         return go;
     }
 
+    /// <summary>A trigger volume the player walks into, on "Ignore Raycast" unless another layer is
+    /// given, so shots and sight pass it.</summary>
+    public static GameObject Trigger(string name, Vector3 position, Vector3 size, int layer = 2)
+    {
+        var go = Box(name, position, size);
+        go.layer = layer;
+        go.GetComponent<BoxCollider>().isTrigger = true;
+        return go;
+    }
+
     /// <summary>The enemy group that every difficulty keeps.</summary>
     public static Transform AllDifficulties => GameObject.Find("Enemies").transform.Find("All Difficulties");
 }

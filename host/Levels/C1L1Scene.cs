@@ -126,6 +126,6 @@ public static class C1L1Scene
         var target = Level.Box(name, position, new Vector3(1, 1, 1));
         target.AddComponent<MeshRenderer>();
         target.AddComponent<FMODUnity.StudioEventEmitter>().Event = "event:/Misc. SFX/Target Hit";
-        target.AddComponent<ShootTarget>().offMat = new Material((Shader)null) { name = "Target Off" };
+        target.AddComponent<ShootTarget>().offMat = Assets.Material("Target Off");
     }
 }

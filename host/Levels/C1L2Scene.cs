@@ -59,7 +59,7 @@ public static class C1L2Scene
     internal static L2VilePlacement PowerStation(string name, Vector3 position)
     {
         var station = Level.Box(name, position, new Vector3(2, 3, 1));
-        station.AddComponent<MeshRenderer>().materials = new[] { new Material((Shader)null) { name = "Power Station" } };
+        station.AddComponent<MeshRenderer>().materials = new[] { Assets.Material("Power Station") };
         station.AddComponent<GenericSerializationClass>();
         var vile = station.AddComponent<L2VilePlacement>();
         vile.offsetForAnimation = 1f / 16;

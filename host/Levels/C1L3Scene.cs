@@ -121,9 +121,7 @@ public static class C1L3Scene
 
     static GameObject Trigger(string name, Vector3 position, UnityEngine.Events.UnityAction onEnter)
     {
-        var go = Level.Box(name, position, new Vector3(6, 3, 6));
-        go.layer = 2;
-        go.GetComponent<BoxCollider>().isTrigger = true;
+        var go = Level.Trigger(name, position, new Vector3(6, 3, 6));
         var send = go.AddComponent<SendEventOnCollision>();
         if (onEnter != null) send.collisionEvent.AddListener(onEnter);
         return go;

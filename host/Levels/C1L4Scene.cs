@@ -35,7 +35,7 @@ public static class C1L4Scene
         elevator.openPosition = new Vector3(48, 2, 40);
         elevator.delay = 0.5f;
         var button = Level.Box("Elevator Button", new Vector3(41, 1.5f, 39.5f), new Vector3(1, 1, 0.2f)).AddComponent<ElevatorButton>();
-        button.gameObject.AddComponent<MeshRenderer>().materials = new[] { Mat("Elevator Button") };
+        button.gameObject.AddComponent<MeshRenderer>().materials = new[] { Assets.Material("Elevator Button") };
         button.doorScript = elevator;
         Interact(button.gameObject, elevator.ToggleOpen);
         // The button shows the door's state once the door arrives, and neutral while it moves.
@@ -77,15 +77,15 @@ public static class C1L4Scene
         // third shot at it shows a hidden platform (Noclip).
         var gate = SlidingDoor("Target Gate", new Vector3(-30, 2, 44), new Vector3(4, 4, 0.5f));
         var target = Level.Box("Shoot Target", new Vector3(-30, 2, 40), new Vector3(1, 1, 0.2f));
-        target.AddComponent<MeshRenderer>().materials = new[] { Mat("Target On") };
+        target.AddComponent<MeshRenderer>().materials = new[] { Assets.Material("Target On") };
         target.AddComponent<StudioEventEmitter>().Event = "event:/Misc. SFX/Target Hit";
         target.AddComponent<InteractScript>().interactEvent.AddListener(gate.ToggleOpen);
-        target.AddComponent<ShootTarget>().offMat = Mat("Target Off");
+        target.AddComponent<ShootTarget>().offMat = Assets.Material("Target Off");
 
         var secret = Level.Box("Noclip Platform", new Vector3(-36, 0.5f, 46), new Vector3(3, 1, 3));
         secret.SetActive(false);
         var toggleTarget = Level.Box("Toggle Target", new Vector3(-36, 2, 40), new Vector3(1, 1, 0.2f));
-        toggleTarget.AddComponent<MeshRenderer>().materials = new[] { Mat("Toggle Off") };
+        toggleTarget.AddComponent<MeshRenderer>().materials = new[] { Assets.Material("Toggle Off") };
         toggleTarget.AddComponent<GenericSerializationClass>();
         var noclip = toggleTarget.AddComponent<Noclip>();
         noclip.maxShoots = 3;
@@ -151,8 +151,8 @@ public static class C1L4Scene
         pully.targetLocation = new Vector3(24, 1, -40);
         pully.targetLooseness = 0.3f;
         pully.playerStandOffset = new Vector3(0, 0.1f, -2);
-        pully.metMaterial = Mat("Block Met");
-        pully.unmetMaterial = Mat("Block Unmet");
+        pully.metMaterial = Assets.Material("Block Met");
+        pully.unmetMaterial = Assets.Material("Block Unmet");
         pully.metSound = "event:/Misc. SFX/Block Latch";
         pully.unmetSound = "event:/Misc. SFX/Block Unlatch";
         pully.autoUnlatch = true;
@@ -168,8 +168,8 @@ public static class C1L4Scene
         pullyNew.targetLooseness = 0.3f;
         pullyNew.playerStandOffset = new Vector3(0, 0.1f, -2);
         pullyNew.hasHorMovement = false;
-        pullyNew.metMaterial = Mat("Block Met");
-        pullyNew.unmetMaterial = Mat("Block Unmet");
+        pullyNew.metMaterial = Assets.Material("Block Met");
+        pullyNew.unmetMaterial = Assets.Material("Block Unmet");
         pullyNew.metSound = "event:/Misc. SFX/Block Latch";
         pullyNew.unmetSound = "event:/Misc. SFX/Block Unlatch";
         pullyNew.autoUnlatch = true;
@@ -224,7 +224,7 @@ public static class C1L4Scene
 
     static ToggleShootTarget.ToggleState ToggleState(string material, Noclip noclip)
     {
-        var state = new ToggleShootTarget.ToggleState { shotEvent = new UnityEvent(), shotMaterials = new[] { Mat(material) }, sound = "event:/Misc. SFX/Target Toggle" };
+        var state = new ToggleShootTarget.ToggleState { shotEvent = new UnityEvent(), shotMaterials = new[] { Assets.Material(material) }, sound = "event:/Misc. SFX/Target Toggle" };
         state.shotEvent.AddListener(noclip.Shot);
         return state;
     }
@@ -232,7 +232,7 @@ public static class C1L4Scene
     static GameObject PushBlock(string name, Vector3 position)
     {
         var block = Level.Box(name, position, new Vector3(2, 2, 2));
-        block.AddComponent<MeshRenderer>().materials = new[] { Mat("Block Unmet") };
+        block.AddComponent<MeshRenderer>().materials = new[] { Assets.Material("Block Unmet") };
         block.AddComponent<StudioEventEmitter>().Event = "event:/Misc. SFX/Block Move";
         return block;
     }
@@ -270,8 +270,6 @@ public static class C1L4Scene
         go.AddComponent<SpriteRenderer>().sprite = Assets.Sprite(name);
         return go;
     }
-
-    static Material Mat(string name) => new Material((Shader)null) { name = name };
 
     static GameObject Child(string name, Transform parent, Vector3 localPosition)
     {

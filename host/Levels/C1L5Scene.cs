@@ -19,8 +19,8 @@ public static class C1L5Scene
         stats.objectiveDescription = "Find the power core";
         stats.secretCount = 1;
 
-        Trigger("Objective Trigger", new Vector3(0, 1, 15), new Vector3(10, 2, 1)).AddComponent<ShowObjectiveOnHit>();
-        var item = Trigger("Power Core", new Vector3(0, 1, 20), new Vector3(2, 2, 2)).AddComponent<ObjectiveItem>();
+        Level.Trigger("Objective Trigger", new Vector3(0, 1, 15), new Vector3(10, 2, 1)).AddComponent<ShowObjectiveOnHit>();
+        var item = Level.Trigger("Power Core", new Vector3(0, 1, 20), new Vector3(2, 2, 2)).AddComponent<ObjectiveItem>();
         Assets.Set(item, "collectSound", "event:/Pickups/Objective");
         item.powerCoreNotif = Assets.Sprite("Power Core");
 
@@ -32,7 +32,7 @@ public static class C1L5Scene
             stats.collectables.Add(new SeralizedCollectable { collectable = skully, ID = id, pos = pos });
         }
 
-        var secret = Trigger("Secret Room", new Vector3(0, 1, 30), new Vector3(10, 2, 2)).AddComponent<InteractScript>();
+        var secret = Level.Trigger("Secret Room", new Vector3(0, 1, 30), new Vector3(10, 2, 2)).AddComponent<InteractScript>();
         secret.oneshot = true;
         secret.interactEvent.AddListener(end.FoundSecret);
 
@@ -91,19 +91,10 @@ public static class C1L5Scene
         use.interactEvent.AddListener(sequence.StartRoutine);
     }
 
-    /// <summary>A trigger volume the player walks into, on "Ignore Raycast" so shots and looks pass it.</summary>
-    static GameObject Trigger(string name, Vector3 position, Vector3 size)
-    {
-        var go = Level.Box(name, position, size);
-        go.layer = 2;
-        go.GetComponent<BoxCollider>().isTrigger = true;
-        return go;
-    }
-
     /// <summary>A skully: a billboarded sprite with its idle and collect states, and the look of one already found.</summary>
     static Collectable Skully(string name, Vector3 position)
     {
-        var go = Trigger(name, position, Vector3.one);
+        var go = Level.Trigger(name, position, Vector3.one);
         go.AddComponent<SpriteRenderer>();
         go.AddComponent<Billboard>().hasContainer = false;
         go.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { name = "Skully" }.AddState("Idle", 1f, true).AddState("Collect", 0.15f);

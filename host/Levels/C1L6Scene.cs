@@ -26,7 +26,7 @@ public static class C1L6Scene
 
         var intercom = Emitter("Intercom", new Vector3(-40, 3, 46), "event:/Dialogue/C1L6/Intercom");
         intercom.oneShot = false;
-        Trigger("Intercom Trigger", new Vector3(-40, 2, 40), new Vector3(8, 4, 8)).AddComponent<SendEventOnCollision>().collisionEvent.AddPersistentListener(intercom, "Play");
+        Level.Trigger("Intercom Trigger", new Vector3(-40, 2, 40), new Vector3(8, 4, 8)).AddComponent<SendEventOnCollision>().collisionEvent.AddPersistentListener(intercom, "Play");
 
         var radio = Emitter("Radio", new Vector3(40, 2, 46), "event:/Dialogue/C1L6/Radio");
         radio.playOnAwake = true;
@@ -34,12 +34,12 @@ public static class C1L6Scene
         radio.afterPlayedEvent.AddPersistentListener(ambience.GetComponent<AmbientModifier>(), "currentAmbientSound", 1);
         radio.afterPlayedEvent.AddPersistentListener(intercom, "PlayOtherEvent", "event:/Dialogue/C1L6/Intercom Reply");
         radio.gameObject.SetActive(false);
-        Trigger("Radio Trigger", new Vector3(40, 2, 40), new Vector3(8, 4, 8)).AddComponent<SendEventOnCollision>().collisionEvent.AddPersistentListener(radio.gameObject, "SetActive", true);
+        Level.Trigger("Radio Trigger", new Vector3(40, 2, 40), new Vector3(8, 4, 8)).AddComponent<SendEventOnCollision>().collisionEvent.AddPersistentListener(radio.gameObject, "SetActive", true);
 
         Room("Hall", new Vector3(-40, 3, -40), 3);
         Room("Corridor", new Vector3(-40, 3, -28), 1);
 
-        Trigger("Water", new Vector3(40, 0.45f, -40), new Vector3(10, 0.9f, 10)).AddComponent<WaterSoundPlayer>();
+        Level.Trigger("Water", new Vector3(40, 0.45f, -40), new Vector3(10, 0.9f, 10)).AddComponent<WaterSoundPlayer>();
 
         // Closed, so its gunners see the player only inside it.
         Level.Box("Difficulty Room West Wall", new Vector3(70, 5, 0), new Vector3(1, 10, 60));
@@ -107,7 +107,7 @@ public static class C1L6Scene
     /// <summary>A trigger that fires its event the first time the player walks in.</summary>
     static InteractScript Once(string name, Vector3 position, Transform parent)
     {
-        var go = Trigger(name, position, new Vector3(6, 2, 2));
+        var go = Level.Trigger(name, position, new Vector3(6, 2, 2));
         go.transform.SetParent(parent);
         var interact = go.AddComponent<InteractScript>();
         interact.oneshot = true;
@@ -124,17 +124,8 @@ public static class C1L6Scene
 
     static void Room(string name, Vector3 position, int size)
     {
-        var room = Trigger(name, position, new Vector3(12, 6, 12));
+        var room = Level.Trigger(name, position, new Vector3(12, 6, 12));
         room.tag = "Audio Room";
         room.AddComponent<AudioRoom>().roomSize = size;
-    }
-
-    /// <summary>A trigger volume on "Ignore Raycast", so shots and sight pass it.</summary>
-    static GameObject Trigger(string name, Vector3 position, Vector3 size)
-    {
-        var go = Level.Box(name, position, size);
-        go.layer = 2;
-        go.GetComponent<BoxCollider>().isTrigger = true;
-        return go;
     }
 }

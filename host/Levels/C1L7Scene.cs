@@ -24,8 +24,8 @@ public static class C1L7Scene
         // every interval, the exit laser only once the fight is finished.
         var lasers = new GameObject("Laser Doors").AddComponent<C1L7LaserDoors>();
         lasers.gameObject.AddComponent<GenericSerializationClass>();
-        lasers.normalTexture = Mat("Laser");
-        lasers.whiteTexture = Mat("Laser Flash");
+        lasers.normalTexture = Assets.Material("Laser");
+        lasers.whiteTexture = Assets.Material("Laser Flash");
         foreach (var (wall, x) in new[] { ("Corridor West Wall", -43.5f), ("Corridor East Wall", -36.5f) })
             Level.Box(wall, new Vector3(x, 5, -30), new Vector3(1, 10, 40));
         Laser("Laser Door 1", new Vector3(-40, 5, -20), I1 | Finished);
@@ -50,7 +50,7 @@ public static class C1L7Scene
         // and turns itself off, which sets them loose.
         var gunners = new GameObject("Arena Gunners").transform;
         gunners.SetParent(Level.AllDifficulties, false);
-        var entry = Trigger("Arena Entry", new Vector3(-40, 2, -56), new Vector3(6, 4, 4));
+        var entry = Level.Trigger("Arena Entry", new Vector3(-40, 2, -56), new Vector3(6, 4, 4));
         entry.AddComponent<GenericSerializationClass>();
         var send = entry.AddComponent<SendEventOnCollision>();
         send.collisionEvent.AddListener(lasers.DoFight);
@@ -108,12 +108,12 @@ public static class C1L7Scene
         foreach (var other in lower.otherParents) other.SetActive(false);
         handler.segments = new[] { main, lower };
 
-        var gate = Trigger("Lower Floor Gate", new Vector3(20, 2, -70), new Vector3(4, 4, 4));
+        var gate = Level.Trigger("Lower Floor Gate", new Vector3(20, 2, -70), new Vector3(4, 4, 4));
         gate.transform.SetParent(main.segmentParent.transform, true);
         gate.AddComponent<GenericSerializationClass>();
         gate.AddComponent<SendEventOnCollision>().collisionEvent.AddListener(() => handler.ChangeSegment(1));
         gate.SetActive(false);
-        var back = Trigger("Main Floor Gate", new Vector3(80, 2, -92), new Vector3(4, 4, 2));
+        var back = Level.Trigger("Main Floor Gate", new Vector3(80, 2, -92), new Vector3(4, 4, 2));
         back.transform.SetParent(lower.segmentParent.transform, true);
         back.AddComponent<SendEventOnCollision>().collisionEvent.AddListener(() => handler.ChangeSegment(0));
 
@@ -147,7 +147,7 @@ public static class C1L7Scene
         var sequence = new GameObject("Boss Sequence").AddComponent<BossSequenceScript>();
         // Slot 0: the fight began; slot 1: the music intensity.
         sequence.gameObject.AddComponent<GenericSerializationClass>().genericAttributes.specialSerialization = new System.Collections.Generic.List<int> { 0, 0 };
-        var entry = Trigger("Boss Arena Entry", new Vector3(0, 2, 34), new Vector3(6, 4, 4));
+        var entry = Level.Trigger("Boss Arena Entry", new Vector3(0, 2, 34), new Vector3(6, 4, 4));
         entry.AddComponent<GenericSerializationClass>();
         var send = entry.AddComponent<SendEventOnCollision>();
         send.collisionEvent.AddListener(sequence.Initialize);
@@ -164,7 +164,7 @@ public static class C1L7Scene
         // The screen comes down in front of the boss for the conversation.
         var screenLift = Lift(new GameObject("Boss Screen Lift"), new Vector3(0, 20, 62), new Vector3(0, 3, 62));
         var screen = Level.Box("Boss Screen", screenLift.transform.position, new Vector3(10, 5, 0.5f), screenLift.transform);
-        screen.AddComponent<MeshRenderer>().material = Mat("Boss Screen");
+        screen.AddComponent<MeshRenderer>().material = Assets.Material("Boss Screen");
         var screenData = new RuntimeAnimatorController { name = "Boss Screen" };
         screenData.AddState("Idle", 1, true).AddState("Play", 50, true);
         screen.AddComponent<Animator>().runtimeAnimatorController = screenData;
@@ -176,7 +176,7 @@ public static class C1L7Scene
         sequence.screenLift = screenLift;
         sequence.bossScreen = bossScreen;
         sequence.screenAnimation = screen.GetComponent<Animator>();
-        sequence.crackedScreenMaterial = Mat("Boss Screen Cracked");
+        sequence.crackedScreenMaterial = Assets.Material("Boss Screen Cracked");
         sequence.conversation = Voice("Boss Conversation", "event:/Voice/Boss/Conversation", 60);
         sequence.madConversation = Voice("Boss Mad Conversation", "event:/Voice/Boss/Mad", 4);
 
@@ -235,8 +235,8 @@ public static class C1L7Scene
             lift.open = true;
             pedestal.transform.position = at;
             var crusher = sequence.crushers[i] = pedestal.AddComponent<L7Crushers>();
-            crusher.matSetOn = new[] { Mat("Crusher Light On") };
-            crusher.matSetOff = new[] { Mat("Crusher Light Off") };
+            crusher.matSetOn = new[] { Assets.Material("Crusher Light On") };
+            crusher.matSetOff = new[] { Assets.Material("Crusher Light Off") };
             crusher.noItemHeight = -0.5f;
             crusher.secondHeight = 0.5f;
             crusher.eventEmitter = MenuScene.Emitter("Boss Crusher Alarm", "event:/Misc. SFX/Crusher Alarm", pedestal.transform);
@@ -346,7 +346,7 @@ public static class C1L7Scene
     static void Crusher()
     {
         var pedestal = Level.Box("Crusher", new Vector3(40, 0.5f, -40), new Vector3(2, 2, 2));
-        pedestal.AddComponent<MeshRenderer>().materials = new[] { Mat("Crusher Light On") };
+        pedestal.AddComponent<MeshRenderer>().materials = new[] { Assets.Material("Crusher Light On") };
         var door = pedestal.AddComponent<Door>();
         door.closedPosition = pedestal.transform.position;
         door.openPosition = new Vector3(40, 4, -40);
@@ -359,8 +359,8 @@ public static class C1L7Scene
         crush.size = new Vector3(0.9f, 1, 0.9f);
 
         var crushers = pedestal.AddComponent<L7Crushers>();
-        crushers.matSetOn = new[] { Mat("Crusher Light On") };
-        crushers.matSetOff = new[] { Mat("Crusher Light Off") };
+        crushers.matSetOn = new[] { Assets.Material("Crusher Light On") };
+        crushers.matSetOff = new[] { Assets.Material("Crusher Light Off") };
         crushers.noItemHeight = -0.5f;
         crushers.secondHeight = 0.5f;
         var alarm = new GameObject("Crusher Alarm").AddComponent<StudioEventEmitter>();
@@ -374,7 +374,7 @@ public static class C1L7Scene
         crushers.pickup = health.transform;
         door.openEvent.AddPersistentListener(crushers, nameof(L7Crushers.FirstLower));
 
-        var zone = Trigger("Crusher Zone", new Vector3(40, 2, -40), new Vector3(10, 4, 10));
+        var zone = Level.Trigger("Crusher Zone", new Vector3(40, 2, -40), new Vector3(10, 4, 10));
         zone.AddComponent<SendEventOnCollision>().collisionEvent.AddListener(crushers.Trigger);
 
         var steam = new GameObject("Crusher Steam").AddComponent<ParticleSystem>();
@@ -407,15 +407,4 @@ public static class C1L7Scene
         laser.AddComponent<MeshRenderer>();
         laser.AddComponent<C1L7LaserDoor>().partOfSegment = segments;
     }
-
-    /// <summary>A trigger volume the player walks into, on "Ignore Raycast" so shots and looks pass it.</summary>
-    static GameObject Trigger(string name, Vector3 position, Vector3 size)
-    {
-        var go = Level.Box(name, position, size);
-        go.layer = 2;
-        go.GetComponent<BoxCollider>().isTrigger = true;
-        return go;
-    }
-
-    static Material Mat(string name) => new Material((Shader)null) { name = name };
 }

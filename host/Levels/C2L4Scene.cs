@@ -19,9 +19,9 @@ public static class C2L4Scene
         elevatorObject.AddComponent<GenericSerializationClass>().genericAttributes.specialSerialization.Add(0);
         var elevator = elevatorObject.AddComponent<C2L4PuzzleElevator>();
         elevator.locations = new[] { new Vector3(30, 4, 62), new Vector3(30, 0, 62), new Vector3(30, 9, 62) };
-        elevator.buttonDisabledMaterial = Mat("Button Disabled");
-        elevator.buttonEnabledMaterial = Mat("Button Enabled");
-        elevator.buttonActiveMaterial = Mat("Button Active");
+        elevator.buttonDisabledMaterial = Assets.Material("Button Disabled");
+        elevator.buttonEnabledMaterial = Assets.Material("Button Enabled");
+        elevator.buttonActiveMaterial = Assets.Material("Button Active");
         elevator.laserDoors = new[] { Level.Box("Elevator Laser 1", new Vector3(28, 2, 60), new Vector3(2, 4, 0.1f)), Level.Box("Elevator Laser 2", new Vector3(32, 2, 60), new Vector3(2, 4, 0.1f)) };
         elevator.middleButtons = new[] { Button("Middle Button", new Vector3(26, 1.8f, 57.5f), () => elevator.PressElevatorButton(0)) };
         elevator.bottomButtons = new[] { Button("Bottom Button", new Vector3(24, 1.8f, 57.5f), () => elevator.PressElevatorButton(1)) };
@@ -33,10 +33,10 @@ public static class C2L4Scene
             .AddState("Idle", 1, true).AddState("Raised", 1, true).AddState("Success", 2)
             .AddTransition("Idle", "Collision", true, "Raised").AddTransition("Raised", "Collision", false, "Idle").AddTransition("Raised", "Shot", true, "Success");
         var pod = Level.Box("Pod Target", new Vector3(30, 11, 65), new Vector3(1, 1, 0.2f));
-        pod.AddComponent<MeshRenderer>().materials = new[] { Mat("Target On") };
+        pod.AddComponent<MeshRenderer>().materials = new[] { Assets.Material("Target On") };
         pod.AddComponent<FMODUnity.StudioEventEmitter>().Event = "event:/Misc. SFX/Target Hit";
         pod.AddComponent<InteractScript>().interactEvent.AddListener(() => elevator.elevatorAnim.SetTrigger("Shot"));
-        pod.AddComponent<ShootTarget>().offMat = Mat("Target Off");
+        pod.AddComponent<ShootTarget>().offMat = Assets.Material("Target Off");
         elevator.shootTarget = pod.GetComponent<BoxCollider>();
         elevator.shootTarget.enabled = false;
 
@@ -53,7 +53,7 @@ public static class C2L4Scene
 
         // The sacrifice: pressed, it follows the player; at its mark it dies and opens the gate.
         var gate = Level.Box("Sacrifice Gate", new Vector3(-30, 2.5f, 66), new Vector3(6, 5, 1));
-        var mark = Trigger("Sacrifice Mark", new Vector3(-30, 1, 60), new Vector3(2, 2, 2));
+        var mark = Level.Trigger("Sacrifice Mark", new Vector3(-30, 1, 60), new Vector3(2, 2, 2));
         mark.AddComponent<GenericSerializationClass>();
         var creature = new GameObject("Sacrifice") { tag = "Interactable" };
         creature.transform.position = new Vector3(-30, 1, 30);
@@ -86,11 +86,11 @@ public static class C2L4Scene
     static C2L4PuzzlePiece Piece(string name, float x, Vector3[] slots)
     {
         var go = Level.Box(name, new Vector3(x, -1.5f, 43.5f), new Vector3(2, 2, 2));
-        go.AddComponent<MeshRenderer>().materials = new[] { Mat("Piece 0") };
+        go.AddComponent<MeshRenderer>().materials = new[] { Assets.Material("Piece 0") };
         go.AddComponent<GenericSerializationClass>();
         var piece = go.AddComponent<C2L4PuzzlePiece>();
         piece.possiblePositions = slots;
-        piece.materials = new[] { Mat("Piece 0"), Mat("Piece 1") };
+        piece.materials = new[] { Assets.Material("Piece 0"), Assets.Material("Piece 1") };
         piece.interacts = new GameObject[2];
         for (int i = 0; i < 2; i++)
         {
@@ -110,7 +110,7 @@ public static class C2L4Scene
     {
         var go = Level.Box(name, position, new Vector3(0.6f, 0.6f, 0.2f));
         go.tag = "Interactable";
-        go.AddComponent<MeshRenderer>().materials = new[] { Mat("Button Enabled") };
+        go.AddComponent<MeshRenderer>().materials = new[] { Assets.Material("Button Enabled") };
         var interact = go.AddComponent<InteractScript>();
         interact.needsToBePressed = true;
         interact.interactEvent.AddListener(press);
@@ -120,21 +120,10 @@ public static class C2L4Scene
     /// <summary>A room-wide volume that fires once; its save keeps it spent.</summary>
     static void Once(string name, Vector3 position, UnityAction action)
     {
-        var go = Trigger(name, position, new Vector3(20, 2, 2));
+        var go = Level.Trigger(name, position, new Vector3(20, 2, 2));
         go.AddComponent<GenericSerializationClass>();
         var interact = go.AddComponent<InteractScript>();
         interact.oneshot = true;
         interact.interactEvent.AddListener(action);
     }
-
-    /// <summary>A volume the player walks into, on "Ignore Raycast" so shots and looks pass it.</summary>
-    static GameObject Trigger(string name, Vector3 position, Vector3 size)
-    {
-        var go = Level.Box(name, position, size);
-        go.layer = 2;
-        go.GetComponent<BoxCollider>().isTrigger = true;
-        return go;
-    }
-
-    static Material Mat(string name) => new Material((Shader)null) { name = name };
 }

@@ -12,16 +12,16 @@ public static class IntroLevel
     {
         // A ladder up a wall.
         Level.Box("Ladder Wall", new Vector3(10, 5, 21), new Vector3(4, 10, 1));
-        Trigger("Ladder", new Vector3(10, 5, 20), new Vector3(2, 10, 1.2f), 2).tag = "Ladder";
+        Level.Trigger("Ladder", new Vector3(10, 5, 20), new Vector3(2, 10, 1.2f), 2).tag = "Ladder";
 
         // A zone that halves the player's speed.
-        Trigger("Slow Zone", new Vector3(-10, 1, 20), new Vector3(6, 2, 6), 0).AddComponent<SlowInside>();
+        Level.Trigger("Slow Zone", new Vector3(-10, 1, 20), new Vector3(6, 2, 6), 0).AddComponent<SlowInside>();
 
         // A slipgate that carries the player to its target.
         var target = new GameObject("Slipgate Target");
         target.transform.position = new Vector3(50, 1.1f, 50);
         target.transform.rotation = Quaternion.Euler(0, 90, 0);
-        var gate = Trigger("Slipgate", new Vector3(0, 1, 40), new Vector3(2, 2, 2), 2).AddComponent<Slipgate>();
+        var gate = Level.Trigger("Slipgate", new Vector3(0, 1, 40), new Vector3(2, 2, 2), 2).AddComponent<Slipgate>();
         gate.targetTransform = target.transform;
         gate.delayTime = 0.1f;
 
@@ -29,25 +29,17 @@ public static class IntroLevel
         var platform = Level.Box("Turning Platform", new Vector3(-30, -0.25f, -20), new Vector3(6, 0.5f, 6));
         platform.AddComponent<RotateOverTime>().rotateAxis = Vector3.up;
         platform.GetComponent<RotateOverTime>().rotateStrength = 30;
-        var ride = Trigger("Platform Rider", new Vector3(-30, 1, -20), new Vector3(6, 2, 6), 2);
+        var ride = Level.Trigger("Platform Rider", new Vector3(-30, 1, -20), new Vector3(6, 2, 6), 2);
         ride.transform.SetParent(platform.transform, true);
         ride.AddComponent<ParentOnCollision>();
 
         // A tutorial trigger in the way forward.
         var tutorial = Object.FindObjectOfType<TutorialScript>(true);
-        var trigger = Trigger("Jump Tutorial", new Vector3(-20, 1, 10), new Vector3(4, 2, 4), 2).AddComponent<SendEventOnCollision>();
+        var trigger = Level.Trigger("Jump Tutorial", new Vector3(-20, 1, 10), new Vector3(4, 2, 4), 2).AddComponent<SendEventOnCollision>();
         trigger.collisionEvent.AddListener(() =>
         {
             tutorial.ChangeBody("Press <jump> to jump. Hold it to keep hopping.");
             tutorial.SendTutorial();
         });
-    }
-
-    static GameObject Trigger(string name, Vector3 position, Vector3 size, int layer)
-    {
-        var go = Level.Box(name, position, size);
-        go.layer = layer;
-        go.GetComponent<BoxCollider>().isTrigger = true;
-        return go;
     }
 }
