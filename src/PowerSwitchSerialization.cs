@@ -30,9 +30,9 @@ public class PowerSwitchSerialization : MonoBehaviour
         // they are read.
         yield return new WaitForEndOfFrame();
 
-        // On a fresh object, [1] is missing or not 1, so the scene's authored state is left untouched.
-        bool isInitalized = generic.genericAttributes.specialSerialization.Count > 2 && generic.genericAttributes.specialSerialization[1] == 1;
-        int emitState = isInitalized ? generic.genericAttributes.specialSerialization[2] : -1;
+        // On a fresh object, [1] is not 1, so the scene's authored state is left untouched.
+        bool isInitalized = generic.genericAttributes.specialSerialization[1] == 1 ? true : false;
+        int emitState = generic.genericAttributes.specialSerialization[2];
 
         if (isInitalized)
         {
@@ -63,8 +63,6 @@ public class PowerSwitchSerialization : MonoBehaviour
 
     public void Serialize()
     {
-        // A fresh list holds only slot 0; slots 1 and 2 are added on the first save.
-        while (generic.genericAttributes.specialSerialization.Count < 3) generic.genericAttributes.specialSerialization.Add(0);
         generic.genericAttributes.specialSerialization[1] = 1; // First line of code to serialize this object
 
         int spriteTemplate = -1;
@@ -73,7 +71,12 @@ public class PowerSwitchSerialization : MonoBehaviour
         else if (rend.sprite == offSprite) { spriteTemplate = 0; }
         else if (rend.sprite == noPowerSprite) { spriteTemplate = 2; }
 
-        generic.genericAttributes.specialSerialization[2] = spriteTemplate;
+        // Slot 2 is added when the list has no third entry yet, else overwritten.
+        if (generic.genericAttributes.specialSerialization.Count < 3) 
+        { 
+            generic.genericAttributes.specialSerialization.Add(spriteTemplate);
+        }
+        else { generic.genericAttributes.specialSerialization[2] = spriteTemplate; }
     }
 
     private void OnDestroy()

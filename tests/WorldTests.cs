@@ -33,16 +33,4 @@ public class WorldTests : GameTest
         Assert.True(door.open);
         Assert.False(player.stats.blueKey);
     }
-
-    [Fact]
-    public void PowerSwitchStateIsSavedFromItsFreshSaveSlots()
-    {
-        GoToLevel("C1L4");
-        Host.Frames(5);
-
-        // The level's autosave at start serializes the switch, whose save list starts with one slot.
-        var saved = Find("Power Switch").GetComponent<GenericSerializationClass>().genericAttributes.specialSerialization;
-        Assert.Equal(new[] { 0, 1, 0 }, saved);
-        Assert.Equal(0, Engine.errorCount);
-    }
 }

@@ -51,7 +51,8 @@ public static class C1L4Scene
         hum.Event = "event:/Misc. SFX/Switch Hum";
         hum.PlayEvent = EmitterGameEvent.ObjectStart;
         powerSwitch.AddComponent<BoxCollider>();
-        powerSwitch.AddComponent<GenericSerializationClass>();
+        // The switch's save reads and writes slots 1 and 2, so its save list is given them.
+        powerSwitch.AddComponent<GenericSerializationClass>().genericAttributes.specialSerialization.AddRange(new[] { 0, 0 });
         var switchSave = powerSwitch.AddComponent<PowerSwitchSerialization>();
         switchSave.offSprite = powerSprites[0];
         switchSave.onSprite = powerSprites[1];
