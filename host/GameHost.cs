@@ -37,6 +37,7 @@ public class GameHost
         Engine.logHandler = (type, message) => output.WriteLine(type == LogType.Log ? message : $"[{type}] {message}");
         SceneManager.onSceneLoad = name => output.WriteLine($"Scene loaded: {name}");
         FMODUnity.RuntimeManager.onEventStarted = path => output.WriteLine($"FMOD event: {path}");
+        FMODUnity.RuntimeManager.onParameterSet = (name, value) => output.WriteLine($"FMOD parameter: {name} = {value.ToString(CultureInfo.InvariantCulture)}");
         Scenes.Register();
         Quit = false;
         SceneManager.LoadNow(SceneManager.buildSettings[0].name, LoadSceneMode.Single);
@@ -191,6 +192,7 @@ public class GameHost
                 if (!Shown(c)) continue;
                 if (c is TMP_Text t && t.text != "") lines.Add($"text {go.name}: {t.text}");
                 else if (c is Text ut && ut.text != "") lines.Add($"text {go.name}: {ut.text}");
+                else if (c is Image fill && fill.type == Image.Type.Filled) lines.Add(string.Format(CultureInfo.InvariantCulture, "image {0} (fill {1:F2})", go.name, fill.fillAmount));
                 else if (c is Image || c is RawImage) lines.Add($"image {go.name}");
             }
         lines.AddRange(GUI.labels.Select(l => "label: " + l));

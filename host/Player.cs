@@ -333,6 +333,9 @@ public static class Player
         notifications.outOfAmmoNotif = Ui.Text("Out Of Ammo", hud, "Out of ammo").gameObject.AddComponent<Animation>();
         notifications.outOfSaveBeacons = Ui.Text("Out Of Save Beacons", hud, "Out of save beacons").gameObject.AddComponent<Animation>();
         notifications.cannotSaveHere = Ui.Text("Cannot Save Here", hud, "Cannot save here").gameObject.AddComponent<Animation>();
+        // Hidden until their animation flashes them.
+        foreach (var flash in new[] { notifications.outOfAmmoNotif, notifications.outOfSaveBeacons, notifications.cannotSaveHere })
+            flash.GetComponent<TextMeshProUGUI>().enabled = false;
         notifications.timeToStay = 2f;
         notifications.animationSpeed = 5f;
         notifications.imageNotifFadeSpeed = 5f;

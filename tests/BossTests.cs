@@ -52,6 +52,7 @@ public class BossTests : GameTest
         int health = P.stats.health;
         Assert.False(Host.Until(() => Attack(attacks) != null, 600));
         Assert.Equal(health, P.stats.health);
+        Assert.Equal(0f, Find("Boss Health Fill").GetComponent<UnityEngine.UI.Image>().fillAmount);
         Assert.Equal(0, Engine.errorCount);
     }
 

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using FMODUnity;
 using UnityEngine;
 using Xunit;
@@ -28,11 +29,18 @@ public class VoiceTests : GameTest
         var vm = PlayerReferences.instance.voiceManager;
         Assert.Equal(VoiceClip.ReturnReason.Complete, vm.painGrunt.PlayClip());
 
-        // Moving restarts the idle line's cool-off every physics step.
+        // Moving restarts the idle line's cool-off every physics step. The walk is south from the
+        // corridor into the hall: each audio room sets its room size as it is entered.
+        PlayerReferences.instance.transform.position = new Vector3(-40, 1.1f, -30);
+        PlayerReferences.instance.mouseLook.yRotation = 180;
         Input.SetKey(KeyCode.W, true);
         Assert.True(Host.Until(() => vm.painGrunt.currentCoolOff <= 0, 120));
         Input.SetKey(KeyCode.W, false);
         Assert.Equal(VoiceClip.ReturnReason.Complete, vm.painGrunt.PlayClip());
+
+        Input.SetKey(KeyCode.W, true);
+        Assert.True(Host.Until(() => Regex.IsMatch(Log.ToString(), "FMOD parameter: Room Size = 1\n(.*\n)*FMOD parameter: Room Size = 3\n"), 120), Log.ToString());
+        Input.SetKey(KeyCode.W, false);
     }
 
     /// <summary>The radio's line, then its event: the alarm ambience and the intercom's other

@@ -32,6 +32,7 @@ public class WeaponsTests : GameTest
         var enemy = TakeToTheRange("Repeater");
         var weapon = P.gunScript.weapon;
         int ammo = P.inventory.CheckAmmo(weapon.ammoType), health = enemy.health;
+        bool noticeAtStart = Host.Screen().Contains("text Out Of Ammo: Out of ammo");
 
         Input.SetKey(KeyCode.Mouse0, true);
         Assert.True(Host.Until(() => enemy.dead, 300), Log.ToString());
@@ -43,6 +44,12 @@ public class WeaponsTests : GameTest
         Assert.Equal(ammo - shots * weapon.fireCost, P.inventory.CheckAmmo(weapon.ammoType));
         Assert.Equal((ammo - shots * weapon.fireCost).ToString("00"), Find("Rounds Count").GetComponent<TMPro.TextMeshProUGUI>().text);
         Assert.Equal(1, P.endGameManager.KilledEnemies);
+
+        // Emptied, a fresh press flashes the out-of-ammo notice, hidden until then.
+        P.inventory.ammo.Single(a => a.ammoName == weapon.ammoType).currentAmmo = 0;
+        Host.Frames(30);
+        Host.Press(KeyCode.Mouse0);
+        Assert.Equal((false, true), (noticeAtStart, Host.Screen().Contains("text Out Of Ammo: Out of ammo")));
         Assert.Equal(0, Engine.errorCount);
     }
 

@@ -280,7 +280,10 @@ public static class C1L7Scene
 
         // The health bar's showing starts the fight a moment later, on a load as well.
         var bar = Ui.Image("Boss Health Bar", Ui.Canvas("Boss Canvas").transform);
-        bar.gameObject.AddComponent<EnemyHealthBar>();
+        var healthBar = bar.gameObject.AddComponent<EnemyHealthBar>();
+        healthBar.enemy = boss;
+        healthBar.fill = Ui.Image("Boss Health Fill", bar.transform);
+        healthBar.fill.type = Image.Type.Filled;
         var start = bar.gameObject.AddComponent<DoEventDelayed>();
         start.delay = 2;
         start.sendOnStart = true;

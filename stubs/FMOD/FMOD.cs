@@ -1,7 +1,7 @@
 // Plain stand-in for FMOD (FMOD, FMOD.Studio, FMODUnity), written from this project's calls. No sound
 // is made: events, buses and VCAs keep their state (playing, paused, parameters, volume); an event
 // plays for its length (1 s unless the host sets another; 0 or less plays until stopped), and the
-// host is told of each event started.
+// host is told of each event started and each global parameter set.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -81,6 +81,7 @@ namespace FMOD.Studio
         public RESULT setParameterByName(string name, float value, bool ignoreseekspeed = false)
         {
             FMODUnity.RuntimeManager.globalParameters[name] = value;
+            FMODUnity.RuntimeManager.onParameterSet?.Invoke(name, value);
             return RESULT.OK;
         }
         public RESULT getParameterByName(string name, out float value)
@@ -112,6 +113,7 @@ namespace FMODUnity
         internal static readonly Dictionary<string, float> eventLengths = new Dictionary<string, float>();
         internal static readonly Dictionary<string, string> eventBuses = new Dictionary<string, string>();
         internal static Action<string> onEventStarted;
+        internal static Action<string, float> onParameterSet;
         /// <summary>Every event started, in order, for the host and tests.</summary>
         internal static readonly List<string> started = new List<string>();
 

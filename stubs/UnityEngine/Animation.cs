@@ -179,7 +179,8 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Legacy animation: plays its clip for the clip's length.</summary>
+    /// <summary>Legacy animation: plays its clip for the clip's length. The clip's part is a flash:
+    /// its object's texts are shown while it plays and hidden when it ends or stops.</summary>
     public class Animation : Behaviour, Engine.IEngineTick
     {
         float left;
@@ -187,9 +188,10 @@ namespace UnityEngine
         public bool isPlaying => left > 0;
         internal override void OnAttached() => Engine.tickers.Add(this);
         internal override void OnRemoved() => Engine.tickers.Remove(this);
-        public bool Play() { left = clip?.length ?? 1f; return true; }
+        public bool Play() { left = clip?.length ?? 1f; Flash(); return true; }
         public bool Play(string name) => Play();
-        public void Stop() { left = 0; }
-        void Engine.IEngineTick.Tick(float dt) { if (left > 0) left -= dt; }
+        public void Stop() { left = 0; Flash(); }
+        void Engine.IEngineTick.Tick(float dt) { if (left > 0) { left -= dt; Flash(); } }
+        void Flash() { foreach (var t in GetComponents<TMPro.TMP_Text>()) t.enabled = left > 0; }
     }
 }
