@@ -13,7 +13,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Runs the game as the engine player would: a fresh start at scene 0, frames of 1/60 s, and the
-/// input commands of DESIGN.md (wait, hold, press, mouse, click, set, type, screen, pos, quit).
+/// input commands of DESIGN.md (wait, hold, press, mouse, click, set, type, screen, pos, quit),
+/// and joystick and axis for a controller.
 /// </summary>
 public class GameHost
 {
@@ -108,11 +109,25 @@ public class GameHost
         return condition();
     }
 
-    public void Hold(KeyCode key, int frames)
+    public void Hold(KeyCode key, int frames) => Hold(new[] { key }, frames);
+
+    /// <summary>Holds several keys at once for the frames, then lets them all go.</summary>
+    public void Hold(KeyCode[] keys, int frames)
     {
-        Input.SetKey(key, true);
+        foreach (var key in keys) Input.SetKey(key, true);
         Frames(frames);
-        Input.SetKey(key, false);
+        foreach (var key in keys) Input.SetKey(key, false);
+    }
+
+    /// <summary>Connects a joystick of that name, as plugging one in.</summary>
+    public void Joystick(string name) => Input.ConnectJoystick(name);
+
+    /// <summary>Holds a joystick axis at the value for the frames, then lets it go back to 0.</summary>
+    public void Axis(string name, float value, int frames)
+    {
+        Input.SetAxis(name, value);
+        Frames(frames);
+        Input.SetAxis(name, 0);
     }
 
     public void Press(KeyCode key) => Hold(key, 1);
@@ -222,7 +237,7 @@ public class GameHost
             switch (parts[0])
             {
                 case "wait": Frames(int.Parse(args[0])); break;
-                case "hold": Hold(Key(args[0]), int.Parse(args[1])); break;
+                case "hold": Hold(args[0].Split('+').Select(Key).ToArray(), int.Parse(args[1])); break;
                 case "press": Press(Key(args[0])); break;
                 case "mouse": Mouse(float.Parse(args[0], CultureInfo.InvariantCulture), float.Parse(args[1], CultureInfo.InvariantCulture)); break;
                 case "click": Click(rest); break;
@@ -231,6 +246,10 @@ public class GameHost
                     Set(rest.Substring(0, cut), rest.Substring(cut + 1));
                     break;
                 case "type": Type(rest); break;
+                case "joystick": Joystick(rest); break;
+                case "axis":
+                    Axis(string.Join(' ', args[..^2]), float.Parse(args[^2], CultureInfo.InvariantCulture), int.Parse(args[^1]));
+                    break;
                 case "screen": foreach (var l in Screen()) output.WriteLine(l); break;
                 case "pos": output.WriteLine(Pos(rest)); break;
                 case "quit": Quit = true; break;

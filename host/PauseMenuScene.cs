@@ -44,7 +44,7 @@ public static class PauseMenuScene
         screen.AddComponent<AspectRatioFitter>();
         pause.pauseScreenParent = screen;
         var s = screen.transform;
-        pause.elementsDisabledInMenu = new[] { Ui.Text("Paused Title", s, "Paused").gameObject };
+        var pausedTitle = Ui.Text("Paused Title", s, "Paused").gameObject;
 
         // The pause buttons.
         var menu = Ui.Panel("Pause Buttons", s);
@@ -70,6 +70,8 @@ public static class PauseMenuScene
         pause.audioButtons = Category("Audio", options, s);
         pause.controlButtons = Category("Controls", options, s);
         pause.assistOptionScreen = Category("Assist", options, s);
+        // Assist options are a profile's own: their button shows in game only.
+        pause.elementsDisabledInMenu = new[] { pausedTitle, options.transform.Find("Assist").gameObject };
         gm.backBtnOptions = Back("Options Back", options.transform, () => { options.SetActive(false); menu.SetActive(true); });
         gm.backBtnOptions.onClick.AddPersistentListener(gs, nameof(GeneralSettings.SaveSettings));
 
@@ -187,6 +189,7 @@ public static class PauseMenuScene
         for (int i = 0; i < 6; i++) gm.stickIconsForBinding[i] = Ui.Panel("Stick Icon " + (i + 1), axisScreen.transform, false);
         Ui.Button("Calibrate Axes", axisScreen.transform, "Calibrate", gm.CalibrateAxises);
         Ui.Button("Bind Axes", axisScreen.transform, "Bind", gm.StartBindAxis);
+        Ui.Button("Skip Axis", axisScreen.transform, "Skip", () => gm.skipAxis = true);
         gm.wizardBindingBackButton = Back("Controller Back", controller.transform, () => { controller.SetActive(false); pause.controlButtons.SetActive(true); });
         gm.controllerPopupMessage = Ui.Panel("Controller Popup", controller.transform, false);
 

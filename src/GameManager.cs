@@ -509,6 +509,7 @@ public class GameManager : MonoBehaviour
     public void IterateController(int amount)
     {
         InputSetup.CurrentControllerLayout += amount;
+        SaveKeys();
     }
 
     public void ChangeControllerLayout(int i)

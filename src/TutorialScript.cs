@@ -22,9 +22,12 @@ public class TutorialScript : MonoBehaviour
     public float downSpace = 200;
 
     Coroutine co;
+    string continueTemplate, weaponContinueTemplate;
 
     private void Start()
     {
+        continueTemplate = continueText.text;
+        weaponContinueTemplate = weaponContinueText.text;
         baseTutorialParent.anchoredPosition = Vector3.down * downSpace;
         weaponTutorialParent.anchoredPosition = Vector3.down * downSpace;
     }
@@ -63,7 +66,7 @@ public class TutorialScript : MonoBehaviour
 
         GameManager.ShowingTutorial = true;
          backdrop.enabled = true;
-         cont.text =cont.text.Replace("<interact>", GameManager.INPUT.GetCleanInputString(GameManager.INPUT.interactKey));
+         cont.text = (tut == 1 ? continueTemplate : weaponContinueTemplate).Replace("<interact>", GameManager.INPUT.GetCleanInputString(GameManager.INPUT.interactKey));
 
         //Time.timeScale lerping out so we do not get a sharp change in audio volume
          while (Vector2.Distance(chosenTutorialParent.anchoredPosition, new Vector2(0f,275f)) > 0.15f)

@@ -4,7 +4,7 @@ using Xunit;
 public class ControlsTests : GameTest
 {
     [Fact]
-    public void ReboundJumpKeyIsKeptAndJumpsAfterARestart()
+    public void ReboundJumpKeyAndPickedLayoutAreKeptAfterARestart()
     {
         MainMenu();
         foreach (var button in new[] { "Options", "Controls", "Key Bindings Open", "Bind jump 1" })
@@ -13,9 +13,13 @@ public class ControlsTests : GameTest
         Host.Press(KeyCode.K);
         Host.Frames(2);
         Assert.Equal("K", Find("Bind jump 1").GetComponent<TMPro.TextMeshProUGUI>().text);
+        foreach (var button in new[] { "Key Bindings Back", "Controller Settings Open", "Next Layout" })
+            Assert.True(Host.Click(button), Log.ToString());
+        string layout = Find("Controller Name").GetComponent<TMPro.TextMeshProUGUI>().text;
 
         Restart();
         NewGame();
+        Assert.Equal(layout, Find("Controller Name").GetComponent<TMPro.TextMeshProUGUI>().text);
         var player = PlayerReferences.instance.playerTransform;
         float y = player.position.y;
         Host.Press(KeyCode.Space);
@@ -23,6 +27,31 @@ public class ControlsTests : GameTest
         Assert.InRange(player.position.y, y - 0.1f, y + 0.1f);
         Host.Press(KeyCode.K);
         Assert.True(Host.Until(() => player.position.y > y + 1, 30));
+        Assert.True(Engine.errorCount == 0, Log.ToString());
+    }
+
+    [Fact]
+    public void AStickBoundThroughTheAxisWizardMovesThePlayer()
+    {
+        NewGame();
+        var player = PlayerReferences.instance.playerTransform;
+        float z = player.position.z;
+        Host.Axis("JAxis 9", -1, 30);
+        Assert.InRange(player.position.z, z - 0.1f, z + 0.1f);
+
+        // Calibrated at rest, the wizard asks for look Y, look X, forward, side and the two pad axes:
+        // only forward is moved.
+        Host.Press(KeyCode.Escape);
+        foreach (var button in new[] { "Options", "Controls", "Controller Settings Open", "Axis Setup Open", "Calibrate Axes", "Bind Axes", "Skip Axis", "Skip Axis" })
+            Assert.True(Host.Click(button), Log.ToString());
+        Host.Axis("JAxis 9", -1, 5);
+        for (int i = 0; i < 3; i++) Assert.True(Host.Click("Skip Axis"), Log.ToString());
+        Assert.True(Host.Until(() => !GameManager.BindingKey, 10));
+        Host.Press(KeyCode.Escape);
+        Assert.True(Host.Until(() => GameManager.GAME_STATE == GameManager.GameState.Playing, 60));
+
+        Host.Axis("JAxis 9", -1, 30);
+        Assert.True(player.position.z > z + 3, Log.ToString());
         Assert.True(Engine.errorCount == 0, Log.ToString());
     }
 }

@@ -20,6 +20,10 @@ namespace UnityEngine
 
         // ---------- the host's side ----------
         internal static void SetKey(KeyCode key, bool pressed) { if (pressed) held.Add(key); else held.Remove(key); }
+        /// <summary>An axis held at a value until set again (0 lets it go): a stick.</summary>
+        internal static void SetAxis(string name, float value) { if (value == 0) axes.Remove(name); else axes[name] = value; }
+        /// <summary>A joystick plugged in.</summary>
+        internal static void ConnectJoystick(string name) => joysticks = joysticks.Append(name).ToArray();
         /// <summary>An axis value for the next frame only (mouse movement, scroll).</summary>
         internal static void AddFrameAxis(string name, float value) => frameAxes[name] = (frameAxes.TryGetValue(name, out var v) ? v : 0) + value;
         internal static void Type(string text) => typed += text;
