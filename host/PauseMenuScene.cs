@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// <summary>
 /// "Pause Menu", loaded beside the menu on a cold start: the GameManager object (GameManager,
 /// GeneralSettings, PauseScript, DifficultyManager) with the EventSystem, and the pause canvas with
-/// the pause, options, assist, controller, load, help and difficulty screens, wired as the
+/// the pause, options, assist, controller, load, help, difficulty and modifier screens, wired as the
 /// inspector holds them.
 /// </summary>
 public static class PauseMenuScene
@@ -70,8 +70,6 @@ public static class PauseMenuScene
         pause.audioButtons = Category("Audio", options, s);
         pause.controlButtons = Category("Controls", options, s);
         pause.assistOptionScreen = Category("Assist", options, s);
-        // Assist options are a profile's own: their button shows in game only.
-        pause.elementsDisabledInMenu = new[] { pausedTitle, options.transform.Find("Assist").gameObject };
         gm.backBtnOptions = Back("Options Back", options.transform, () => { options.SetActive(false); menu.SetActive(true); });
         gm.backBtnOptions.onClick.AddPersistentListener(gs, nameof(GeneralSettings.SaveSettings));
 
@@ -259,11 +257,27 @@ public static class PauseMenuScene
         // explosion.
         var modifiers = new GameObject("Modifiers");
         modifiers.transform.SetParent(managerObject.transform);
-        modifiers.AddComponent<ModifierManager>();
+        var modifierManager = modifiers.AddComponent<ModifierManager>();
         Modifier<BoomPower>("Boom Power", modifiers.transform).explosionPrefab = Weapons.Explosion();
         Modifier<RocketWoman>("Rocket Woman", modifiers.transform).explosionPrefab = Weapons.Explosion();
         Modifier<LowGravModifier>("Low Gravity", modifiers.transform);
         Modifier<VisceraHot>("Viscera Hot", modifiers.transform);
+
+        // The modifiers page: a toggle named after each modifier, its event calling
+        // ToggleModifier(index) as the inspector's does. It opens over the pause buttons, as the
+        // difficulty change does, and stays open until its Back; being theirs, it is hidden with them.
+        var modifierPage = Ui.Panel("Modifier Toggles", menu.transform, false);
+        for (int i = 0; i < modifiers.transform.childCount; i++)
+        {
+            int index = i;
+            Ui.Toggle(modifiers.transform.GetChild(i).name, modifierPage.transform, false, on => modifierManager.ToggleModifier(index));
+        }
+        Ui.Button("Modifiers Back", modifierPage.transform, "Back", () => modifierPage.SetActive(false));
+        var modifiersOpen = Ui.Button("Modifiers Open", menu.transform, "Modifiers", () => modifierPage.SetActive(true));
+
+        // Shown in game only: the title, the assist options (a profile's own) and the modifiers
+        // (low gravity and viscera hot need a level's player).
+        pause.elementsDisabledInMenu = new[] { pausedTitle, options.transform.Find("Assist").gameObject, modifiersOpen.gameObject };
     }
 
     /// <summary>A back button: the cancel button presses it too.</summary>

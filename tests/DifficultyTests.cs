@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -43,18 +42,31 @@ public class DifficultyTests : GameTest
     public void LowGravityTurnedOffKeepsTheLevelsGravityAndIsNotRedoneOnTheNextLevel()
     {
         GoToLevel("C1L6");
-        var manager = Find("Modifiers").GetComponent<ModifierManager>();
-        int lowGravity = Array.FindIndex(manager.modifiers, m => m is LowGravModifier);
         float gravity = P.movement.gravity;
 
-        manager.ToggleModifier(lowGravity);
+        // Switched on with boom power from the pause menu's modifiers page: a killed gunner explodes.
+        SetModifiers(true, "Low Gravity", "Boom Power");
         Assert.Equal(gravity / 3, P.movement.gravity);
+        Assert.Null(Find("Explosion(Clone)"));
+        Find("Difficulty 3").GetComponentInChildren<EnemyStats>().DoDamage(1000);
+        Assert.NotNull(Find("Explosion(Clone)"));
         NextLevel();
         Assert.Equal(gravity / 3, P.movement.gravity);
-        manager.ToggleModifier(lowGravity);
+        SetModifiers(false, "Low Gravity");
         Assert.Equal(gravity / 3, P.movement.gravity);
         NextLevel();
         Assert.Equal(gravity, P.movement.gravity);
+    }
+
+    /// <summary>Pause, open the modifiers page, switch the named toggles, resume.</summary>
+    void SetModifiers(bool on, params string[] toggles)
+    {
+        Host.Press(KeyCode.Escape);
+        Assert.True(Host.Click("Modifiers Open"), Log.ToString());
+        foreach (var toggle in toggles)
+            Assert.True(Host.Set(toggle, on ? "true" : "false"), Log.ToString());
+        Host.Press(KeyCode.Escape);
+        Assert.True(Host.Until(() => GameManager.GAME_STATE == GameManager.GameState.Playing, 60));
     }
 
     void NextLevel()
