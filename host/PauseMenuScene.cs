@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// <summary>
 /// "Pause Menu", loaded beside the menu on a cold start: the GameManager object (GameManager,
 /// GeneralSettings, PauseScript, DifficultyManager) with the EventSystem, and the pause canvas with
-/// the pause, options, assist, controller, load, help and difficulty screens, wired as the
+/// the pause, options, assist, controller, load, help, difficulty and modifier screens, wired as the
 /// inspector holds them.
 /// </summary>
 public static class PauseMenuScene
@@ -44,7 +44,7 @@ public static class PauseMenuScene
         screen.AddComponent<AspectRatioFitter>();
         pause.pauseScreenParent = screen;
         var s = screen.transform;
-        pause.elementsDisabledInMenu = new[] { Ui.Text("Paused Title", s, "Paused").gameObject };
+        var pausedTitle = Ui.Text("Paused Title", s, "Paused").gameObject;
 
         // The pause buttons.
         var menu = Ui.Panel("Pause Buttons", s);
@@ -187,6 +187,7 @@ public static class PauseMenuScene
         for (int i = 0; i < 6; i++) gm.stickIconsForBinding[i] = Ui.Panel("Stick Icon " + (i + 1), axisScreen.transform, false);
         Ui.Button("Calibrate Axes", axisScreen.transform, "Calibrate", gm.CalibrateAxises);
         Ui.Button("Bind Axes", axisScreen.transform, "Bind", gm.StartBindAxis);
+        Ui.Button("Skip Axis", axisScreen.transform, "Skip", () => gm.skipAxis = true);
         gm.wizardBindingBackButton = Back("Controller Back", controller.transform, () => { controller.SetActive(false); pause.controlButtons.SetActive(true); });
         gm.controllerPopupMessage = Ui.Panel("Controller Popup", controller.transform, false);
 
@@ -256,11 +257,27 @@ public static class PauseMenuScene
         // explosion.
         var modifiers = new GameObject("Modifiers");
         modifiers.transform.SetParent(managerObject.transform);
-        modifiers.AddComponent<ModifierManager>();
+        var modifierManager = modifiers.AddComponent<ModifierManager>();
         Modifier<BoomPower>("Boom Power", modifiers.transform).explosionPrefab = Weapons.Explosion();
         Modifier<RocketWoman>("Rocket Woman", modifiers.transform).explosionPrefab = Weapons.Explosion();
         Modifier<LowGravModifier>("Low Gravity", modifiers.transform);
         Modifier<VisceraHot>("Viscera Hot", modifiers.transform);
+
+        // The modifiers page: a toggle named after each modifier, its event calling
+        // ToggleModifier(index) as the inspector's does. It opens over the pause buttons, as the
+        // difficulty change does, and stays open until its Back; being theirs, it is hidden with them.
+        var modifierPage = Ui.Panel("Modifier Toggles", menu.transform, false);
+        for (int i = 0; i < modifiers.transform.childCount; i++)
+        {
+            int index = i;
+            Ui.Toggle(modifiers.transform.GetChild(i).name, modifierPage.transform, false, on => modifierManager.ToggleModifier(index));
+        }
+        Ui.Button("Modifiers Back", modifierPage.transform, "Back", () => modifierPage.SetActive(false));
+        var modifiersOpen = Ui.Button("Modifiers Open", menu.transform, "Modifiers", () => modifierPage.SetActive(true));
+
+        // Shown in game only: the title, the assist options (a profile's own) and the modifiers
+        // (low gravity and viscera hot need a level's player).
+        pause.elementsDisabledInMenu = new[] { pausedTitle, options.transform.Find("Assist").gameObject, modifiersOpen.gameObject };
     }
 
     /// <summary>A back button: the cancel button presses it too.</summary>
