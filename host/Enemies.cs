@@ -4,12 +4,12 @@ using UnityEngine.AI;
 
 /// <summary>
 /// The enemies the levels hold. Make builds an enemy of a kind: first the parts every enemy has
-/// (the Enemy-tagged body on layer 10 with its collider, NavMeshAgent, EnemyStats, balance asset,
-/// animator data and gibs), then the parts of its kind.
+/// (the Enemy-tagged body on layer 12, "Enemy", with its collider, NavMeshAgent, EnemyStats,
+/// balance asset, animator data and gibs), then the parts of its kind.
 /// </summary>
 public static class Enemies
 {
-    public const int Layer = 10;
+    public const int Layer = 12;
     const int Geometry = 1, Sight = Geometry | 1 << Player.Layer, IgnoreRaycast = 2;
 
     public enum Kind { Gunner, MultiAttack, Randomized, Stalker, Flyer, Spawnling, Pulper, Watcher, Turret, Ratakthul, Pung, Scientist, Boss }
@@ -114,7 +114,11 @@ public static class Enemies
             minAndMaxShotsPerFire = new Vector2(2 + i / 2, 3 + i / 2), waitBetweenBursts = 3 - 0.4f * i, waitBetweenShots = 0.3f - 0.03f * i,
         });
         controller.AddState("Attack", 0.25f, false, "Idle");
-        Shooter<EnemyShootScript>(stats, paths, Shot("Gunner Shot", impact => impact.AddComponent<EnemyExplosionScript>().radius = 2));
+        Shooter<EnemyShootScript>(stats, paths, Shot("Gunner Shot", impact =>
+        {
+            impact.AddComponent<EnemyExplosionScript>().radius = 2;
+            impact.AddComponent<DestroyAfterTime>().maxLifetime = 1;
+        }));
     }
 
     /// <summary>Two attacks in turn: a pair of shots from both hands, then after a wind-up a spread of

@@ -33,9 +33,16 @@ public class WeaponsTests : GameTest
         var weapon = P.gunScript.weapon;
         int ammo = P.inventory.CheckAmmo(weapon.ammoType), health = enemy.health;
 
+        // With the gunner 18 degrees off centre, the target key turns the view onto it.
+        P.mouseLook.yRotation = 108;
+        Input.SetKey(KeyCode.Mouse1, true);
+        Host.Frames(2);
+        Assert.True(P.gunScript.tracking, Log.ToString());
+        Assert.Equal(90, P.mouseLook.yRotation, 1f);
         Input.SetKey(KeyCode.Mouse0, true);
         Assert.True(Host.Until(() => enemy.dead, 300), Log.ToString());
         Input.SetKey(KeyCode.Mouse0, false);
+        Input.SetKey(KeyCode.Mouse1, false);
         Host.Frames(2);
 
         int shots = (health + weapon.damage - 1) / weapon.damage;
