@@ -6,7 +6,6 @@ using Xunit;
 public class HealthTests : GameTest
 {
     static PlayerStats Stats => PlayerReferences.instance.stats;
-    static float Z => PlayerReferences.instance.transform.position.z;
 
     void WalkUntil(Func<bool> condition, int frames = 600)
     {
@@ -19,15 +18,21 @@ public class HealthTests : GameTest
     public void DyingInAcidThenAnyKeyBringsTheLevelBackAtTheSavedHealth()
     {
         GoToLevel("C1L3");
-        // The mine on the way hurts; past it a save beacon keeps that health in the latest slot.
-        WalkUntil(() => Z > 15);
+        // In the room behind the spawn, the Ratakthul's bomb bursts at the player: its blast and
+        // the acid pool it leaves hurt. A save beacon keeps that health in the latest slot.
+        var ratakthul = Find("Ratakthul").GetComponent<EnemyStats>();
+        PlayerReferences.instance.transform.position = new Vector3(0, 1.1f, -48);
+        Assert.True(Host.Until(() => Stats.health < 100, 600), Log.ToString());
+        Host.Frames(30);
         int saved = Stats.health;
-        Assert.Equal(60, saved);
+        Assert.Equal(100 - ratakthul.balance.balance.explosionDamage - UnityEngine.Object.FindObjectOfType<RatakthulPool>().damage, saved);
         PlayerReferences.instance.playerSaveBeaconSpawn.currentSaves = 1;
         Host.Press(KeyCode.F5);
 
-        // Into the acid pit until dead: the death camera slows time to 0 and asks for a key.
+        // From the spawn into the acid pit until dead: the death camera slows time to 0 and asks
+        // for a key.
         var before = PlayerReferences.instance;
+        before.transform.position = new Vector3(0, 1.1f, 0);
         WalkUntil(() => GameManager.GAME_STATE == GameManager.GameState.Dead, 1200);
         Assert.True(Host.Until(() => Time.timeScale == 0 && Host.Screen().Contains("text Death Text: Press any key to continue")));
         Host.Press(KeyCode.Space);
@@ -44,23 +49,27 @@ public class HealthTests : GameTest
     {
         GoToLevel("C1L3");
         Stats.PickupHealth(0, 50);
-        // The mine's 40 with more armour than that: armour takes it all, health half of it.
-        WalkUntil(() => Stats.health < 100);
-        Assert.Equal((80, 10), (Stats.health, Stats.armor));
-        Assert.Contains("text Health: 80", Host.Screen());
-        Assert.Contains("text Armor: 10", Host.Screen());
-        // 30 with 10 armour: health loses half the armour, then the 20 the armour did not cover.
-        Stats.DoDamage(30, null);
-        Assert.Equal((55, 0), (Stats.health, Stats.armor));
+        // The gunner across the pit shoots the player at the spawn. Its 10 with more armour than
+        // that: armour takes it all, health half of it.
+        Assert.True(Host.Until(() => Stats.health < 100, 600), Log.ToString());
+        Assert.Equal((95, 40), (Stats.health, Stats.armor));
+        Assert.Contains("text Health: 95", Host.Screen());
+        Assert.Contains("text Armor: 40", Host.Screen());
+        // Out of its sight (behind the room at the back) while the rest of its burst flies past.
+        PlayerReferences.instance.transform.position = new Vector3(8, 1.1f, -56);
+        Host.Frames(60);
+        // 50 with 40 armour: health loses half the armour, then the 10 the armour did not cover.
+        Stats.DoDamage(50, null);
+        Assert.Equal((65, 0), (Stats.health, Stats.armor));
 
         // Damage buffer: a second hit inside the window is dropped; one after it lands.
         GameManager.AssistOptions.damageBuffer = true;
         Stats.DoDamage(10, null);
         Stats.DoDamage(10, null);
-        Assert.Equal(45, Stats.health);
+        Assert.Equal(55, Stats.health);
         Host.Frames(12);
         Stats.DoDamage(10, null);
-        Assert.Equal(35, Stats.health);
+        Assert.Equal(45, Stats.health);
 
         // Min health: health loaded from a save below the minimum comes back at the minimum.
         GameManager.AssistOptions.minHealth = true;

@@ -1,18 +1,15 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.AI;
 using Xunit;
 
 public class MeleeTests : GameTest
 {
     static PlayerReferences P => PlayerReferences.instance;
 
-    /// <summary>In C1L3's melee area, standing at that spot facing +z; the enemies stay put.</summary>
+    /// <summary>In C1L3's melee area, standing at that spot facing +z.</summary>
     void StandAt(float x, float z)
     {
         GoToLevel("C1L3");
-        foreach (var agent in Object.FindObjectsOfType<NavMeshAgent>())
-            agent.updatePosition = false;
         P.transform.position = new Vector3(x, 1.1f, z);
         P.mouseLook.yRotation = 0;
         Host.Frames(10);

@@ -3,8 +3,8 @@ using UnityEngine;
 /// <summary>
 /// "C1L3": Health, armour, hazards and death (job 7). Ahead of the spawn (+z) a pit of acid deeper
 /// than the player's eyes; east of it a zone that kills at once; west of it a crusher that has come
-/// down to head height. On the way to the pit a mine that sets off an enemy explosion where it lies;
-/// behind the spawn (-z) a gunner's trigger that fires an enemy shot at the player.
+/// down to head height. Across the pit a gunner that shoots at the player on the way; behind the
+/// spawn (-z) a room with a Ratakthul that lobs its bombs at the player who comes in.
 /// </summary>
 public static class C1L3Scene
 {
@@ -45,21 +45,16 @@ public static class C1L3Scene
         crush.center = new Vector3(0, -2.5f, 0);
         crush.size = new Vector3(2.5f, 1.25f, 2.5f);
 
-        // An enemy's shot: a tracer that the gunner fires at the player when the player comes near.
-        var shot = Assets.Prefab("Enemy Shot", go =>
-        {
-            go.AddComponent<EnemyProjectile>().detectionMask = 1;
-        });
-        var gunner = new GameObject("Gunner").transform;
-        gunner.position = new Vector3(30, 1.5f, -60);
-        Trigger("Gunner Sight", new Vector3(30, 1.5f, -40), () =>
-            Object.Instantiate(shot, gunner.position, Quaternion.identity).GetComponent<EnemyProjectile>().SetVars(gunner, 20, 40));
-
-        // An enemy's explosion: the mine goes off as the player comes over it.
-        var explosion = Assets.Prefab("Enemy Explosion", go => go.AddComponent<EnemyExplosionScript>());
-        var mine = Trigger("Mine", new Vector3(0, 1.5f, 10), null).transform;
-        mine.GetComponent<SendEventOnCollision>().collisionEvent.AddListener(() =>
-            Object.Instantiate(explosion, mine.position, Quaternion.identity).GetComponent<EnemyExplosionScript>().SetVars(mine, 40, 4));
+        // Across the pit a gunner holds its post, its shots at the player on the way there. Behind
+        // the spawn, in a room whose door is in its south wall, a Ratakthul's bombs burst on the
+        // player who comes in.
+        Enemies.Make(Enemies.Kind.Gunner, new Vector3(0, 0, 45), 180).GetComponent<EnemyPathFinding>().stayStill = true;
+        Level.Box("Bomb Room North", new Vector3(0, 2.5f, -30), new Vector3(20, 5, 1));
+        Level.Box("Bomb Room West", new Vector3(-10, 2.5f, -40), new Vector3(1, 5, 20));
+        Level.Box("Bomb Room East", new Vector3(10, 2.5f, -40), new Vector3(1, 5, 20));
+        Level.Box("Bomb Room South West", new Vector3(-6, 2.5f, -50), new Vector3(8, 5, 1));
+        Level.Box("Bomb Room South East", new Vector3(6, 2.5f, -50), new Vector3(8, 5, 1));
+        Enemies.Make(Enemies.Kind.Ratakthul, new Vector3(0, 0, -33), 180).GetComponent<EnemyPathFinding>().stayStill = true;
 
         // Melee (job 6), far west: each thing a punch's reach (1.5) north of a spot where the
         // player stands facing +z. At (-70, 0): a gunner in front, a second one beside it behind a
@@ -70,8 +65,12 @@ public static class C1L3Scene
         Level.Box("Melee Room East", new Vector3(-60, 2.5f, -2.5f), new Vector3(1, 5, 35));
         Level.Box("Melee Room North", new Vector3(-80, 2.5f, 15), new Vector3(40, 5, 1));
         Level.Box("Melee Room South", new Vector3(-75, 2.5f, -20), new Vector3(30, 5, 1));
-        Enemies.Make(Enemies.Kind.Gunner, new Vector3(-70, 0, 1.5f), 180).name = "Melee Gunner";
-        Enemies.Make(Enemies.Kind.Gunner, new Vector3(-68.8f, 0, 1.5f), 180).name = "Walled Gunner";
+        foreach (var (name, x) in new[] { ("Melee Gunner", -70f), ("Walled Gunner", -68.8f) })
+        {
+            var gunner = Enemies.Make(Enemies.Kind.Gunner, new Vector3(x, 0, 1.5f), 180);
+            gunner.name = name;
+            gunner.GetComponent<EnemyPathFinding>().stayStill = true;
+        }
         Level.Box("Melee Wall", new Vector3(-69.4f, 1.5f, 1.5f), new Vector3(0.1f, 3, 2.4f));
         var prop = Level.Box("Melee Prop", new Vector3(-70, 1, -8.5f), new Vector3(1, 1, 1));
         prop.AddComponent<SpriteRenderer>();
@@ -116,14 +115,6 @@ public static class C1L3Scene
         go.layer = 2;
         go.GetComponent<BoxCollider>().isTrigger = true;
         go.AddComponent<DamagePlayerZone>().statReference = stats;
-        return go;
-    }
-
-    static GameObject Trigger(string name, Vector3 position, UnityEngine.Events.UnityAction onEnter)
-    {
-        var go = Level.Trigger(name, position, new Vector3(6, 3, 6));
-        var send = go.AddComponent<SendEventOnCollision>();
-        if (onEnter != null) send.collisionEvent.AddListener(onEnter);
         return go;
     }
 }
