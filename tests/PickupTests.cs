@@ -86,6 +86,9 @@ public class PickupTests : GameTest
         Put(20, 28);
         Host.Frames(2);
         Assert.Equal((false, true), (Stats.bloodFury, Stats.invincible));
+        // The room's gunner chases and shoots; the ring takes its hit and the health stays.
+        Assert.True(Host.Until(() => Log.ToString().Contains("Ring of Invincibility/Use"), 600), Log.ToString());
+        Assert.Equal((EnemyPathFinding.Status.ChasePlayer, 100), (sentry.status, Stats.health));
         Put(20, 36);
         Host.Frames(2);
         Assert.Equal((false, true, EnemyPathFinding.Status.Idle), (Stats.invincible, Stats.eldritchWalking, sentry.status));

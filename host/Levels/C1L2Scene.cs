@@ -3,8 +3,8 @@ using UnityEngine;
 /// <summary>
 /// "C1L2": Pickups and powerups (job 8). Ahead of the spawn (x 0, along +z): health, ammo, the
 /// blue key and a second ammo pickup. West (x -20): armour, a large health, the green and pink
-/// keys, a save beacon and a respawning ammo pickup. East (x 20): the four powerups and an enemy
-/// for the eldritch walker. Far west (x -40): a locker with health and ammo inside. Far north
+/// keys, a save beacon and a respawning ammo pickup. East (x 20), in a room: the four powerups and
+/// a gunner. Far west (x -40): a locker with health and ammo inside. Far north
 /// (x -50, job 18): a power cell and the power station that takes it and lights its switch.
 /// </summary>
 public static class C1L2Scene
@@ -29,11 +29,14 @@ public static class C1L2Scene
         Pickups.Powerup<BloodFury>("Blood Fury", new Vector3(20, 1, 20), Color.red);
         Pickups.Powerup<RingOfInvincibility>("Ring Of Invincibility", new Vector3(20, 1, 28), Color.white);
         Pickups.Powerup<EldritchWalker>("Eldritch Walker", new Vector3(20, 1, 36), new Color(0.5f, 0, 1));
-        // A plain chasing enemy that the eldritch walker makes idle.
-        var enemy = new GameObject("Sentry") { tag = "Enemy", layer = Enemies.Layer };
-        enemy.transform.SetParent(Level.AllDifficulties, false);
-        enemy.transform.position = new Vector3(20, 1, 70);
-        enemy.AddComponent<EnemyPathFinding>().status = EnemyPathFinding.Status.ChasePlayer;
+        // A gunner that chases and shoots the player in the powerups' room (the ring keeps it
+        // from hurting, the eldritch walker makes it idle); the room's door is in its south wall.
+        Level.Box("Powerup Room West", new Vector3(10, 2.5f, 26), new Vector3(1, 5, 42));
+        Level.Box("Powerup Room East", new Vector3(30, 2.5f, 26), new Vector3(1, 5, 42));
+        Level.Box("Powerup Room North", new Vector3(20, 2.5f, 47), new Vector3(20, 5, 1));
+        Level.Box("Powerup Room South West", new Vector3(13.5f, 2.5f, 5), new Vector3(7, 5, 1));
+        Level.Box("Powerup Room South East", new Vector3(26.5f, 2.5f, 5), new Vector3(7, 5, 1));
+        Enemies.Make(Enemies.Kind.Gunner, new Vector3(20, 0, 44), 180).name = "Sentry";
 
         var inside = Pickups.Locker("Locker", new Vector3(-40, 0, 20));
         Pickups.Health("Locker Health", inside.position, 10, 0).shouldHavePhysics = false;
