@@ -36,7 +36,10 @@ public static class C1L5Scene
         secret.oneshot = true;
         secret.interactEvent.AddListener(end.FoundSecret);
 
-        Enemy("Plain Enemy", new Vector3(0, 1, 40), 50);
+        // A gunner holding its post, beside the way so its corpse leaves the way to the exit clear.
+        var enemy = Enemies.Make(Enemies.Kind.Gunner, new Vector3(1.2f, 0, 42), 180);
+        enemy.name = "Plain Enemy";
+        enemy.GetComponent<EnemyPathFinding>().stayStill = true;
 
         var exit = Level.Box("Exit Switch", new Vector3(0, 1.9f, 62), new Vector3(2, 2, 1));
         exit.tag = "Interactable";
@@ -101,32 +104,5 @@ public static class C1L5Scene
         var skully = go.AddComponent<Collectable>();
         skully.foundAnimatorController = new RuntimeAnimatorController { name = "Skully Found" }.AddState("Idle", 1f, true).AddState("Collect", 0.15f);
         return skully;
-    }
-
-    /// <summary>A plain enemy that only takes damage and dies (the enemy kinds are built in Enemies.cs).</summary>
-    static void Enemy(string name, Vector3 position, int health)
-    {
-        var go = new GameObject(name) { tag = "Enemy", layer = Enemies.Layer };
-        go.transform.SetParent(Level.AllDifficulties, false);
-        go.transform.position = position;
-        var capsule = go.AddComponent<CapsuleCollider>();
-        capsule.height = 2;
-        capsule.radius = 0.5f;
-        var sprite = new GameObject("Sprite");
-        sprite.transform.SetParent(go.transform, false);
-        sprite.AddComponent<SpriteRenderer>();
-        sprite.AddComponent<Animator>();
-        var gibs = new GameObject("Gibs");
-        gibs.transform.SetParent(go.transform, false);
-        gibs.SetActive(false);
-        var gib = gibs.AddComponent<GibParent>();
-        gib.piecesParent = new GameObject("Pieces");
-        gib.piecesParent.transform.SetParent(gibs.transform, false);
-        gib.gibSounds = new[] { "event:/Enemies/Gib" };
-        var stats = go.AddComponent<EnemyStats>();
-        stats._health = health;
-        stats.gibParent = gibs;
-        stats.deathSound = "event:/Enemies/Death";
-        stats.mask = 1;
     }
 }
