@@ -28,9 +28,15 @@ public class DifficultyTests : GameTest
                 Assert.Equal(i == difficulty, Find("Difficulty " + (i + 1)) != null);
             Assert.Equal(run == 1, Find("NG+") != null);
 
-            // The kept group's gunner shoots the player: one shot takes its difficulty's entry.
+            // In through the room's door and round its baffle towards the kept group's gunner,
+            // which shoots the player: one shot takes its difficulty's entry.
             var gunner = Find("Difficulty " + (difficulty + 1)).GetComponentInChildren<EnemyStats>();
-            P.transform.position = gunner.transform.position + new Vector3(-10, 1.1f, 0);
+            float side = Mathf.Sign(gunner.transform.position.z);
+            P.transform.position = new Vector3(60, 1.1f, 0);
+            P.mouseLook.yRotation = 90;
+            Walk(() => P.transform.position.x > 71.5f);
+            P.mouseLook.yRotation = side > 0 ? 0 : 180;
+            Walk(() => P.transform.position.z * side > 9);
             Assert.True(Host.Until(() => P.stats.health < 100, 600), Log.ToString());
             damage[run] = 100 - P.stats.health;
             Assert.Equal(gunner.balance.balanceObject.balance[difficulty].projectileDamage, damage[run]);
@@ -55,6 +61,13 @@ public class DifficultyTests : GameTest
         Assert.Equal(gravity / 3, P.movement.gravity);
         NextLevel();
         Assert.Equal(gravity, P.movement.gravity);
+    }
+
+    void Walk(Func<bool> until)
+    {
+        Input.SetKey(KeyCode.W, true);
+        Assert.True(Host.Until(until, 300), Log.ToString());
+        Input.SetKey(KeyCode.W, false);
     }
 
     void NextLevel()

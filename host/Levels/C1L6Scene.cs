@@ -5,8 +5,8 @@ using UnityEngine;
 /// "C1L6": Voice lines and sound (job 16). North-east, a radio switched on by its trigger: it
 /// speaks while no idle lines play, then sounds the alarm ambience and has the north-west
 /// intercom answer with another line (its own trigger plays its own line). South-west, a hall and
-/// a corridor as audio rooms; south-east, a pool of shallow water. East, past x 70, a closed room
-/// with a gunner per difficulty group and one in "NG+" (job 15). Far south (z -56..-96), the
+/// a corridor as audio rooms; south-east, a pool of shallow water. East, past x 70, a room (door
+/// at z 0) with a gunner per difficulty group and one in "NG+" (job 15). Far south (z -56..-96), the
 /// level's end (job 18): segment 0's elevator trigger knocks the player out into the video, which
 /// ends in segment 1, where a bridge appears piece by piece and the finale trigger ends the level.
 /// </summary>
@@ -41,14 +41,17 @@ public static class C1L6Scene
 
         Level.Trigger("Water", new Vector3(40, 0.45f, -40), new Vector3(10, 0.9f, 10)).AddComponent<WaterSoundPlayer>();
 
-        // Closed, so its gunners see the player only inside it.
-        Level.Box("Difficulty Room West Wall", new Vector3(70, 5, 0), new Vector3(1, 10, 60));
+        // Closed but for a door in its west wall with a baffle inside, so its gunners see the
+        // player only inside it.
+        Level.Box("Difficulty Room West Wall South", new Vector3(70, 5, -16), new Vector3(1, 10, 28));
+        Level.Box("Difficulty Room West Wall North", new Vector3(70, 5, 16), new Vector3(1, 10, 28));
+        Level.Box("Difficulty Room Baffle", new Vector3(73, 5, 0), new Vector3(1, 10, 16));
         Level.Box("Difficulty Room North Wall", new Vector3(85, 5, 30), new Vector3(30, 10, 1));
         Level.Box("Difficulty Room South Wall", new Vector3(85, 5, -30), new Vector3(30, 10, 1));
         var groups = GameObject.Find("Enemies").transform;
         for (int i = 0; i < 5; i++)
             Enemies.Make(Enemies.Kind.Gunner, new Vector3(85, 0, 12 * i - 24), -90, groups.Find("Difficulty " + (i + 1)));
-        Enemies.Make(Enemies.Kind.Gunner, new Vector3(95, 0, 27), -90, groups.Find("NG+"));
+        Enemies.Make(Enemies.Kind.Gunner, new Vector3(95, 0, -27), -90, groups.Find("NG+"));
         Sequence();
     }
 
