@@ -65,10 +65,10 @@ public class LevelSaveData
 		if (!File.Exists(appPath + "/" + loadedFileName + "/levels.visc"))
 		{
 			FileStream fileStream = File.Create(appPath + "/" + loadedFileName + "/levels.visc");
-			// A new file holds -1, so any real level index is higher than it.
-			new BinaryFormatter().Serialize(fileStream, -1);
+			new BinaryFormatter().Serialize(fileStream, save);
 			fileStream.Close();
 		}
+		else
 		{
 			if (LoadLevels() >= save)
 			{

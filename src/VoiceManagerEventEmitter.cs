@@ -24,11 +24,11 @@ public class VoiceManagerEventEmitter : MonoBehaviour
 
     void Start()
     {
-        // An empty attachedTo array is passed on as null.
         clip = NewClip(studioEvent);
         if (playOnAwake) Play();
     }
 
+    // An empty attachedTo array is passed on as null.
     VoiceClip NewClip(string e) => new VoiceClip(PlayerReferences.instance.voiceManager, e, priority, chance, coolOff, attachedTo.Length == 0 ? null : attachedTo);
 
     public void Play()

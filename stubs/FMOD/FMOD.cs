@@ -45,11 +45,6 @@ namespace FMOD.Studio
             return state != null ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
         }
         public RESULT setParameterByName(string name, float value, bool ignoreseekspeed = false) => Do(s => s.parameters[name] = value);
-        public RESULT getParameterByName(string name, out float value)
-        {
-            value = state != null && state.parameters.TryGetValue(name, out var v) ? v : 0f;
-            return isValid() ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
-        }
         public RESULT setVolume(float volume) => Do(s => s.volume = volume);
         public RESULT getVolume(out float volume) { volume = state?.volume ?? 0f; return isValid() ? RESULT.OK : RESULT.ERR_INVALID_HANDLE; }
         public RESULT setPitch(float pitch) => Do(s => s.pitch = pitch);
@@ -82,11 +77,6 @@ namespace FMOD.Studio
         {
             FMODUnity.RuntimeManager.globalParameters[name] = value;
             FMODUnity.RuntimeManager.onParameterSet?.Invoke(name, value);
-            return RESULT.OK;
-        }
-        public RESULT getParameterByName(string name, out float value)
-        {
-            value = FMODUnity.RuntimeManager.globalParameters.TryGetValue(name, out var v) ? v : 0f;
             return RESULT.OK;
         }
     }
@@ -207,11 +197,7 @@ namespace FMODUnity
     {
         [EventRef] public string Event = "";
         public EmitterGameEvent PlayEvent = EmitterGameEvent.None;
-        public EmitterGameEvent StopEvent = EmitterGameEvent.None;
-        public bool AllowFadeout = true;
-        public bool TriggerOnce;
         EventInstance instance;
-        bool hasTriggered;
 
         public EventInstance EventInstance => instance;
 
@@ -225,22 +211,19 @@ namespace FMODUnity
         void HandleGameEvent(EmitterGameEvent e)
         {
             if (PlayEvent == e) Play();
-            if (StopEvent == e) Stop();
         }
 
         public void Play()
         {
-            if (TriggerOnce && hasTriggered) return;
             if (string.IsNullOrEmpty(Event)) return;
             if (!instance.isValid()) instance = RuntimeManager.CreateInstance(Event);
             RuntimeManager.AttachInstanceToGameObject(instance, transform, null);
             instance.start();
-            hasTriggered = true;
         }
 
         public void Stop()
         {
-            if (instance.isValid()) instance.stop(AllowFadeout ? STOP_MODE.ALLOWFADEOUT : STOP_MODE.IMMEDIATE);
+            if (instance.isValid()) instance.stop(STOP_MODE.ALLOWFADEOUT);
         }
 
         public bool IsPlaying()

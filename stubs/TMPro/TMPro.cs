@@ -11,9 +11,6 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public enum TextAlignmentOptions { TopLeft = 257, Top = 258, TopRight = 260, Left = 513, Center = 514, Right = 516, BottomLeft = 1025, Bottom = 1026, BottomRight = 1028 }
-
-    public class TMP_FontAsset : ScriptableObject { }
 
     public static class ShaderUtilities
     {
@@ -28,8 +25,6 @@ namespace TMPro
         public virtual string text { get => value; set => this.value = value ?? ""; }
         public float fontSize { get; set; } = 36f;
         public float fontSizeMax { get; set; } = 72f;
-        public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
-        public TMP_FontAsset font { get; set; }
         public float outlineWidth { get; set; }
         public Material fontMaterial { get => fontMat ??= new Material((Shader)null); set => fontMat = value; }
         public void SetText(string t) => text = t;
@@ -38,7 +33,6 @@ namespace TMPro
     }
 
     public class TextMeshProUGUI : TMP_Text { }
-    public class TextMeshPro : TMP_Text { }
 
     public class TMP_InputField : Selectable, ISubmitHandler
     {
@@ -46,7 +40,6 @@ namespace TMPro
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         string value = "";
         public TMP_Text textComponent { get; set; }
-        public int characterLimit { get; set; }
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
@@ -54,11 +47,10 @@ namespace TMPro
         public string text
         {
             get => value;
-            set { string v = Limit(value); if (v == this.value) return; this.value = v; Show(); onValueChanged.Invoke(v); }
+            set { string v = value ?? ""; if (v == this.value) return; this.value = v; Show(); onValueChanged.Invoke(v); }
         }
-        string Limit(string v) { v ??= ""; return characterLimit > 0 && v.Length > characterLimit ? v.Substring(0, characterLimit) : v; }
         void Show() { if (textComponent != null) textComponent.text = value; }
-        public void SetTextWithoutNotify(string input) { value = Limit(input); Show(); }
+        public void SetTextWithoutNotify(string input) { value = input ?? ""; Show(); }
         public void DeactivateInputField() { if (isFocused) { isFocused = false; onEndEdit.Invoke(value); } }
         public void OnSubmit(BaseEventData eventData) { onSubmit.Invoke(value); DeactivateInputField(); }
     }

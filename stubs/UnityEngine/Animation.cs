@@ -52,11 +52,6 @@ namespace UnityEngine
         }
     }
 
-    public class AnimatorOverrideController : RuntimeAnimatorController
-    {
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-    }
-
     [Serializable]
     public struct Keyframe
     {
@@ -127,7 +122,7 @@ namespace UnityEngine
             set { controller = value; state = null; normalized = 0; }
         }
 
-        RuntimeAnimatorController Data => controller is AnimatorOverrideController o && o.states.Count == 0 ? o.runtimeAnimatorController : controller;
+        RuntimeAnimatorController Data => controller;
         string Current => state ?? Data?.defaultState;
 
 

@@ -462,20 +462,6 @@ namespace UnityEngine
         public override bool keepWaiting => Time.realtimeSinceStartup < until;
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         internal bool ready;
@@ -528,7 +514,6 @@ namespace UnityEngine
         public static void DrawRay(Vector3 a, Vector3 d) { }
         public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
         public static void DrawRay(Vector3 a, Vector3 d, Color c, float t) { }
-        public static void Break() { }
     }
 
     public static class Application
@@ -545,9 +530,6 @@ namespace UnityEngine
         }
         public static string dataPath => persistentDataPath;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying => true;
-        public static string version => "1.0";
         public static void Quit() { Engine.quitRequested = true; }
-        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
     }
 }

@@ -56,22 +56,6 @@ namespace UnityEngine.UI
         public static Navigation defaultNavigation => new Navigation { mode = Mode.Automatic };
     }
 
-    public struct ColorBlock
-    {
-        public Color normalColor { get; set; }
-        public Color highlightedColor { get; set; }
-        public Color pressedColor { get; set; }
-        public Color selectedColor { get; set; }
-        public Color disabledColor { get; set; }
-        public float colorMultiplier { get; set; }
-        public float fadeDuration { get; set; }
-        public static ColorBlock defaultColorBlock => new ColorBlock
-        {
-            normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.gray, selectedColor = Color.white,
-            disabledColor = Color.gray, colorMultiplier = 1, fadeDuration = 0.1f
-        };
-    }
-
     public class Selectable : UIBehaviour, IMoveHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
         public enum Transition { None, ColorTint, SpriteSwap, Animation }
@@ -79,7 +63,6 @@ namespace UnityEngine.UI
         public Navigation navigation { get; set; } = Navigation.defaultNavigation;
         public Graphic targetGraphic { get; set; }
         public Transition transition { get; set; } = Transition.ColorTint;
-        public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
         public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
 
         public virtual bool IsInteractable() => interactable && isActiveAndEnabled;
@@ -122,17 +105,12 @@ namespace UnityEngine.UI
         public virtual void OnSubmit(BaseEventData eventData) => Press();
     }
 
-    public class ToggleGroup : UIBehaviour
-    {
-    }
-
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         bool on;
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
         public Graphic graphic { get; set; }
-        public ToggleGroup group { get; set; }
         public bool isOn
         {
             get => on;
