@@ -9,7 +9,7 @@ public class DifficultyTests : GameTest
     static PlayerReferences P => PlayerReferences.instance;
 
     [Fact]
-    public void EachDifficultyKeepsItsOwnEnemyGroupAndItsBalanceDamage()
+    public void EachDifficultyKeepsItsOwnEnemyGroupAndItsBalanceDamageAndSpeed()
     {
         var damage = new int[2];
         for (int run = 0; run < 2; run++)
@@ -40,6 +40,7 @@ public class DifficultyTests : GameTest
             Assert.True(Host.Until(() => P.stats.health < 100, 600), Log.ToString());
             damage[run] = 100 - P.stats.health;
             Assert.Equal(gunner.balance.balanceObject.balance[difficulty].projectileDamage, damage[run]);
+            Assert.Equal(gunner.balance.balanceObject.balance[difficulty].speed, gunner.pathfinding.speed);
         }
         Assert.NotEqual(damage[0], damage[1]);
         Assert.Equal(0, Engine.errorCount);

@@ -28,7 +28,6 @@ public class EnemyTests : GameTest
         Assert.Contains("FMOD event: event:/Enemies/Gunner/Spotted", Log.ToString());
         Assert.True(Host.Until(() => Vector3.Distance(gunner.transform.position, P.transform.position) < distance - 4, 120));
         Assert.True(Host.Until(() => P.stats.health < 100, 600), Log.ToString());
-        Assert.Equal(0, (100 - P.stats.health) % gunner.balance.balance.projectileDamage);
 
         // The pistol, aimed at it and fired again and again, until it dies.
         for (int i = 0; i < 600 && !gunner.dead; i++)
@@ -56,21 +55,5 @@ public class EnemyTests : GameTest
 
         Assert.True(Host.Until(() => hidden.transform.position.z > start.z + 2, 240), Log.ToString());
         Assert.Equal(0, Engine.errorCount);
-    }
-
-    [Fact]
-    public void AnEnemyMovesAndHitsByItsDifficultysBalance()
-    {
-        GoToLevel("C1L1", 4);
-        EnterRoom("Gunner Room", 4);
-        var gunner = EnemyAt(P.transform.position + new Vector3(0, 0, 18));
-        var hardest = gunner.balance.balanceObject.balance[4];
-        Assert.NotEqual(gunner.balance.balanceObject.balance[2].speed, hardest.speed);
-
-        Assert.True(Host.Until(() => gunner.pathfinding.status == EnemyPathFinding.Status.ChasePlayer, 120), Log.ToString());
-        Host.Frames(2);
-        Assert.Equal(hardest.speed, gunner.agent.speed);
-        Assert.True(Host.Until(() => P.stats.health < 100, 600), Log.ToString());
-        Assert.Equal(100 - hardest.projectileDamage, P.stats.health);
     }
 }

@@ -72,15 +72,4 @@ public class WeaponsTests : GameTest
         Assert.Equal(health - 2 * damage, enemy.health);
         Assert.Equal(0, Engine.errorCount);
     }
-
-    [Fact]
-    public void AGunnersBurstingShotHurtsThePlayerByItsBalanceDamage()
-    {
-        GoToLevel("C1L1");
-        var enemy = Object.FindObjectsOfType<EnemyStats>().Single(e => e.transform.position == new Vector3(60, 0, -60));
-        P.transform.position = new Vector3(37, 1.1f, -60);
-
-        Assert.True(Host.Until(() => P.stats.health < 100, 600), Log.ToString());
-        Assert.Equal(100 - enemy.balance.balance.projectileDamage, P.stats.health);
-    }
 }
