@@ -25,6 +25,14 @@ public class SaveTests : GameTest
         Host.Frames(5);
     }
 
+    /// <summary>Pause, then the pause menu's Load and its autosave slot.</summary>
+    void LoadAutosave()
+    {
+        Host.Press(KeyCode.Escape);
+        Assert.True(Host.Click("Load"), Log.ToString());
+        Assert.True(Host.Click("Load Autosave"), Log.ToString());
+    }
+
     /// <summary>The interact key at the rotating door, until it has turned the other way.</summary>
     void ToggleDoor()
     {
@@ -64,15 +72,15 @@ public class SaveTests : GameTest
         Stats.DoDamage(30, null);
         QuickSave();
 
-        // The autosave, as the pause menu's load slot loads it, then the quickload key: the
-        // quicksave, the latest.
-        Loads(() => GameManager.instance.LoadSaveFromSlot(0));
+        // The autosave, from the pause menu's load slot, then the quickload key: the quicksave,
+        // the latest.
+        Loads(LoadAutosave);
         Assert.Equal(100, Stats.health);
         Loads(() => Host.Press(KeyCode.F9));
         Assert.Equal(70, Stats.health);
 
         // The autosave again, then quit and continue from the main menu: the quicksave again.
-        Loads(() => GameManager.instance.LoadSaveFromSlot(0));
+        Loads(LoadAutosave);
         GameManager.instance.QuitToMenu();
         Assert.True(Host.Until(() => ActiveScene == "Menu" && Find("Press Any Key") != null));
         Host.Frames(60);
