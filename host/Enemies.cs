@@ -473,7 +473,10 @@ public static class Enemies
         m.laserRotateSpeed = PerDifficulty(i => 90f + 15 * i);
         m.timeForTurretsToBeActive = PerDifficulty(i => 3f);
 
-        var light = Child(go, "Boss Light", new Vector3(0, 6, 0));
+        // The boss's light hangs in the arena over where it comes down, not under "Enemies": the
+        // fight's end reads it after the level's end has cleared the enemies.
+        var light = new GameObject("Boss Light");
+        light.transform.position = new Vector3(go.transform.position.x, 6, go.transform.position.z);
         light.AddComponent<SpriteRenderer>();
         m.bossLightSprites = new[] { light.AddComponent<SpriteChanger>() };
         m.bossLightSprites[0].animationInformation = new SpriteAnimation

@@ -93,7 +93,7 @@ public class GameHost
         for (int i = 0; i < n && !Quit; i++)
         {
             Engine.Step();
-            if (Engine.quitRequested) { Quit = true; output.WriteLine("Application quit"); }
+            if (Engine.quitRequested) { Engine.SendQuit(); Quit = true; output.WriteLine("Application quit"); }
         }
     }
 
@@ -233,7 +233,7 @@ public class GameHost
                 case "type": Type(rest); break;
                 case "screen": foreach (var l in Screen()) output.WriteLine(l); break;
                 case "pos": output.WriteLine(Pos(rest)); break;
-                case "quit": Quit = true; break;
+                case "quit": Engine.SendQuit(); Quit = true; break;
                 default: output.WriteLine($"unknown command: {parts[0]}"); break;
             }
         }

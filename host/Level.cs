@@ -58,6 +58,20 @@ public static class Level
         return go;
     }
 
+    /// <summary>The level's exit: a switch the interact key presses, which ends the level; the score
+    /// screen's Next then loads the level LevelStats names. Its face looks down -z, turned by yRotation.</summary>
+    public static GameObject Exit(Vector3 position, float yRotation = 0)
+    {
+        var exit = Box("Exit Switch", position, new Vector3(2, 2, 1));
+        exit.transform.rotation = Quaternion.Euler(0, yRotation, 0);
+        exit.tag = "Interactable";
+        var use = exit.AddComponent<InteractScript>();
+        use.needsToBePressed = true;
+        use.exit = true;
+        use.interactEvent.AddListener(UnityEngine.Object.FindObjectOfType<EndGameManager>().FinishLevel);
+        return exit;
+    }
+
     /// <summary>The enemy group that every difficulty keeps.</summary>
     public static Transform AllDifficulties => GameObject.Find("Enemies").transform.Find("All Difficulties");
 }

@@ -9,7 +9,9 @@ public static class Pickups
 {
     public const int Layer = 2;
 
-    public static GameObject SaveBeaconPrefab() => Assets.Prefab("Save Beacon");
+    /// <summary>The beacon the player places: saved, under its asset id, so a load builds it again.</summary>
+    public static GameObject SaveBeaconPrefab() => Assets.Prefab("Save Beacon", go =>
+        go.AddComponent<GenericSerializationClass>().genericAttributes.idForAssetSerialization = "Save Beacon");
 
     /// <summary>A health or armour pickup placed in a level: it stays (no despawn) and falls to the ground.</summary>
     public static HealthPickup Health(string name, Vector3 position, int health, int armor, bool respawning = false, float respawnTime = 10)

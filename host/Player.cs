@@ -318,7 +318,7 @@ public static class Player
         beacons.CurrentSaves = 3;
         beacons.mask = 1;
         beacons.beaconPrefab = Pickups.SaveBeaconPrefab();
-        beacons.serializableAssetsStruct = new PlayerSaveBeaconSpawn.SerializableAssetsStruct[0];
+        beacons.serializableAssetsStruct = new[] { new PlayerSaveBeaconSpawn.SerializableAssetsStruct { name = "Save Beacon", obj = beacons.beaconPrefab } };
         Ui.Fill(beacons, hud);
         watcher.scareSound = "event:/Enemies/Watcher/Scare";
         watcher.whisperEventEmitter = MenuScene.Emitter("Watcher Whisper", "event:/Enemies/Watcher/Whisper", player.transform);
@@ -385,8 +385,9 @@ public static class Player
         end.nextButtons = Ui.Obj("Next Buttons", screen.transform).transform;
         end.nextButtons.localPosition = new Vector3(0, -1000, 0);
         end.nextButtonsPosition = new Vector3(0, -300, 0);
-        end.nextText = Ui.Label(Ui.Button("Next Level", end.nextButtons, "Next", end.LoadNextLevel));
-        end.replayButton = Ui.Button("Replay", end.nextButtons, "Replay", end.Replay).gameObject;
+        // Next and Replay save the player's health, beacons and weapons first, for the level they load.
+        end.nextText = Ui.Label(Ui.Button("Next Level", end.nextButtons, "Next", () => { end.SaveStuff(); end.LoadNextLevel(); }));
+        end.replayButton = Ui.Button("Replay", end.nextButtons, "Replay", () => { end.SaveStuff(); end.Replay(); }).gameObject;
         end.menuButton = Ui.Button("Back To Menu", end.nextButtons, "Menu", end.LoadHub).gameObject;
         end.nextButtons.GetChild(2).gameObject.AddComponent<FocusOnEnable>().enabled = false;
         end.gunParent = end.gamescreen;

@@ -45,6 +45,33 @@ public class HubTests : GameTest
         Assert.Equal(0, Engine.errorCount);
     }
 
+    [Fact]
+    public void ANewGameLeavesTheIntroByItsExitForTheHubWithTheAmmoItEndedWith()
+    {
+        NewGame();
+        for (int i = 0; i < 3; i++)
+        {
+            Host.Press(KeyCode.Mouse0);
+            Host.Frames(30);
+        }
+        string ammo = Host.Screen().Single(l => l.StartsWith("text Bullets Count"));
+        Assert.NotEqual("text Bullets Count: 50", ammo);
+
+        // Ahead through the slipgate, on east to the exit; the score screen's Next loads the hub.
+        var player = PlayerReferences.instance.transform;
+        Input.SetKey(KeyCode.W, true);
+        Assert.True(Host.Until(() => player.position.x > 67), Log.ToString());
+        Input.SetKey(KeyCode.W, false);
+        Host.Frames(10);
+        Host.Press(KeyCode.E);
+        Assert.True(Host.Until(() => Host.Screen().Any(l => l.StartsWith("text SkulliesText")), 900), Log.ToString());
+        Assert.True(Host.Click("Next Level"), Log.ToString());
+        Assert.True(Host.Until(() => ActiveScene == "Hub" && PlayerReferences.instance.gameObject.scene == SceneManager.GetActiveScene(), 900), Log.ToString());
+        Host.Frames(5);
+        Assert.Contains(ammo, Host.Screen());
+        Assert.Equal(0, Engine.errorCount);
+    }
+
     string[] Hover(string button)
     {
         ExecuteEvents.Execute<IPointerEnterHandler>(Find(button), h => h.OnPointerEnter(new PointerEventData(EventSystem.current)));

@@ -11,6 +11,9 @@ public static class C1L1Scene
     {
         WeaponsArea();
         EnemyRooms();
+        // Past both rows of rooms, in the north-east corner at the end of the way up their east
+        // side: the exit.
+        Level.Exit(new Vector3(98.5f, 1.9f, 98.5f));
     }
 
     /// <summary>The north: two rows of rooms (z 35 to 63 and 68 to 96, seven of 24 m from x -84 to

@@ -2,10 +2,11 @@ using UnityEngine;
 
 /// <summary>
 /// "C1L2": Pickups and powerups (job 8). Ahead of the spawn (x 0, along +z): health, ammo, the
-/// blue key and a second ammo pickup. West (x -20): armour, a large health, the green and pink
-/// keys, a save beacon and a respawning ammo pickup. East (x 20): the four powerups and an enemy
-/// for the eldritch walker. Far west (x -40): a locker with health and ammo inside. Far north
-/// (x -50, job 18): a power cell and the power station that takes it and lights its switch.
+/// blue key, a second ammo pickup and, further on, the exit. West (x -20): armour, a large health,
+/// the green and pink keys, a save beacon and a respawning ammo pickup. East (x 20): the four
+/// powerups and an enemy for the eldritch walker. Far west (x -40): a locker with health and ammo
+/// inside. Far north (x -50, job 18): a power cell and the power station that takes it and lights
+/// its switch.
 /// </summary>
 public static class C1L2Scene
 {
@@ -17,6 +18,7 @@ public static class C1L2Scene
         Pickups.Ammo("Ammo Pickup", new Vector3(0, 0.5f, 20), "Bullets", 20).gameObject.AddComponent<Gravitate>();
         Pickups.Key("Blue Key", new Vector3(0, 1, 28), Key.KeyColor.Blue);
         Pickups.Ammo("Second Ammo Pickup", new Vector3(0, 0.5f, 36), "Bullets", 20).gameObject.AddComponent<Gravitate>();
+        Level.Exit(new Vector3(0, 1.9f, 80));
 
         Pickups.Health("Armour Pickup", new Vector3(-20, 1, 12), 0, 25);
         Pickups.Health("Large Health Pickup", new Vector3(-20, 1, 20), 100, 0);

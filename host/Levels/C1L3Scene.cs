@@ -4,7 +4,8 @@ using UnityEngine;
 /// "C1L3": Health, armour, hazards and death (job 7). Ahead of the spawn (+z) a pit of acid deeper
 /// than the player's eyes; east of it a zone that kills at once; west of it a crusher that has come
 /// down to head height. On the way to the pit a mine that sets off an enemy explosion where it lies;
-/// behind the spawn (-z) a gunner's trigger that fires an enemy shot at the player.
+/// behind the spawn (-z) a gunner's trigger that fires an enemy shot at the player. Past the pit, on
+/// the far side of the level: the exit.
 /// </summary>
 public static class C1L3Scene
 {
@@ -20,6 +21,7 @@ public static class C1L3Scene
         Level.Box("Floor West", new Vector3(-52.5f, -2.5f, 25), new Vector3(95, 5, 10));
         Level.Box("Floor East", new Vector3(52.5f, -2.5f, 25), new Vector3(95, 5, 10));
         Level.Box("Acid Pit Floor", new Vector3(0, -4.5f, 25), new Vector3(10, 1, 10));
+        Level.Exit(new Vector3(0, 1.9f, 80));
 
         // The acid: ticks damage and bleed while the player stands in it, per difficulty.
         var acid = ScriptableObject.CreateInstance<LiquidStatSO>();

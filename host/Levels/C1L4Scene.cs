@@ -4,7 +4,8 @@ using UnityEngine.Events;
 
 /// <summary>
 /// "C1L4": World interaction: doors, switches, puzzles, breakables (job 10).
-/// North row (z 40): the doors, the power supply and switch, the targets and shootables.
+/// North row (z 40): the doors, the power supply and switch, the targets and shootables; past it
+/// (z 60), the exit.
 /// South row (z -40): the barrel by the breakable wall and the prop, the push blocks, the
 /// player trigger and the wall the player walks through. Far south-west (job 18): two power
 /// cells and two power stations; once both stations' switches are lit, their door opens.
@@ -42,6 +43,7 @@ public static class C1L4Scene
         button.GetComponent<InteractScript>().interactEvent.AddListener(button.Neutral);
         elevator.openEvent.AddPersistentListener(button, nameof(ElevatorButton.Switch));
         elevator.closeEvent.AddPersistentListener(button, nameof(ElevatorButton.Switch));
+        Level.Exit(new Vector3(0, 1.9f, 60));
 
         // The power switch turns on by interact; shooting the power supply cuts its power.
         Sprite[] powerSprites = { Assets.Sprite("Switch Off"), Assets.Sprite("Switch On"), Assets.Sprite("Switch No Power") };

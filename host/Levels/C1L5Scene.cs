@@ -38,12 +38,7 @@ public static class C1L5Scene
 
         Enemy("Plain Enemy", new Vector3(0, 1, 40), 50);
 
-        var exit = Level.Box("Exit Switch", new Vector3(0, 1.9f, 62), new Vector3(2, 2, 1));
-        exit.tag = "Interactable";
-        var use = exit.AddComponent<InteractScript>();
-        use.needsToBePressed = true;
-        use.exit = true;
-        use.interactEvent.AddListener(end.FinishLevel);
+        Level.Exit(new Vector3(0, 1.9f, 62));
         Portal();
     }
 

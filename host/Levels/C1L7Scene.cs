@@ -7,8 +7,9 @@ using UnityEngine.UI;
 /// north half is left for the boss fight.
 /// West: the laser corridor (three laser doors cycling their phases) into the arena; entering it
 /// shuts the lasers behind (the fight) and wakes the gunners; when all are dead the exit door and
-/// its laser open and a reward teleports in. East: the crusher guarding its pickup, the gate cell
-/// and the gate to the lower floor, a segment of its own with its spawn and ambient colour.
+/// its laser open and a reward teleports in; the level's exit stands in a room behind that door.
+/// East: the crusher guarding its pickup, the gate cell and the gate to the lower floor, a segment
+/// of its own with its spawn and ambient colour.
 /// North: the boss arena (BossArena).
 /// </summary>
 public static class C1L7Scene
@@ -45,6 +46,11 @@ public static class C1L7Scene
         exit.closedPosition = exit.transform.position;
         exit.openPosition = exit.transform.position + new Vector3(0, 4, 0);
         exit.finishSound = "event:/Misc. SFX/Doors/Door Stop";
+        // Behind the exit door a room closed on its other sides, so the level ends only after the fight.
+        Level.Box("Exit Room North Wall", new Vector3(-15, 5, -72.5f), new Vector3(10, 10, 1));
+        Level.Box("Exit Room South Wall", new Vector3(-15, 5, -79.5f), new Vector3(10, 10, 1));
+        Level.Box("Exit Room East Wall", new Vector3(-10, 5, -76), new Vector3(1, 10, 8));
+        Level.Exit(new Vector3(-11, 1.9f, -76), 90);
 
         // The gunners wait still until the player walks in; the entry trigger shuts the lasers
         // and turns itself off, which sets them loose.
@@ -88,10 +94,10 @@ public static class C1L7Scene
         // All gunners dead: the lasers finish, the exit opens, the reward comes; once.
         var check = new GameObject("Arena Check").AddComponent<CheckEnemiesDead>();
         check.parents = new[] { gunners.gameObject };
+        check.eventAfter.AddListener(() => check.enabled = false);
         check.eventAfter.AddListener(lasers.Finish);
         check.eventAfter.AddListener(() => exit.ToggleOpen(true));
         check.eventAfter.AddListener(rewardDelay.Invoke);
-        check.eventAfter.AddListener(() => check.enabled = false);
 
         Crusher();
 
@@ -304,10 +310,10 @@ public static class C1L7Scene
         // The boss dead: the fight is over.
         var over = new GameObject("Boss Check").AddComponent<CheckEnemiesDead>();
         over.enemiesToCheck.Add(boss);
+        over.eventAfter.AddListener(() => over.enabled = false);
         over.eventAfter.AddListener(() => bar.gameObject.SetActive(false));
         over.eventAfter.AddListener(() => attacks.ToggleBossLights(false));
         over.eventAfter.AddListener(sequence.musicPlayer.Stop);
-        over.eventAfter.AddListener(() => over.enabled = false);
 
         var view = new GameObject("Boss Camera").AddComponent<Camera>();
         view.targetTexture = new RenderTexture(1, 1, 0);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// "Intro Level": moving and looking (a ladder, a slow zone, a slipgate, a turning platform) and the
-/// tutorial triggers.
+/// tutorial triggers. The slipgate ahead carries the player on east, to the exit.
 /// </summary>
 public static class IntroLevel
 {
@@ -24,6 +24,7 @@ public static class IntroLevel
         var gate = Level.Trigger("Slipgate", new Vector3(0, 1, 40), new Vector3(2, 2, 2), 2).AddComponent<Slipgate>();
         gate.targetTransform = target.transform;
         gate.delayTime = 0.1f;
+        Level.Exit(new Vector3(70, 1.9f, 50), 90);
 
         // A turning platform set into the floor, that carries whoever stands on it.
         var platform = Level.Box("Turning Platform", new Vector3(-30, -0.25f, -20), new Vector3(6, 0.5f, 6));

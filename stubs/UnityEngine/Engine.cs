@@ -1,6 +1,7 @@
 // Plain stand-in for the Unity player loop, written from this project's calls: the host runs it
 // one frame at a time (Awake/OnEnable/Start/FixedUpdate/Update/LateUpdate/OnDisable/OnDestroy,
-// coroutines, Invoke, Destroy at the end of the frame, Instantiate's deep copy), with Time and Debug.
+// coroutines, Invoke, Destroy at the end of the frame, Instantiate's deep copy), with Time and Debug;
+// OnApplicationQuit when the application quits.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -169,6 +170,12 @@ namespace UnityEngine
             GUI.labels.Clear();
             CallAll("OnGUI");
             Resume(c => c.waitFor is WaitForEndOfFrame);
+        }
+
+        /// <summary>The application quits: every live behaviour gets OnApplicationQuit, as Unity sends it.</summary>
+        internal static void SendQuit()
+        {
+            foreach (var mb in ActiveBehaviours().ToArray()) Messages.Send(mb, "OnApplicationQuit", null, false);
         }
 
         static void RunInvokes()
