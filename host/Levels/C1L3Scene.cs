@@ -5,6 +5,7 @@ using UnityEngine;
 /// than the player's eyes; east of it a zone that kills at once; west of it a crusher that has come
 /// down to head height. Across the pit a gunner that shoots at the player on the way; behind the
 /// spawn (-z) a room with a Ratakthul that lobs its bombs at the player who comes in.
+/// Past the pit, on the far side of the level: the exit.
 /// </summary>
 public static class C1L3Scene
 {
@@ -20,6 +21,7 @@ public static class C1L3Scene
         Level.Box("Floor West", new Vector3(-52.5f, -2.5f, 25), new Vector3(95, 5, 10));
         Level.Box("Floor East", new Vector3(52.5f, -2.5f, 25), new Vector3(95, 5, 10));
         Level.Box("Acid Pit Floor", new Vector3(0, -4.5f, 25), new Vector3(10, 1, 10));
+        Level.Exit(new Vector3(0, 1.9f, 80));
 
         // The acid: ticks damage and bleed while the player stands in it, per difficulty.
         var acid = ScriptableObject.CreateInstance<LiquidStatSO>();

@@ -41,12 +41,7 @@ public static class C1L5Scene
         enemy.name = "Plain Enemy";
         enemy.GetComponent<EnemyPathFinding>().stayStill = true;
 
-        var exit = Level.Box("Exit Switch", new Vector3(0, 1.9f, 62), new Vector3(2, 2, 1));
-        exit.tag = "Interactable";
-        var use = exit.AddComponent<InteractScript>();
-        use.needsToBePressed = true;
-        use.exit = true;
-        use.interactEvent.AddListener(end.FinishLevel);
+        Level.Exit(new Vector3(0, 1.9f, 62));
         Portal();
     }
 
