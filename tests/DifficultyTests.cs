@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -75,13 +74,6 @@ public class DifficultyTests : GameTest
             Assert.True(Host.Set(toggle, on ? "true" : "false"), Log.ToString());
         Host.Press(KeyCode.Escape);
         Assert.True(Host.Until(() => GameManager.GAME_STATE == GameManager.GameState.Playing, 60));
-    }
-
-    void Walk(Func<bool> until)
-    {
-        Input.SetKey(KeyCode.W, true);
-        Assert.True(Host.Until(until, 300), Log.ToString());
-        Input.SetKey(KeyCode.W, false);
     }
 
     void NextLevel()

@@ -65,6 +65,15 @@ public abstract class GameTest : IDisposable
 
     protected static GameObject Find(string name) => GameHost.Find(name);
 
+    /// <summary>Holds the forward key until the condition holds, then lets the player stop.</summary>
+    protected void Walk(Func<bool> until, int frames = 600)
+    {
+        Input.SetKey(KeyCode.W, true);
+        try { Assert.True(Host.Until(until, frames), Log.ToString()); }
+        finally { Input.SetKey(KeyCode.W, false); }
+        Host.Frames(10);
+    }
+
     public void Dispose()
     {
         try { Directory.Delete(DataPath, true); } catch (IOException) { }

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -6,13 +5,6 @@ using Xunit;
 public class HealthTests : GameTest
 {
     static PlayerStats Stats => PlayerReferences.instance.stats;
-
-    void WalkUntil(Func<bool> condition, int frames = 600)
-    {
-        Input.SetKey(KeyCode.W, true);
-        Assert.True(Host.Until(condition, frames), Log.ToString());
-        Input.SetKey(KeyCode.W, false);
-    }
 
     [Fact]
     public void DyingInAcidThenAnyKeyBringsTheLevelBackAtTheSavedHealth()
@@ -33,7 +25,7 @@ public class HealthTests : GameTest
         // for a key.
         var before = PlayerReferences.instance;
         before.transform.position = new Vector3(0, 1.1f, 0);
-        WalkUntil(() => GameManager.GAME_STATE == GameManager.GameState.Dead, 1200);
+        Walk(() => GameManager.GAME_STATE == GameManager.GameState.Dead, 1200);
         Assert.True(Host.Until(() => Time.timeScale == 0 && Host.Screen().Contains("text Death Text: Press any key to continue")));
         Host.Press(KeyCode.Space);
 

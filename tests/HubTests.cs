@@ -14,9 +14,9 @@ public class HubTests : GameTest
         GoToLevel("C1L5");
         var player = PlayerReferences.instance.transform;
         var end = PlayerReferences.instance.endGameManager;
-        Walk(player, 38);
+        Walk(() => player.position.z > 38);
         Assert.True(Host.Until(() => { Host.Press(KeyCode.F); return end.KilledEnemies == 1; }, 300), Log.ToString());
-        Walk(player, 59);
+        Walk(() => player.position.z > 59);
         Host.Press(KeyCode.E);
         Assert.True(Host.Until(() => Host.Screen().Any(l => l.StartsWith("text SkulliesText")), 900), Log.ToString());
         string time = TimeSpan.FromSeconds(end.time).ToString().Substring(0, 8).Replace(':', '.');
@@ -77,13 +77,5 @@ public class HubTests : GameTest
         ExecuteEvents.Execute<IPointerEnterHandler>(Find(button), h => h.OnPointerEnter(new PointerEventData(EventSystem.current)));
         Host.Frames(1);
         return Host.Screen();
-    }
-
-    void Walk(Transform player, float z)
-    {
-        Input.SetKey(KeyCode.W, true);
-        Assert.True(Host.Until(() => player.position.z > z), Log.ToString());
-        Input.SetKey(KeyCode.W, false);
-        Host.Frames(10);
     }
 }

@@ -13,11 +13,11 @@ public class ObjectiveTests : GameTest
         Assert.Equal((int)StoryProgression.C1L5, LevelSaveData.LoadLevels());
 
         // Ahead of the spawn: the objective trigger and item, a skully, the secret room, an enemy.
-        Walk(player, 38);
+        Walk(() => player.position.z > 38);
         Assert.Contains("image Objective 1", Host.Screen());
         Assert.True(Host.Until(() => { Host.Press(KeyCode.F); return end.KilledEnemies == 1; }, 300), Log.ToString());
 
-        Walk(player, 59);
+        Walk(() => player.position.z > 59);
         Host.Press(KeyCode.E);
         Assert.True(Host.Until(() => Host.Screen().Any(l => l.StartsWith("text SkulliesText")), 900), Log.ToString());
         var screen = Host.Screen();
@@ -32,13 +32,5 @@ public class ObjectiveTests : GameTest
         Assert.True(Host.Until(() => Find("Next Buttons").transform.localPosition.y > -301));
         Assert.True(Host.Click("Next Level"));
         Assert.True(Host.Until(() => ActiveScene == "C1L6", 900), Log.ToString());
-    }
-
-    void Walk(Transform player, float z)
-    {
-        Input.SetKey(KeyCode.W, true);
-        Assert.True(Host.Until(() => player.position.z > z), Log.ToString());
-        Input.SetKey(KeyCode.W, false);
-        Host.Frames(10);
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,37 +10,30 @@ public class PickupTests : GameTest
     static string Hud(string name) => Find(name).GetComponent<TextMeshProUGUI>().text;
     static void Put(float x, float z) => PlayerReferences.instance.transform.position = new Vector3(x, 1.1f, z);
 
-    void WalkUntil(Func<bool> done)
-    {
-        Input.SetKey(KeyCode.W, true);
-        try { Assert.True(Host.Until(done), Log.ToString()); }
-        finally { Input.SetKey(KeyCode.W, false); }
-    }
-
     [Fact]
     public void HealthAmmoAndKeyPickupsRaiseTheirValuesAndTheHud()
     {
         GoToLevel("C1L2");
         Assert.Equal((100, 50, "100"), (Stats.health, Bullets.currentAmmo, Hud("Health")));
 
-        WalkUntil(() => Find("Health Pickup") == null);
+        Walk(() => Find("Health Pickup") == null);
         Host.Frames(2);
         Assert.Equal((125, "125", "+25 Health"), (Stats.health, Hud("Health"), Hud("health Notification")));
 
-        WalkUntil(() => Find("Ammo Pickup") == null);
+        Walk(() => Find("Ammo Pickup") == null);
         Host.Frames(2);
         Assert.Equal((70, "70", "+20 Bullets"), (Bullets.currentAmmo, Hud("AmmoCount"), Hud("ammo Notification")));
 
         var icon = Find("BlueKeyIcon").GetComponent<Image>();
         Assert.Equal(Stats.missingColor, icon.color);
-        WalkUntil(() => Find("Blue Key") == null);
+        Walk(() => Find("Blue Key") == null);
         Host.Frames(2);
         Assert.Equal((true, Stats.collectedColor), (Stats.blueKey, icon.color));
 
         // With the bullets full, the next ammo pickup neither drifts to the player nor is taken.
         Bullets.currentAmmo = Bullets.maxAmmo;
         var second = Find("Second Ammo Pickup").transform.position;
-        WalkUntil(() => PlayerReferences.instance.transform.position.z > second.z + 3);
+        Walk(() => PlayerReferences.instance.transform.position.z > second.z + 3);
         Host.Frames(10);
         Assert.Equal((200, second), (Bullets.currentAmmo, Find("Second Ammo Pickup").transform.position));
         Assert.Equal(0, Engine.errorCount);

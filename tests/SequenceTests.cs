@@ -10,13 +10,13 @@ public class SequenceTests : GameTest
         var player = PlayerReferences.instance;
         player.playerTransform.position = new Vector3(30, 1.1f, 34);
         // Entering the room raises the pieces and locks the elevator; the first piece blocks the gap.
-        Walk(player.transform, 41.5f);
+        Walk(() => player.transform.position.z > 41.5f);
         Host.Frames(60);
         Assert.Equal(2, Find("Puzzle Elevator").GetComponent<C2L4PuzzleElevator>().phase);
         Host.Press(KeyCode.E);
         // It slides to the farthest slot it can reach: the second piece bars the east ones.
         Assert.True(Host.Until(() => Find("Puzzle Piece 1").transform.position == new Vector3(24, 1, 43.5f), 120), Host.Pos("Puzzle Piece 1"));
-        Walk(player.transform, 49);
+        Walk(() => player.transform.position.z > 49);
         Assert.Equal(2, Find("Puzzle Manager").GetComponent<C2L4PuzzleManager>().phase);
         Assert.True(player.playerSaveBeaconSpawn.canSave);
 
@@ -33,7 +33,7 @@ public class SequenceTests : GameTest
         GoToLevel("C1L2");
         var player = PlayerReferences.instance;
         player.playerTransform.position = new Vector3(-50, 1.1f, 68);
-        Walk(player.transform, 83.5f);
+        Walk(() => player.transform.position.z > 83.5f);
         Assert.Equal(1, player.objectiveController.objectivesCollected);
         Host.Frames(60);
         Host.Press(KeyCode.E);
@@ -54,13 +54,5 @@ public class SequenceTests : GameTest
         Host.Frames(60);
         Host.Press(KeyCode.F9);
         Assert.True(Host.Until(() => PlayerReferences.instance != null && PlayerReferences.instance != player, 300), Log.ToString());
-    }
-
-    void Walk(Transform player, float z)
-    {
-        Input.SetKey(KeyCode.W, true);
-        Assert.True(Host.Until(() => player.position.z > z), Log.ToString());
-        Input.SetKey(KeyCode.W, false);
-        Host.Frames(10);
     }
 }
