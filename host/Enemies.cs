@@ -25,7 +25,7 @@ public static class Enemies
         go.transform.position = position;
         go.transform.rotation = Quaternion.Euler(0, yRotation, 0);
 
-        var sprite = Child(go, "Sprite", Vector3.up).AddComponent<SpriteRenderer>();
+        var sprite = Level.Child("Sprite", go.transform, Vector3.up).AddComponent<SpriteRenderer>();
         sprite.sprite = Assets.Sprite(kind.ToString());
         var controller = new RuntimeAnimatorController { name = kind.ToString() };
         // The states the scripts Play; the one-shot ones go back to Idle, death stays.
@@ -130,7 +130,7 @@ public static class Enemies
         balance.balance = PerDifficulty(i => new EnemyDifficultyBalance.Balance { speed = 3 + i, tickTime = 0.25f, tracking = 100 });
         controller.AddState("Attack", 0.25f, false, "Idle").AddState("Windup", 0.5f, false, "Idle").AddState("Winddown", 0.3f, false, "Idle");
         var shoot = Shooter<MultiAttackEnemy>(stats, paths, null);
-        var hands = new[] { Child(stats.gameObject, "Left Hand", new Vector3(-0.6f, 1.5f, 0.6f)).transform, Child(stats.gameObject, "Right Hand", new Vector3(0.6f, 1.5f, 0.6f)).transform };
+        var hands = new[] { Level.Child("Left Hand", stats.transform, new Vector3(-0.6f, 1.5f, 0.6f)).transform, Level.Child("Right Hand", stats.transform, new Vector3(0.6f, 1.5f, 0.6f)).transform };
         var pair = new MultiAttackEnemy.Attack
         {
             attackName = "Pair", attackAnimation = "Attack", windupAnimation = "", winddownAnimation = "", waitToStartAttack = 0.3f, waitToBeginMovingAgain = 0.3f,
@@ -145,7 +145,7 @@ public static class Enemies
         spread.windupAnimation = "Windup";
         spread.winddownAnimation = "Winddown";
         spread.timesToShoot = PerDifficulty(i => new Vector2(1, 1));
-        spread.bulletSpawns = new[] { Child(stats.gameObject, "Chest", new Vector3(0, 1.2f, 0.6f)).transform };
+        spread.bulletSpawns = new[] { Level.Child("Chest", stats.transform, new Vector3(0, 1.2f, 0.6f)).transform };
         spread.bulletSpawnMode = EnemyShootScript.BulletSpawnMode.Ordered;
         spread.primeFireSound = "event:/Enemies/MultiAttack/Prime";
         spread.projectile = Assets.Prefab("Multi Attack Spread", go =>
@@ -153,7 +153,7 @@ public static class Enemies
             go.AddComponent<EnemyProjectileParent>();
             for (int i = -1; i <= 1; i++)
             {
-                var shot = Child(go, "Shot " + (i + 2), Vector3.zero);
+                var shot = Level.Child("Shot " + (i + 2), go.transform, Vector3.zero);
                 shot.transform.localRotation = Quaternion.Euler(0, 15 * i, 0);
                 AddShot(shot, null);
             }
@@ -188,7 +188,7 @@ public static class Enemies
         });
         var go = stats.gameObject;
         var shoot = Shooter<EnemyShootScript>(stats, paths, null);
-        shoot.bulletSpawns = new[] { shoot.bulletSpawns[0], Child(go, "Orb Spawn", new Vector3(0, 2.2f, 0.6f)).transform };
+        shoot.bulletSpawns = new[] { shoot.bulletSpawns[0], Level.Child("Orb Spawn", go.transform, new Vector3(0, 2.2f, 0.6f)).transform };
         var homing = Assets.Prefab("Stalker Homing Shot", p =>
         {
             p.layer = IgnoreRaycast;
@@ -201,7 +201,7 @@ public static class Enemies
             s.seekTolerancePerDifficulty = PerDifficulty(i => 1.5f + 0.5f * i);
             s.letGoAfterPass = true;
             s.mask = 1 << IgnoreRaycast;
-            s.hitEffect = Child(p, "Hit Effect", Vector3.zero).transform;
+            s.hitEffect = Level.Child("Hit Effect", p.transform, Vector3.zero).transform;
             s.hitEffect.gameObject.SetActive(false);
         });
         var spray = Shot("Stalker Spray Shot");
@@ -213,8 +213,8 @@ public static class Enemies
             spawner.damagesPerDifficulty = PerDifficulty(i => 3 + i);
             spawner.spawnRatePerDifficulty = PerDifficulty(i => 0.6f - 0.08f * i);
             spawner.projectileSpeedPerDifficulty = PerDifficulty(i => 15f + 2 * i);
-            (spawner.rightSpawn = Child(p, "Right", Vector3.zero).transform).localRotation = Quaternion.Euler(0, 60, 0);
-            (spawner.leftSpawn = Child(p, "Left", Vector3.zero).transform).localRotation = Quaternion.Euler(0, -60, 0);
+            (spawner.rightSpawn = Level.Child("Right", p.transform, Vector3.zero).transform).localRotation = Quaternion.Euler(0, 60, 0);
+            (spawner.leftSpawn = Level.Child("Left", p.transform, Vector3.zero).transform).localRotation = Quaternion.Euler(0, -60, 0);
         });
         var types = go.AddComponent<StalkerShootScript>();
         types.projectileTypes = new[]
@@ -227,8 +227,8 @@ public static class Enemies
         handler.gib = stats.gibParent.GetComponent<GibParent>();
         // Its death animation, not the killing blow, bursts it.
         handler.gib.gibHealth = 500;
-        handler.extraGib = Child(go, "Extra Gib", Vector3.up);
-        var piece = Child(handler.extraGib, "Stalker Horn", Vector3.up);
+        handler.extraGib = Level.Child("Extra Gib", go.transform, Vector3.up);
+        var piece = Level.Child("Stalker Horn", handler.extraGib.transform, Vector3.up);
         piece.layer = IgnoreRaycast;
         piece.AddComponent<SphereCollider>().radius = 0.2f;
         piece.AddComponent<Rigidbody>();
@@ -315,8 +315,8 @@ public static class Enemies
         watcher.maxDistanceForDrain = 12;
         watcher.idleSoundEvent = MenuScene.Emitter("Idle Sound", "event:/Enemies/Watcher/Idle", stats.transform);
         watcher.screamSoundEvent = MenuScene.Emitter("Scream Sound", "event:/Enemies/Watcher/Scream", stats.transform);
-        watcher.dashSprite = Child(sprite.gameObject, "Dash", Vector3.zero).AddComponent<SpriteRenderer>();
-        watcher.dashEffect = Child(sprite.gameObject, "Dash Effect", Vector3.zero).AddComponent<ParticleSystem>();
+        watcher.dashSprite = Level.Child("Dash", sprite.transform, Vector3.zero).AddComponent<SpriteRenderer>();
+        watcher.dashEffect = Level.Child("Dash Effect", sprite.transform, Vector3.zero).AddComponent<ParticleSystem>();
         controller.AddState("Attack", 1, true).AddTransition(null, "Attacking", true, "Attack").AddTransition("Attack", "Attacking", false, "Idle");
     }
 
@@ -340,10 +340,10 @@ public static class Enemies
             var bomb = p.AddComponent<RatakthulProjectile>();
             bomb.adjustSpeedForDistance = true;
             bomb.minMaxAutoSpeed = new Vector2(4, 20);
-            bomb.spriteParent = Child(p, "Sprite", Vector3.zero).transform;
-            bomb.explosionObject = Child(p, "Burst", Vector3.zero);
+            bomb.spriteParent = Level.Child("Sprite", p.transform, Vector3.zero).transform;
+            bomb.explosionObject = Level.Child("Burst", p.transform, Vector3.zero);
             bomb.explosionObject.AddComponent<EnemyExplosionScript>();
-            var pool = Child(bomb.explosionObject, "Acid Pool", Vector3.zero);
+            var pool = Level.Child("Acid Pool", bomb.explosionObject.transform, Vector3.zero);
             pool.layer = IgnoreRaycast;
             var area = pool.AddComponent<BoxCollider>();
             area.isTrigger = true;
@@ -369,7 +369,7 @@ public static class Enemies
             var c = charge.AddComponent<SphereCollider>();
             c.isTrigger = true;
             c.radius = 0.2f;
-            var look = Child(charge, "Sprite", Vector3.zero);
+            var look = Level.Child("Sprite", charge.transform, Vector3.zero);
             look.AddComponent<SpriteRenderer>();
             look.AddComponent<Billboard>().hasContainer = false;
             look.AddComponent<SpriteFade>().enabled = false;
@@ -380,7 +380,7 @@ public static class Enemies
             pung.otherSprite = Assets.Sprite("Pung Charge");
             pung.spriteWallRemnant = Assets.Sprite("Pung Remnant Wall");
             pung.spriteOtherRemnant = Assets.Sprite("Pung Remnant");
-            pung.remnants = Child(charge, "Remnants", Vector3.zero);
+            pung.remnants = Level.Child("Remnants", charge.transform, Vector3.zero);
             pung.remnants.SetActive(false);
         }));
     }
@@ -396,7 +396,7 @@ public static class Enemies
         body.size = new Vector3(1, 2, 1);
         var turret = sprite.gameObject.AddComponent<Turret>();
         turret.projectile = Shot("Turret Shot");
-        turret.projectileSpawn = Child(sprite.gameObject, "Muzzle", new Vector3(0, 0.5f, 0.7f)).transform;
+        turret.projectileSpawn = Level.Child("Muzzle", sprite.transform, new Vector3(0, 0.5f, 0.7f)).transform;
         turret.shootSound = "event:/Enemies/Turret/Shoot";
         turret.enableTime = 0.5f;
         turret.timeBetweenEachShot = 0.25f;
@@ -406,7 +406,7 @@ public static class Enemies
         turret.enabled = false;
         var glow = sprite.gameObject.AddComponent<EnemySpriteEmissionHandler>();
         glow.sprites = new EnemySpriteEmissionHandler.Images { diffuseImage = new[] { sprite.sprite }, emissionImage = new[] { Assets.Sprite("Turret Emission") } };
-        Child(sprite.gameObject, "Muzzle Flash", new Vector3(0, 0.5f, 0.7f)).AddComponent<ParticleSystem>();
+        Level.Child("Muzzle Flash", sprite.transform, new Vector3(0, 0.5f, 0.7f)).AddComponent<ParticleSystem>();
         controller.AddState("Windup", 0.5f, false, "Idle").AddState("Shoot", 0.2f, false, "Idle").AddEvent("Shoot", 0, "EmitParticle");
     }
 
@@ -426,12 +426,12 @@ public static class Enemies
         controller.AddState("PA", 0.8f, false, "Idle").AddState("AA", 1, true).AddState("AA Finish", 0.5f, false, "Idle").AddState("SA", 0.6f, false, "Idle");
 
         var m = go.AddComponent<BansheeProjectileManager>();
-        m.bulletSpawn = new[] { Child(go, "Left Hand", new Vector3(-2.5f, 4, 1)).transform, Child(go, "Right Hand", new Vector3(2.5f, 4, 1)).transform, Child(go, "Mouth", new Vector3(0, 5, 2.2f)).transform };
+        m.bulletSpawn = new[] { Level.Child("Left Hand", go.transform, new Vector3(-2.5f, 4, 1)).transform, Level.Child("Right Hand", go.transform, new Vector3(2.5f, 4, 1)).transform, Level.Child("Mouth", go.transform, new Vector3(0, 5, 2.2f)).transform };
         m.PABulletSpawns = new Transform[2];
         for (int i = 0; i < 2; i++)
         {
             m.PABulletSpawns[i] = m.bulletSpawn[i];
-            for (int j = -1; j <= 1; j += 2) Child(m.bulletSpawn[i].gameObject, "Missile Spawn", new Vector3(0.5f * j, 0, 0.5f));
+            for (int j = -1; j <= 1; j += 2) Level.Child("Missile Spawn", m.bulletSpawn[i], new Vector3(0.5f * j, 0, 0.5f));
         }
         m.PAPrimeSound = "event:/Enemies/Boss/Puss Prime";
         m.PAShootSound = "event:/Enemies/Boss/Puss Shoot";
@@ -442,8 +442,8 @@ public static class Enemies
             p.AddComponent<Rigidbody>();
             var missile = p.AddComponent<RatakthulProjectile>();
             missile.destroyOnCollision = true;
-            missile.spriteParent = Child(p, "Sprite", Vector3.zero).transform;
-            missile.explosionObject = Child(p, "Burst", Vector3.zero);
+            missile.spriteParent = Level.Child("Sprite", p.transform, Vector3.zero).transform;
+            missile.explosionObject = Level.Child("Burst", p.transform, Vector3.zero);
             missile.explosionObject.AddComponent<EnemyExplosionScript>();
             missile.explosionObject.SetActive(false);
         });
@@ -457,13 +457,13 @@ public static class Enemies
         m.AOEObject = Assets.Prefab("Boss Reticle", p =>
         {
             var reticle = p.AddComponent<TrackingReticle>();
-            reticle.groundRend = Child(p, "Ground", Vector3.zero).AddComponent<SpriteRenderer>();
+            reticle.groundRend = Level.Child("Ground", p.transform, Vector3.zero).AddComponent<SpriteRenderer>();
             reticle.groundRend.gameObject.AddComponent<Animator>();
-            reticle.squareRend = Child(p, "Square", Vector3.zero).AddComponent<SpriteRenderer>();
+            reticle.squareRend = Level.Child("Square", p.transform, Vector3.zero).AddComponent<SpriteRenderer>();
             reticle.destroyedSprite = Assets.Sprite("Reticle Destroyed");
             reticle.destroyedSpriteSquare = Assets.Sprite("Reticle Square Destroyed");
             reticle.damage = PerDifficulty(i => 8 + 2 * i);
-            reticle.explosion = Child(p, "Blast", Vector3.zero).AddComponent<EnemyExplosionScript>();
+            reticle.explosion = Level.Child("Blast", p.transform, Vector3.zero).AddComponent<EnemyExplosionScript>();
             reticle.explosion.gameObject.SetActive(false);
         });
         m.AOELifeTime = PerDifficulty(i => 2f - 0.2f * i);
@@ -515,7 +515,7 @@ public static class Enemies
         p.AddComponent<EnemyProjectileParent>();
         for (int i = -sides; i <= sides; i++)
         {
-            var shot = Child(p, "Shot", Vector3.zero);
+            var shot = Level.Child("Shot", p.transform, Vector3.zero);
             shot.transform.localRotation = Quaternion.Euler(0, 20 * i, 0);
             AddShot(shot, null);
             shot.GetComponent<EnemyProjectile>().radius = 0.8f;
@@ -540,7 +540,7 @@ public static class Enemies
     static T Shooter<T>(EnemyStats stats, EnemyPathFinding paths, GameObject projectile) where T : EnemyShootScript
     {
         var shoot = stats.gameObject.AddComponent<T>();
-        shoot.bulletSpawns = new[] { Child(stats.gameObject, "Bullet Spawn", new Vector3(0, 1.5f, 0.6f)).transform };
+        shoot.bulletSpawns = new[] { Level.Child("Bullet Spawn", stats.transform, new Vector3(0, 1.5f, 0.6f)).transform };
         shoot.mask = Sight;
         shoot.waitBetweenBursts = 2;
         shoot.waitToStartAttack = 0.3f;
@@ -562,10 +562,10 @@ public static class Enemies
         p.radius = 0.3f;
         p.geoRadius = 0.1f;
         p.detectionMask = Geometry;
-        p.graphic = Child(go, "Graphic", Vector3.zero).AddComponent<TrailMesh>();
-        Child(go, "Tracer", Vector3.zero).AddComponent<HitscanTrail>();
+        p.graphic = Level.Child("Graphic", go.transform, Vector3.zero).AddComponent<TrailMesh>();
+        Level.Child("Tracer", go.transform, Vector3.zero).AddComponent<HitscanTrail>();
         if (impact == null) return;
-        p.impact = Child(go, "Impact", Vector3.zero);
+        p.impact = Level.Child("Impact", go.transform, Vector3.zero);
         impact(p.impact);
         p.impact.SetActive(false);
     }
@@ -583,7 +583,7 @@ public static class Enemies
     /// is spent.</summary>
     static GameObject Gibs(GameObject enemy, SpriteRenderer sprite)
     {
-        var gibs = Child(enemy, "Gib", Vector3.up);
+        var gibs = Level.Child("Gib", enemy.transform, Vector3.up);
         gibs.tag = "Enemy";
         gibs.layer = Layer;
         gibs.AddComponent<BoxCollider>().size = new Vector3(1, 1, 1);
@@ -592,30 +592,22 @@ public static class Enemies
         parent.bloodColor = Color.red;
         parent.originalSprite = sprite;
         parent.gibSounds = new[] { "event:/Enemies/Gib" };
-        parent.piecesParent = Child(gibs, "Gib Pieces", Vector3.zero);
+        parent.piecesParent = Level.Child("Gib Pieces", gibs.transform, Vector3.zero);
         parent.gibs = new GibPart[2];
         for (int i = 0; i < parent.gibs.Length; i++)
         {
-            var piece = Child(parent.piecesParent, "Gib " + (i + 1), new Vector3(i - 0.5f, 0, 0));
+            var piece = Level.Child("Gib " + (i + 1), parent.piecesParent.transform, new Vector3(i - 0.5f, 0, 0));
             piece.layer = IgnoreRaycast;
             piece.AddComponent<SphereCollider>().radius = 0.2f;
             piece.AddComponent<Rigidbody>();
             var splash = piece.AddComponent<GibScript>();
             splash.mask = Geometry;
             splash.bloodColor = Color.red;
-            Child(piece, "Sprite", Vector3.zero).AddComponent<GibRotate>();
+            Level.Child("Sprite", piece.transform, Vector3.zero).AddComponent<GibRotate>();
             parent.gibs[i] = new GibPart { gib = piece };
         }
         parent.piecesParent.SetActive(false);
         gibs.SetActive(false);
         return gibs;
-    }
-
-    static GameObject Child(GameObject parent, string name, Vector3 localPosition)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        go.transform.localPosition = localPosition;
-        return go;
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.Events;
 
 /// <summary>
 /// What every level scene holds: solid ground and walls, the "Enemies" root with its difficulty
@@ -48,6 +49,15 @@ public static class Level
         return go;
     }
 
+    /// <summary>An empty object under that parent (none: the scene's root) at that local position.</summary>
+    public static GameObject Child(string name, Transform parent, Vector3 localPosition = default)
+    {
+        var go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent, false);
+        go.transform.localPosition = localPosition;
+        return go;
+    }
+
     /// <summary>A trigger volume the player walks into, on "Ignore Raycast" unless another layer is
     /// given, so shots and sight pass it.</summary>
     public static GameObject Trigger(string name, Vector3 position, Vector3 size, int layer = 2)
@@ -64,12 +74,56 @@ public static class Level
     {
         var exit = Box("Exit Switch", position, new Vector3(2, 2, 1));
         exit.transform.rotation = Quaternion.Euler(0, yRotation, 0);
-        exit.tag = "Interactable";
-        var use = exit.AddComponent<InteractScript>();
-        use.needsToBePressed = true;
-        use.exit = true;
-        use.interactEvent.AddListener(UnityEngine.Object.FindObjectOfType<EndGameManager>().FinishLevel);
+        Interact(exit, UnityEngine.Object.FindObjectOfType<EndGameManager>().FinishLevel).exit = true;
         return exit;
+    }
+
+    /// <summary>Tags the object Interactable and gives it an InteractScript that a press fires.</summary>
+    public static InteractScript Interact(GameObject go, UnityAction action)
+    {
+        go.tag = "Interactable";
+        var interact = go.AddComponent<InteractScript>();
+        interact.needsToBePressed = true;
+        interact.interactEvent.AddListener(action);
+        return interact;
+    }
+
+    /// <summary>A trigger that fires its event the first time the player walks in.</summary>
+    public static InteractScript Once(string name, Vector3 position, Vector3 size, UnityAction action)
+    {
+        var interact = Trigger(name, position, size).AddComponent<InteractScript>();
+        interact.oneshot = true;
+        interact.interactEvent.AddListener(action);
+        return interact;
+    }
+
+    /// <summary>A door that slides up by its own height to open.</summary>
+    public static Door SlidingDoor(string name, Vector3 position, Vector3 size)
+    {
+        var door = Box(name, position, size).AddComponent<Door>();
+        door.closedPosition = position;
+        door.openPosition = position + new Vector3(0, size.y, 0);
+        door.finishSound = "event:/Misc. SFX/Doors/Door Stop";
+        return door;
+    }
+
+    /// <summary>A level segment: its parent, its spawn point under it (facing yRotation), the
+    /// other objects shown with it, and its ambient light.</summary>
+    public static SegmentStructure Segment(GameObject parent, Vector3 spawn, float yRotation, Color ambient, params GameObject[] otherParents)
+    {
+        var point = Child(parent.name + " Spawn", parent.transform).transform;
+        point.position = spawn;
+        point.rotation = Quaternion.Euler(0, yRotation, 0);
+        return new SegmentStructure { segmentParent = parent, otherParents = otherParents, segmentSpawn = point, ambiantLightColor = ambient, transitionTime = 2 };
+    }
+
+    /// <summary>A voice emitter at that position for that event, which plays for length seconds.</summary>
+    public static VoiceManagerEventEmitter Voice(string name, Vector3 position, string studioEvent, float length = 1)
+    {
+        var voice = Child(name, null, position).AddComponent<VoiceManagerEventEmitter>();
+        voice.studioEvent = studioEvent;
+        FMODUnity.RuntimeManager.eventLengths[studioEvent] = length;
+        return voice;
     }
 
     /// <summary>The enemy group that every difficulty keeps.</summary>

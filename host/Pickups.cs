@@ -107,10 +107,7 @@ public static class Pickups
         hinge.transform.localPosition = new Vector3(-0.5f, 1, -0.6f);
         var door = Level.Box(name + " Door", Vector3.zero, new Vector3(1, 2, 0.1f), hinge.transform);
         door.transform.localPosition = new Vector3(0.5f, 0, 0);
-        door.tag = "Interactable";
-        var interact = door.AddComponent<InteractScript>();
-        interact.needsToBePressed = true;
-        interact.interactEvent.AddListener(locker.ToggleDoor);
+        Level.Interact(door, locker.ToggleDoor);
         locker.doorTransform = hinge.transform;
         locker.doorCollider = door.GetComponent<Collider>();
         locker.openEuler = new Vector3(0, 100, 0);

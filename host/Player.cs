@@ -40,7 +40,7 @@ public static class Player
         body.useGravity = false;
 
         // The first-person camera at eye height.
-        var cameraObject = Child("Main Camera", player.transform, new Vector3(0, 0.8f, 0));
+        var cameraObject = Level.Child("Main Camera", player.transform, new Vector3(0, 0.8f, 0));
         cameraObject.tag = "MainCamera";
         cameraObject.AddComponent<Camera>().fieldOfView = 100;
         var look = cameraObject.AddComponent<MouseLook>();
@@ -53,24 +53,24 @@ public static class Player
         shake.landJoltExtraDistanceCap = 0.5f;
         shake.lerpSpeed = 10f;
 
-        var gunPivot = Child("Gun Pivot", cameraObject.transform, new Vector3(0, -1.05f, 0.5f));
-        var hand = Child("Hand", gunPivot.transform, Vector3.zero);
+        var gunPivot = Level.Child("Gun Pivot", cameraObject.transform, new Vector3(0, -1.05f, 0.5f));
+        var hand = Level.Child("Hand", gunPivot.transform, Vector3.zero);
         hand.AddComponent<SpriteRenderer>();
         hand.AddComponent<Animator>();
-        var gunSprite = Child("Gun", gunPivot.transform, Vector3.zero).AddComponent<SpriteRenderer>();
-        var bulletSpawn = Child("Bullet Spawn", gunSprite.transform, new Vector3(0, 0.3f, 0.5f)).transform;
+        var gunSprite = Level.Child("Gun", gunPivot.transform, Vector3.zero).AddComponent<SpriteRenderer>();
+        var bulletSpawn = Level.Child("Bullet Spawn", gunSprite.transform, new Vector3(0, 0.3f, 0.5f)).transform;
 
-        var graphicPivot = Child("Graphic Pivot", player.transform, Vector3.zero);
-        var legs = Child("Legs", graphicPivot.transform, new Vector3(0, -0.6f, 0));
+        var graphicPivot = Level.Child("Graphic Pivot", player.transform, Vector3.zero);
+        var legs = Level.Child("Legs", graphicPivot.transform, new Vector3(0, -0.6f, 0));
         legs.AddComponent<SpriteRenderer>();
         legs.AddComponent<Animator>();
 
         var canvas = Ui.Canvas("Player Canvas", player.transform);
         var hud = canvas.transform;
         refs.gameCanvas = canvas.gameObject;
-        refs.UICamera = Child("UI Camera", player.transform, Vector3.zero).AddComponent<Camera>();
+        refs.UICamera = Level.Child("UI Camera", player.transform, Vector3.zero).AddComponent<Camera>();
         Ui.Fill(refs, hud);
-        refs.waterPlayer = Child("Water Check", player.transform, Vector3.zero).AddComponent<SphereCollider>();
+        refs.waterPlayer = Level.Child("Water Check", player.transform, Vector3.zero).AddComponent<SphereCollider>();
         refs.waterPlayer.isTrigger = true;
         refs.waterPlayer.gameObject.layer = Layer; // explosions' line of sight to the player passes it
         foreach (var effects in new[] { refs.armorTextEffects = Ui.Text("Armor", hud).gameObject.AddComponent<UIEffects>(), refs.healthTextEffects = Ui.Text("Health", hud).gameObject.AddComponent<UIEffects>(), refs.skullyTextEffects = Ui.Text("Skullies", hud).gameObject.AddComponent<UIEffects>() })
@@ -140,17 +140,17 @@ public static class Player
         stats.powerupVignette = Ui.Image("Powerup Vignette", hud, true, 0);
         stats.hurtHud = Ui.Image("Hurt", hud, true, 0);
         stats.keyNotif = Ui.Image("Key Notification", hud, true, 0);
-        stats.lookAheadDeathTransform = Child("Death Look", player.transform, new Vector3(0, 0.8f, 2)).transform;
+        stats.lookAheadDeathTransform = Level.Child("Death Look", player.transform, new Vector3(0, 0.8f, 2)).transform;
         stats.blueAcidCover = Ui.Panel("Blue Acid Cover", hud, false);
         stats.enemyTypes = new GameObject[0];
 
         // The dead body: under the player until Die unparents it, falling with the death camera
         // and its own screen (the HUD goes with the player).
-        var dead = stats.deathObject = Child("Dead Player", player.transform, new Vector3(0, 0.8f, 0));
+        var dead = stats.deathObject = Level.Child("Dead Player", player.transform, new Vector3(0, 0.8f, 0));
         dead.AddComponent<SphereCollider>().radius = 0.3f;
         dead.AddComponent<Rigidbody>();
         dead.AddComponent<PlayerGibScript>();
-        var death = Child("Death Camera", dead.transform, Vector3.zero);
+        var death = Level.Child("Death Camera", dead.transform, Vector3.zero);
         death.AddComponent<Camera>().fieldOfView = 100;
         stats.deathCamera = death.AddComponent<DeathCamera>();
         var deathScreen = Ui.Canvas("Death Canvas", dead.transform).transform;
@@ -165,16 +165,16 @@ public static class Player
         // The gun, the weapons and the inventory.
         gun.gunSpr = gunSprite;
         gun.bulletSpawn = bulletSpawn;
-        gun.controllerLock = Child("Controller Lock", hud, Vector3.zero).transform;
-        Child("Lock Icon", gun.controllerLock, Vector3.zero);
+        gun.controllerLock = Level.Child("Controller Lock", hud, Vector3.zero).transform;
+        Level.Child("Lock Icon", gun.controllerLock, Vector3.zero);
         gun.hitmarker = Ui.Image("Hitmarker", hud, true, 0).transform;
         gun.mask = ~(1 << Layer | 1 << 2);
         gun.dryFireSound = "event:/Weapons/Dry Fire";
         gun.hitmarkerSound = "event:/Weapons/Hitmarker";
         // The assault rifle's two guns, left and right, fire in turn from their own muzzles.
-        gun.assaultRifle1 = Child("Gun 1", gunPivot.transform, new Vector3(-0.4f, 0, 0)).AddComponent<SpriteRenderer>();
-        gun.assaultRifle2 = Child("Gun 2", gunPivot.transform, new Vector3(0.4f, 0, 0)).AddComponent<SpriteRenderer>();
-        gun.bulletSpawnAR = new[] { Child("Bullet Spawn 1", gun.assaultRifle1.transform, new Vector3(0, 0.3f, 0.5f)).transform, Child("Bullet Spawn 2", gun.assaultRifle2.transform, new Vector3(0, 0.3f, 0.5f)).transform };
+        gun.assaultRifle1 = Level.Child("Gun 1", gunPivot.transform, new Vector3(-0.4f, 0, 0)).AddComponent<SpriteRenderer>();
+        gun.assaultRifle2 = Level.Child("Gun 2", gunPivot.transform, new Vector3(0.4f, 0, 0)).AddComponent<SpriteRenderer>();
+        gun.bulletSpawnAR = new[] { Level.Child("Bullet Spawn 1", gun.assaultRifle1.transform, new Vector3(0, 0.3f, 0.5f)).transform, Level.Child("Bullet Spawn 2", gun.assaultRifle2.transform, new Vector3(0, 0.3f, 0.5f)).transform };
         gun.assaultRifleAnimators = new[] { gun.assaultRifle1.gameObject.AddComponent<Animator>(), gun.assaultRifle2.gameObject.AddComponent<Animator>() };
         gun.sticky = 1f;
         gun.waitToShootAfterSwitch = 0.2f;
@@ -249,8 +249,8 @@ public static class Player
         melee.mask = ~(1 << Layer | 1 << 2);
         melee.visionMask = 1 | 1 << Layer;
         melee.guns = new[] { gunSprite };
-        melee.castCollider = Child("Melee Cast", cameraObject.transform, new Vector3(0, 0, 1.5f)).transform;
-        melee.impactEffect = Child("Melee Impact", null, Vector3.zero).AddComponent<ParticleSystem>();
+        melee.castCollider = Level.Child("Melee Cast", cameraObject.transform, new Vector3(0, 0, 1.5f)).transform;
+        melee.impactEffect = Level.Child("Melee Impact", null, Vector3.zero).AddComponent<ParticleSystem>();
         melee.moves = new[]
         {
             new PlayerMelee.Move { animation = "Punch 1", cooldown = 0.3f, damage = 25, timeToMeleeFor = 0.1f, movementBump = 0 },
@@ -367,7 +367,7 @@ public static class Player
     /// replay and menu buttons, and the in-game stats overlay.</summary>
     static void LevelEnd(Transform player, Transform hud)
     {
-        var end = Child("End Game Manager", player, Vector3.zero).AddComponent<EndGameManager>();
+        var end = Level.Child("End Game Manager", player, Vector3.zero).AddComponent<EndGameManager>();
         var screen = Ui.Panel("Score Screen", hud, false);
         end.endscreen = screen;
         end.statsObj = screen;
@@ -399,13 +399,5 @@ public static class Player
             player.GetComponent<Inventory>(), player.GetComponent<PlayerInteract>(), player.GetComponent<PlayerSaveBeaconSpawn>(), player.GetComponentInChildren<MouseLook>() };
         end.inGameStatsDisplay = Ui.Text("In Game Stats", hud);
         Ui.Fill(end, screen.transform);
-    }
-
-    static GameObject Child(string name, Transform parent, Vector3 localPosition)
-    {
-        var go = new GameObject(name);
-        if (parent != null) go.transform.SetParent(parent, false);
-        go.transform.localPosition = localPosition;
-        return go;
     }
 }

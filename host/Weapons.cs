@@ -119,10 +119,10 @@ public static class Weapons
         p.enemyImpact = Spray(name + " Spray");
         if (trail)
         {
-            p.trailGraphic = Child(go, "Trail").AddComponent<TrailMesh>();
+            p.trailGraphic = Level.Child("Trail", go.transform).AddComponent<TrailMesh>();
             p.trailGraphic.desiredScaleNormal = new Vector3(1, 1, 20);
         }
-        else p.spriteGraphic = Child(go, "Sprite").transform;
+        else p.spriteGraphic = Level.Child("Sprite", go.transform).transform;
         return p;
     }
 
@@ -150,10 +150,10 @@ public static class Weapons
         b.impact = Assets.Prefab("Blade Impact");
         b.enemyImpact = Spray("Blade Spray");
         b.particleSystemChild = true;
-        Child(go, "Blade Trail").AddComponent<ParticleSystem>();
-        b.graphicsPivot = Child(go, "Blade Graphic").transform;
-        b.spriteGraphic = Child(b.graphicsPivot.gameObject, "Blade Sprite").transform;
-        b.explodeGib = Child(go, "Blade Shatter");
+        Level.Child("Blade Trail", go.transform).AddComponent<ParticleSystem>();
+        b.graphicsPivot = Level.Child("Blade Graphic", go.transform).transform;
+        b.spriteGraphic = Level.Child("Blade Sprite", b.graphicsPivot).transform;
+        b.explodeGib = Level.Child("Blade Shatter", go.transform);
         b.explodeGib.SetActive(false);
     });
 
@@ -173,11 +173,4 @@ public static class Weapons
     });
 
     static GameObject Spray(string name) => Assets.Prefab(name, go => go.AddComponent<ParticleSystem>());
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        return go;
-    }
 }

@@ -75,12 +75,9 @@ public static class C1L2Scene
         vile.noPlaceVoiceClip = "event:/Player/Caroline/Global/Won't Open";
         var slot = Level.Box(name + " Slot", Vector3.zero, new Vector3(2, 3, 0.1f), station.transform);
         slot.transform.localPosition = new Vector3(0, 0, -0.55f);
-        slot.tag = "Interactable";
-        var use = slot.AddComponent<InteractScript>();
-        use.needsToBePressed = true;
+        var use = Level.Interact(slot, vile.Place);
         use.needsObjective = 1;
         use.enabled = false;
-        use.interactEvent.AddListener(vile.Place);
         slot.AddComponent<C1L2HeadPlacement>();
         vile.powerStationInteract = slot;
         var light = new GameObject(name + " Switch");

@@ -113,9 +113,7 @@ public static class C1L3Scene
     /// <summary>A damage zone trigger on the Ignore Raycast layer, with its liquid's stats.</summary>
     static GameObject Zone(string name, Vector3 position, Vector3 size, LiquidStatSO stats)
     {
-        var go = Level.Box(name, position, size);
-        go.layer = 2;
-        go.GetComponent<BoxCollider>().isTrigger = true;
+        var go = Level.Trigger(name, position, size);
         go.AddComponent<DamagePlayerZone>().statReference = stats;
         return go;
     }

@@ -18,27 +18,27 @@ public static class C1L4Scene
     {
         // Doors: one locked by the blue key (the key lies behind it), one by an objective, a
         // rotating door, and an elevator door with its button.
-        var keyDoor = SlidingDoor("Blue Key Door", new Vector3(20, 2, 40), new Vector3(4, 4, 0.5f));
-        Interact(keyDoor.gameObject, keyDoor.ToggleOpen).needsBlueKey = true;
+        var keyDoor = Level.SlidingDoor("Blue Key Door", new Vector3(20, 2, 40), new Vector3(4, 4, 0.5f));
+        Level.Interact(keyDoor.gameObject, keyDoor.ToggleOpen).needsBlueKey = true;
         Pickups.Key("Blue Key", new Vector3(20, 1, 34), Key.KeyColor.Blue);
 
-        var objectiveDoor = SlidingDoor("Objective Door", new Vector3(28, 2, 40), new Vector3(4, 4, 0.5f));
-        Interact(objectiveDoor.gameObject, objectiveDoor.ToggleOpen).needsObjective = 1;
+        var objectiveDoor = Level.SlidingDoor("Objective Door", new Vector3(28, 2, 40), new Vector3(4, 4, 0.5f));
+        Level.Interact(objectiveDoor.gameObject, objectiveDoor.ToggleOpen).needsObjective = 1;
 
         var rotating = Level.Box("Rotating Door", new Vector3(36, 2, 40), new Vector3(4, 4, 0.5f)).AddComponent<RotateDoor>();
         rotating.closedRotation = Quaternion.identity;
         rotating.openRotation = Quaternion.Euler(0, 90, 0);
         rotating.slideSpeed = 10;
         rotating.finishSound = "event:/Misc. SFX/Doors/Door Stop";
-        Interact(rotating.gameObject, rotating.ToggleOpen);
+        Level.Interact(rotating.gameObject, rotating.ToggleOpen);
 
-        var elevator = SlidingDoor("Elevator Door", new Vector3(44, 2, 40), new Vector3(4, 4, 0.5f));
+        var elevator = Level.SlidingDoor("Elevator Door", new Vector3(44, 2, 40), new Vector3(4, 4, 0.5f));
         elevator.openPosition = new Vector3(48, 2, 40);
         elevator.delay = 0.5f;
         var button = Level.Box("Elevator Button", new Vector3(41, 1.5f, 39.5f), new Vector3(1, 1, 0.2f)).AddComponent<ElevatorButton>();
         button.gameObject.AddComponent<MeshRenderer>().materials = new[] { Assets.Material("Elevator Button") };
         button.doorScript = elevator;
-        Interact(button.gameObject, elevator.ToggleOpen);
+        Level.Interact(button.gameObject, elevator.ToggleOpen);
         // The button shows the door's state once the door arrives, and neutral while it moves.
         button.GetComponent<InteractScript>().interactEvent.AddListener(button.Neutral);
         elevator.openEvent.AddPersistentListener(button, nameof(ElevatorButton.Switch));
@@ -49,7 +49,7 @@ public static class C1L4Scene
         Sprite[] powerSprites = { Assets.Sprite("Switch Off"), Assets.Sprite("Switch On"), Assets.Sprite("Switch No Power") };
         var powerSwitch = SpriteObject("Power Switch", new Vector3(-24, 1.5f, 39.5f));
         powerSwitch.GetComponent<SpriteRenderer>().sprite = powerSprites[0];
-        var hum = Child("Switch Hum", powerSwitch.transform, Vector3.zero).AddComponent<StudioEventEmitter>();
+        var hum = Level.Child("Switch Hum", powerSwitch.transform, Vector3.zero).AddComponent<StudioEventEmitter>();
         hum.Event = "event:/Misc. SFX/Switch Hum";
         hum.PlayEvent = EmitterGameEvent.ObjectStart;
         powerSwitch.AddComponent<BoxCollider>();
@@ -60,7 +60,7 @@ public static class C1L4Scene
         switchSave.onSprite = powerSprites[1];
         switchSave.noPowerSprite = powerSprites[2];
         powerSwitch.AddComponent<InteractSerialization>();
-        var switchInteract = Interact(powerSwitch, hum.Stop);
+        var switchInteract = Level.Interact(powerSwitch, hum.Stop);
         switchInteract.interactEvent.AddListener(() => switchInteract.ChangeSprite(powerSprites[1]));
         var switchToggle = powerSwitch.AddComponent<ToggleComponent>();
         switchToggle.behv = switchInteract;
@@ -73,12 +73,12 @@ public static class C1L4Scene
         var power = supply.AddComponent<PowerSupply>();
         power.offSprite = Assets.Sprite("Power Supply Off");
         power.shotAud = "event:/Misc. SFX/Power Supply Shot";
-        power.damagedEffect = Child("Sparks", supply.transform, Vector3.zero).AddComponent<ParticleSystem>();
+        power.damagedEffect = Level.Child("Sparks", supply.transform, Vector3.zero).AddComponent<ParticleSystem>();
         power.powerOffEvent.AddListener(() => { switchInteract.ChangeSprite(powerSprites[2]); switchInteract.enabled = false; });
 
         // A shoot target opens its gate; a toggle target steps through two states, and every
         // third shot at it shows a hidden platform (Noclip).
-        var gate = SlidingDoor("Target Gate", new Vector3(-30, 2, 44), new Vector3(4, 4, 0.5f));
+        var gate = Level.SlidingDoor("Target Gate", new Vector3(-30, 2, 44), new Vector3(4, 4, 0.5f));
         var target = Level.Box("Shoot Target", new Vector3(-30, 2, 40), new Vector3(1, 1, 0.2f));
         target.AddComponent<MeshRenderer>().materials = new[] { Assets.Material("Target On") };
         target.AddComponent<StudioEventEmitter>().Event = "event:/Misc. SFX/Target Hit";
@@ -99,14 +99,14 @@ public static class C1L4Scene
         var shootable = Level.Box("Generic Shootable", new Vector3(-42, 2, 40), new Vector3(1, 2, 1)).AddComponent<GenericShootable>();
         shootable.gameObject.AddComponent<GenericSerializationClass>();
         shootable._health = 30;
-        shootable.hitEffect = Child("Shootable Hit", shootable.transform, Vector3.zero).AddComponent<ParticleSystem>();
-        shootable.deathObject = Child("Shootable Remains", null, new Vector3(-42, 0.5f, 40));
+        shootable.hitEffect = Level.Child("Shootable Hit", shootable.transform, Vector3.zero).AddComponent<ParticleSystem>();
+        shootable.deathObject = Level.Child("Shootable Remains", null, new Vector3(-42, 0.5f, 40));
         shootable.deathObject.SetActive(false);
 
         // A tank whose death sets off a one-shot explosion (BaseExplosion, ExplosionForce).
         var tank = Level.Box("Explosive Tank", new Vector3(-48, 1, 40), new Vector3(1, 2, 1)).AddComponent<GenericShootable>();
         tank._health = 10;
-        var blast = Child("Tank Explosion", null, new Vector3(-48, 1, 40)).AddComponent<BaseExplosion>();
+        var blast = Level.Child("Tank Explosion", null, new Vector3(-48, 1, 40)).AddComponent<BaseExplosion>();
         blast.destroyOnStart = true;
         blast.radius = 6;
         blast.playerShakeRadius = 8;
@@ -143,7 +143,7 @@ public static class C1L4Scene
         propHealth.hitLevelSprites = new[] { Assets.Sprite("Prop Broken"), Assets.Sprite("Prop Damaged"), Assets.Sprite("Prop") };
         propHealth.hitLevelEmitSprites = new[] { Assets.Sprite("Prop Broken Emit"), Assets.Sprite("Prop Damaged Emit"), Assets.Sprite("Prop Emit") };
         propHealth.hitLevelSounds = new[] { "event:/Misc. SFX/Props/Break", "event:/Misc. SFX/Props/Crack", "" };
-        propHealth.damageEffects = new[] { Child("Prop Dust 1", prop.transform, Vector3.zero).AddComponent<ParticleSystem>(), Child("Prop Dust 2", prop.transform, Vector3.zero).AddComponent<ParticleSystem>() };
+        propHealth.damageEffects = new[] { Level.Child("Prop Dust 1", prop.transform, Vector3.zero).AddComponent<ParticleSystem>(), Level.Child("Prop Dust 2", prop.transform, Vector3.zero).AddComponent<ParticleSystem>() };
         propHealth.gib = Remnants("Prop Gibs", prop.transform);
         propHealth.disableCol = true;
 
@@ -159,7 +159,7 @@ public static class C1L4Scene
         pully.metSound = "event:/Misc. SFX/Block Latch";
         pully.unmetSound = "event:/Misc. SFX/Block Unlatch";
         pully.autoUnlatch = true;
-        Interact(pully.gameObject, pully.TogglePulling);
+        Level.Interact(pully.gameObject, pully.TogglePulling);
 
         var pullyNew = PushBlock("Push Block New", new Vector3(36, 1, -40)).AddComponent<PullyNew>();
         var body = pullyNew.gameObject.AddComponent<Rigidbody>();
@@ -176,15 +176,14 @@ public static class C1L4Scene
         pullyNew.metSound = "event:/Misc. SFX/Block Latch";
         pullyNew.unmetSound = "event:/Misc. SFX/Block Unlatch";
         pullyNew.autoUnlatch = true;
-        Interact(pullyNew.gameObject, pullyNew.TogglePulling);
+        Level.Interact(pullyNew.gameObject, pullyNew.TogglePulling);
         pullyNew.latchedEvent.AddListener(pullyNew.Lock);
 
         // A player trigger that turns the alarm light on while the player stands in it, and a
         // fake wall the player walks through.
-        var alarm = Child("Alarm Light", null, new Vector3(-20, 4, -40)).AddComponent<Light>();
+        var alarm = Level.Child("Alarm Light", null, new Vector3(-20, 4, -40)).AddComponent<Light>();
         alarm.enabled = false;
-        var zone = Child("Alarm Zone", null, new Vector3(-20, 1, -40));
-        Trigger(zone, new Vector3(4, 2, 4));
+        var zone = Level.Trigger("Alarm Zone", new Vector3(-20, 1, -40), new Vector3(4, 2, 4));
         var alarmToggle = zone.AddComponent<ToggleComponent>();
         alarmToggle.behv = alarm;
         var send = zone.AddComponent<SendEventOnCollision>();
@@ -196,7 +195,7 @@ public static class C1L4Scene
         C1L2Scene.PowerCell("Power Cell 2", new Vector3(-74, 1, -90));
         var placements = new GameObject("Power Stations").AddComponent<L4VilePlacements>();
         placements.blankChecks = new[] { C1L2Scene.PowerStation("Power Station 1", new Vector3(-66, 1.5f, -74)).endSwitchObject, C1L2Scene.PowerStation("Power Station 2", new Vector3(-74, 1.5f, -74)).endSwitchObject };
-        var powerDoor = SlidingDoor("Power Door", new Vector3(-84, 2, -74), new Vector3(4, 4, 0.5f));
+        var powerDoor = Level.SlidingDoor("Power Door", new Vector3(-84, 2, -74), new Vector3(4, 4, 0.5f));
         placements.eventInvoke.AddListener(() => powerDoor.ToggleOpen(true));
         placements.backwardsEvent.AddListener(() => powerDoor.ToggleOpen(false));
 
@@ -204,25 +203,6 @@ public static class C1L4Scene
         foreach (var (x, z, width, depth) in new[] { (70f, 4f, 9f, 1f), (70f, -4f, 9f, 1f), (66f, 0f, 1f, 9f), (74f, 0f, 1f, 9f) })
             Level.Box("Gunner Booth", new Vector3(x, 5, z), new Vector3(width, 10, depth));
         Enemies.Make(Enemies.Kind.Gunner, new Vector3(70, 0, 0));
-    }
-
-    static Door SlidingDoor(string name, Vector3 position, Vector3 size)
-    {
-        var door = Level.Box(name, position, size).AddComponent<Door>();
-        door.closedPosition = position;
-        door.openPosition = position + new Vector3(0, size.y, 0);
-        door.finishSound = "event:/Misc. SFX/Doors/Door Stop";
-        return door;
-    }
-
-    /// <summary>Tags the object Interactable and gives it an InteractScript that a press fires.</summary>
-    static InteractScript Interact(GameObject go, UnityAction action)
-    {
-        go.tag = "Interactable";
-        var interact = go.AddComponent<InteractScript>();
-        interact.needsToBePressed = true;
-        interact.interactEvent.AddListener(action);
-        return interact;
     }
 
     static ToggleShootTarget.ToggleState ToggleState(string material, Noclip noclip)
@@ -244,10 +224,10 @@ public static class C1L4Scene
     /// "Ignore Raycast", so they block no shot or blast.</summary>
     static GameObject Remnants(string name, Transform parent)
     {
-        var remnants = Child(name, parent, Vector3.zero);
+        var remnants = Level.Child(name, parent, Vector3.zero);
         for (int i = 0; i < 3; i++)
         {
-            var piece = Child(name + " Piece " + (i + 1), remnants.transform, new Vector3(i - 1, 0, 0));
+            var piece = Level.Child(name + " Piece " + (i + 1), remnants.transform, new Vector3(i - 1, 0, 0));
             piece.layer = 2;
             piece.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
             piece.AddComponent<Rigidbody>();
@@ -259,26 +239,10 @@ public static class C1L4Scene
         return remnants;
     }
 
-    static void Trigger(GameObject go, Vector3 size)
-    {
-        go.layer = 2;
-        var box = go.AddComponent<BoxCollider>();
-        box.size = size;
-        box.isTrigger = true;
-    }
-
     static GameObject SpriteObject(string name, Vector3 position)
     {
-        var go = Child(name, null, position);
+        var go = Level.Child(name, null, position);
         go.AddComponent<SpriteRenderer>().sprite = Assets.Sprite(name);
-        return go;
-    }
-
-    static GameObject Child(string name, Transform parent, Vector3 localPosition)
-    {
-        var go = new GameObject(name);
-        if (parent != null) go.transform.SetParent(parent, false);
-        go.transform.localPosition = localPosition;
         return go;
     }
 }

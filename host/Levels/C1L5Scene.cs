@@ -82,11 +82,7 @@ public static class C1L5Scene
         sequence.whiteImage = Ui.Image("White Out", sequence.whiteCanvas.transform, true, 0);
 
         var start = Level.Box("Portal Switch", new Vector3(-70, 1.9f, 12), new Vector3(2, 2, 1));
-        start.tag = "Interactable";
-        var use = start.AddComponent<InteractScript>();
-        use.needsToBePressed = true;
-        use.oneshot = true;
-        use.interactEvent.AddListener(sequence.StartRoutine);
+        Level.Interact(start, sequence.StartRoutine).oneshot = true;
     }
 
     /// <summary>A skully: a billboarded sprite with its idle and collect states, and the look of one already found.</summary>

@@ -24,11 +24,11 @@ public static class C1L6Scene
         ambience.AddComponent<AmbientModifier>().ambientSounds = new[] { hum, alarm };
         RuntimeManager.eventLengths[hum.Event] = RuntimeManager.eventLengths[alarm.Event] = 0;
 
-        var intercom = Emitter("Intercom", new Vector3(-40, 3, 46), "event:/Dialogue/C1L6/Intercom");
+        var intercom = Level.Voice("Intercom", new Vector3(-40, 3, 46), "event:/Dialogue/C1L6/Intercom");
         intercom.oneShot = false;
         Level.Trigger("Intercom Trigger", new Vector3(-40, 2, 40), new Vector3(8, 4, 8)).AddComponent<SendEventOnCollision>().collisionEvent.AddPersistentListener(intercom, "Play");
 
-        var radio = Emitter("Radio", new Vector3(40, 2, 46), "event:/Dialogue/C1L6/Radio");
+        var radio = Level.Voice("Radio", new Vector3(40, 2, 46), "event:/Dialogue/C1L6/Radio");
         radio.playOnAwake = true;
         radio.gameObject.AddComponent<NoIdleLinesWhileAlive>();
         radio.afterPlayedEvent.AddPersistentListener(ambience.GetComponent<AmbientModifier>(), "currentAmbientSound", 1);
@@ -66,7 +66,7 @@ public static class C1L6Scene
         var first = new GameObject("Segment 0");
         var second = new GameObject("Segment 1");
         second.SetActive(false);
-        handler.segments = new[] { Segment(first, new Vector3(0, 1.1f, -60), Color.gray), Segment(second, new Vector3(0, 1.1f, -92), new Color(0.2f, 0.2f, 0.3f)) };
+        handler.segments = new[] { Level.Segment(first, new Vector3(0, 1.1f, -60), 0, Color.gray), Level.Segment(second, new Vector3(0, 1.1f, -92), 0, new Color(0.2f, 0.2f, 0.3f)) };
 
         var sequence = new GameObject("L6 Sequence").AddComponent<L6Sequence>();
         sequence.gameObject.AddComponent<Camera>().enabled = false;
@@ -84,7 +84,7 @@ public static class C1L6Scene
         sequence.skipText = Ui.Text("Skip Text", screen, "Hold to skip");
         sequence.skipText.color = new Color(1, 1, 1, 0);
 
-        Once("Elevator Trigger", new Vector3(0, 1, -64), first.transform).interactEvent.AddListener(sequence.StartElevatorSequence);
+        Level.Once("Elevator Trigger", new Vector3(0, 1, -64), new Vector3(6, 2, 2), sequence.StartElevatorSequence).transform.SetParent(first.transform);
         var bridge = new GameObject("Bridge").AddComponent<L6BridgeController>();
         bridge.transform.SetParent(second.transform);
         bridge.bridgePieces = new Transform[5];
@@ -97,32 +97,7 @@ public static class C1L6Scene
             piece.SetActive(i == 0);
             bridge.bridgePieces[i] = piece.transform;
         }
-        Once("Finale Trigger", new Vector3(0, 1, -66), second.transform).interactEvent.AddListener(sequence.StartFinale);
-    }
-
-    static SegmentStructure Segment(GameObject parent, Vector3 spawn, Color ambient)
-    {
-        var point = new GameObject(parent.name + " Spawn").transform;
-        point.position = spawn;
-        return new SegmentStructure { segmentParent = parent, otherParents = new GameObject[0], segmentSpawn = point, ambiantLightColor = ambient, transitionTime = 2 };
-    }
-
-    /// <summary>A trigger that fires its event the first time the player walks in.</summary>
-    static InteractScript Once(string name, Vector3 position, Transform parent)
-    {
-        var go = Level.Trigger(name, position, new Vector3(6, 2, 2));
-        go.transform.SetParent(parent);
-        var interact = go.AddComponent<InteractScript>();
-        interact.oneshot = true;
-        return interact;
-    }
-
-    static VoiceManagerEventEmitter Emitter(string name, Vector3 position, string studioEvent)
-    {
-        var emitter = new GameObject(name).AddComponent<VoiceManagerEventEmitter>();
-        emitter.transform.position = position;
-        emitter.studioEvent = studioEvent;
-        return emitter;
+        Level.Once("Finale Trigger", new Vector3(0, 1, -66), new Vector3(6, 2, 2), sequence.StartFinale).transform.SetParent(second.transform);
     }
 
     static void Room(string name, Vector3 position, int size)

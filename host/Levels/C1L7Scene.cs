@@ -42,10 +42,7 @@ public static class C1L7Scene
         Level.Box("Arena East Wall South", new Vector3(-20, 5, -84.5f), new Vector3(1, 10, 11));
         Laser("Arena Laser Door", new Vector3(-40, 5, -50), I1 | I2 | I3 | Finished);
         Laser("Exit Laser Door", new Vector3(-18, 5, -76), Finished, true);
-        var exit = Level.Box("Arena Exit Door", new Vector3(-20, 2, -76), new Vector3(0.5f, 4, 6)).AddComponent<Door>();
-        exit.closedPosition = exit.transform.position;
-        exit.openPosition = exit.transform.position + new Vector3(0, 4, 0);
-        exit.finishSound = "event:/Misc. SFX/Doors/Door Stop";
+        var exit = Level.SlidingDoor("Arena Exit Door", new Vector3(-20, 2, -76), new Vector3(0.5f, 4, 6));
         // Behind the exit door a room closed on its other sides, so the level ends only after the fight.
         Level.Box("Exit Room North Wall", new Vector3(-15, 5, -72.5f), new Vector3(10, 10, 1));
         Level.Box("Exit Room South Wall", new Vector3(-15, 5, -79.5f), new Vector3(10, 10, 1));
@@ -108,8 +105,10 @@ public static class C1L7Scene
         var canvas = Ui.Canvas("Segment Canvas");
         handler.blackout = Ui.Image("Segment Blackout", canvas.transform);
         handler.blackout.color = new Color(0, 0, 0, 0);
-        var main = Segment("Main Floor", new Vector3(10, 1.1f, -60), 180, new Color(0.5f, 0.5f, 0.5f));
-        var lower = Segment("Lower Floor", new Vector3(80, 1.1f, -85), 0, new Color(0.1f, 0.2f, 0.4f));
+        GameObject Lit(string name, Color ambient) { var light = new GameObject(name + " Light"); light.AddComponent<Light>().color = ambient; return light; }
+        Color mainColor = new Color(0.5f, 0.5f, 0.5f), lowerColor = new Color(0.1f, 0.2f, 0.4f);
+        var main = Level.Segment(new GameObject("Main Floor"), new Vector3(10, 1.1f, -60), 180, mainColor, Lit("Main Floor", mainColor));
+        var lower = Level.Segment(new GameObject("Lower Floor"), new Vector3(80, 1.1f, -85), 0, lowerColor, Lit("Lower Floor", lowerColor));
         lower.segmentParent.SetActive(false);
         foreach (var other in lower.otherParents) other.SetActive(false);
         handler.segments = new[] { main, lower };
@@ -183,8 +182,9 @@ public static class C1L7Scene
         sequence.bossScreen = bossScreen;
         sequence.screenAnimation = screen.GetComponent<Animator>();
         sequence.crackedScreenMaterial = Assets.Material("Boss Screen Cracked");
-        sequence.conversation = Voice("Boss Conversation", "event:/Voice/Boss/Conversation", 60);
-        sequence.madConversation = Voice("Boss Mad Conversation", "event:/Voice/Boss/Mad", 4);
+        sequence.conversation = Level.Voice("Boss Conversation", Vector3.zero, "event:/Voice/Boss/Conversation", 60);
+        sequence.madConversation = Level.Voice("Boss Mad Conversation", Vector3.zero, "event:/Voice/Boss/Mad", 4);
+        sequence.conversation.priority = sequence.madConversation.priority = 10;
 
         // The boss hangs above the arena; it is its own lift.
         var boss = Enemies.Make(Enemies.Kind.Boss, new Vector3(0, 20, 75), 180);
@@ -338,15 +338,6 @@ public static class C1L7Scene
         return door;
     }
 
-    static VoiceManagerEventEmitter Voice(string name, string studioEvent, float length)
-    {
-        var voice = new GameObject(name).AddComponent<VoiceManagerEventEmitter>();
-        voice.studioEvent = studioEvent;
-        voice.priority = 10;
-        RuntimeManager.eventLengths[studioEvent] = length;
-        return voice;
-    }
-
     /// <summary>
     /// The crusher: a pedestal carrying a health pickup. Stepping near it the first time sends it
     /// up into the ceiling slab (crushing whoever rides it) and back down slowly; taken, it sinks
@@ -396,18 +387,6 @@ public static class C1L7Scene
         var events = steam.gameObject.AddComponent<ParticleSystemEventSystem>();
         events.enableEvent.AddListener(() => lamp.enabled = true);
         events.disableEvent.AddListener(() => lamp.enabled = false);
-    }
-
-    static SegmentStructure Segment(string name, Vector3 spawn, float yRotation, Color ambient)
-    {
-        var parent = new GameObject(name);
-        var point = new GameObject(name + " Spawn").transform;
-        point.SetParent(parent.transform, false);
-        point.position = spawn;
-        point.rotation = Quaternion.Euler(0, yRotation, 0);
-        var light = new GameObject(name + " Light");
-        light.AddComponent<Light>().color = ambient;
-        return new SegmentStructure { segmentParent = parent, otherParents = new[] { light }, segmentSpawn = point, ambiantLightColor = ambient, transitionTime = 2 };
     }
 
     static void Laser(string name, Vector3 position, C1L7LaserDoors.SequenceSegment segments, bool alongZ = false)

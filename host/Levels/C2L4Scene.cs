@@ -48,15 +48,16 @@ public static class C2L4Scene
         manager.pieceTargetYEnabled = 1;
         var slots = new[] { new Vector3(24, 1, 43.5f), new Vector3(27, 1, 43.5f), new Vector3(30, 1, 43.5f), new Vector3(33, 1, 43.5f), new Vector3(36, 1, 43.5f) };
         manager.puzzlePieces = new[] { Piece("Puzzle Piece 1", 30, slots), Piece("Puzzle Piece 2", 36, slots) };
-        Once("Puzzle Start", new Vector3(30, 1, 38), () => manager.phase = 1);
-        Once("Puzzle Solved", new Vector3(30, 1, 48), () => manager.phase = 2);
+        // Room-wide volumes that fire once; their saves keep them spent.
+        Level.Once("Puzzle Start", new Vector3(30, 1, 38), new Vector3(20, 2, 2), () => manager.phase = 1).gameObject.AddComponent<GenericSerializationClass>();
+        Level.Once("Puzzle Solved", new Vector3(30, 1, 48), new Vector3(20, 2, 2), () => manager.phase = 2).gameObject.AddComponent<GenericSerializationClass>();
 
         // The sacrifice: pressed, it follows the player; at its mark it dies and opens the gate.
         var gate = Level.Box("Sacrifice Gate", new Vector3(-30, 2.5f, 66), new Vector3(6, 5, 1));
         Level.Exit(new Vector3(-30, 1.9f, 80));
         var mark = Level.Trigger("Sacrifice Mark", new Vector3(-30, 1, 60), new Vector3(2, 2, 2));
         mark.AddComponent<GenericSerializationClass>();
-        var creature = new GameObject("Sacrifice") { tag = "Interactable" };
+        var creature = new GameObject("Sacrifice");
         creature.transform.position = new Vector3(-30, 1, 30);
         creature.AddComponent<CapsuleCollider>().height = 2;
         creature.AddComponent<Rigidbody>().isKinematic = true;
@@ -77,9 +78,7 @@ public static class C2L4Scene
         sacrifice.followSound = "event:/Enemies/Sacrifice/Follow";
         sacrifice.deathSound = "event:/Enemies/Sacrifice/Death";
         sacrifice.successEvent.AddListener(() => gate.SetActive(false));
-        var use = creature.AddComponent<InteractScript>();
-        use.needsToBePressed = true;
-        use.interactEvent.AddListener(sacrifice.ToggleFollowing);
+        Level.Interact(creature, sacrifice.ToggleFollowing);
     }
 
     /// <summary>A piece standing sunk below the floor on its slot row, raised by the puzzle; its two
@@ -97,10 +96,7 @@ public static class C2L4Scene
         {
             var face = Level.Box(name + " Push " + (i + 1), Vector3.zero, new Vector3(2, 2, 0.1f), go.transform);
             face.transform.localPosition = new Vector3(0, 0, -1.05f);
-            face.tag = "Interactable";
-            var interact = face.AddComponent<InteractScript>();
-            interact.needsToBePressed = true;
-            interact.interactEvent.AddListener(piece.GetTarget);
+            Level.Interact(face, piece.GetTarget);
             face.SetActive(i == 0);
             piece.interacts[i] = face;
         }
@@ -110,21 +106,8 @@ public static class C2L4Scene
     static GameObject Button(string name, Vector3 position, UnityAction press)
     {
         var go = Level.Box(name, position, new Vector3(0.6f, 0.6f, 0.2f));
-        go.tag = "Interactable";
         go.AddComponent<MeshRenderer>().materials = new[] { Assets.Material("Button Enabled") };
-        var interact = go.AddComponent<InteractScript>();
-        interact.needsToBePressed = true;
-        interact.interactEvent.AddListener(press);
+        Level.Interact(go, press);
         return go;
-    }
-
-    /// <summary>A room-wide volume that fires once; its save keeps it spent.</summary>
-    static void Once(string name, Vector3 position, UnityAction action)
-    {
-        var go = Level.Trigger(name, position, new Vector3(20, 2, 2));
-        go.AddComponent<GenericSerializationClass>();
-        var interact = go.AddComponent<InteractScript>();
-        interact.oneshot = true;
-        interact.interactEvent.AddListener(action);
     }
 }

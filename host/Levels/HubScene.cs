@@ -57,10 +57,7 @@ public static class HubScene
 
         // The level-select terminal ahead of the welcome spawn opens the panel.
         var terminal = Level.Box("Level Select Terminal", new Vector3(-50, 1.9f, -57.5f), new Vector3(2, 2, 1), welcome.transform);
-        terminal.tag = "Interactable";
-        var use = terminal.AddComponent<InteractScript>();
-        use.needsToBePressed = true;
-        use.interactEvent.AddListener(() => hub.openLevelSelect = true);
+        Level.Interact(terminal, () => hub.openLevelSelect = true);
         LevelSelect(hub, canvas);
     }
 
