@@ -122,8 +122,7 @@ namespace UnityEngine
             set { controller = value; state = null; normalized = 0; }
         }
 
-        RuntimeAnimatorController Data => controller;
-        string Current => state ?? Data?.defaultState;
+        string Current => state ?? controller?.defaultState;
 
 
         public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
@@ -144,22 +143,21 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            var s = Data?.Get(Current);
+            var s = controller?.Get(Current);
             return new AnimatorStateInfo { state = Current, normalizedTime = normalized, length = s?.length ?? 1f, speed = speed, loop = s?.loop ?? false };
         }
 
         void Engine.IEngineTick.Tick(float dt)
         {
-            var data = Data;
-            if (data != null)
-                foreach (var t in data.transitions)
+            if (controller != null)
+                foreach (var t in controller.transitions)
                 {
                     if (t.from != null && t.from != Current) continue;
                     bool met = triggers.Contains(t.parameter) ? triggers.Remove(t.parameter) && t.value
                         : parameters.TryGetValue(t.parameter, out var v) && (v is bool b && b == t.value || t.threshold.HasValue && v is float f && f > t.threshold == t.value);
                     if (met && t.to != Current) { state = t.to; normalized = 0; break; }
                 }
-            var s = data?.Get(Current);
+            var s = controller?.Get(Current);
             float before = normalized;
             normalized += dt * speed / Math.Max(s?.length ?? 1f, 1e-4f);
             if (s == null) return;
@@ -186,7 +184,7 @@ namespace UnityEngine
         public bool Play() { left = clip?.length ?? 1f; Flash(); return true; }
         public bool Play(string name) => Play();
         public void Stop() { left = 0; Flash(); }
-        void Engine.IEngineTick.Tick(float dt) { if (left > 0) { left -= dt; Flash(); } }
+        void Engine.IEngineTick.Tick(float dt) { if (left > 0 && (left -= dt) <= 0) Flash(); }
         void Flash() { foreach (var t in GetComponents<TMPro.TMP_Text>()) t.enabled = left > 0; }
     }
 }
