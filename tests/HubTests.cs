@@ -59,10 +59,7 @@ public class HubTests : GameTest
 
         // Ahead through the slipgate, on east to the exit; the score screen's Next loads the hub.
         var player = PlayerReferences.instance.transform;
-        Input.SetKey(KeyCode.W, true);
-        Assert.True(Host.Until(() => player.position.x > 67), Log.ToString());
-        Input.SetKey(KeyCode.W, false);
-        Host.Frames(10);
+        Walk(() => player.position.x > 67);
         Host.Press(KeyCode.E);
         Assert.True(Host.Until(() => Host.Screen().Any(l => l.StartsWith("text SkulliesText")), 900), Log.ToString());
         Assert.True(Host.Click("Next Level"), Log.ToString());

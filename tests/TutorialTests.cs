@@ -48,9 +48,7 @@ public class TutorialTests : GameTest
 
     void WalkIntoTutorial()
     {
-        Input.SetKey(KeyCode.W, true);
-        Assert.True(Host.Until(() => GameManager.ShowingTutorial, 120), Log.ToString());
-        Input.SetKey(KeyCode.W, false);
-        Host.Frames(90);
+        Walk(() => GameManager.ShowingTutorial, 120);
+        Host.Frames(80);
     }
 }
