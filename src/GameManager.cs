@@ -1022,6 +1022,7 @@ public class GameManager : MonoBehaviour
         {
             b.SetText();
         }
+        INPUT.UpdateAxisNames();
         SaveKeys();
     }
 

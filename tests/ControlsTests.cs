@@ -16,10 +16,19 @@ public class ControlsTests : GameTest
         foreach (var button in new[] { "Key Bindings Back", "Controller Settings Open", "Next Layout" })
             Assert.True(Host.Click(button), Log.ToString());
         string layout = Find("Controller Name").GetComponent<TMPro.TextMeshProUGUI>().text;
+        foreach (var button in new[] { "Axis Setup Open", "Calibrate Axes", "Bind lookXAxis" })
+            Assert.True(Host.Click(button), Log.ToString());
+        Host.Frames(3);
+        Host.Axis("JAxis 11", 0.8f, 5);
+        Host.Frames(20);
 
         Restart();
         NewGame();
         Assert.Equal(layout, Find("Controller Name").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.Equal("JAxis 11", Find("Bind lookXAxis").GetComponent<TMPro.TextMeshProUGUI>().text);
+        var view = PlayerReferences.instance.cameraTransform.eulerAngles.y;
+        Host.Axis("JAxis 11", 0.8f, 10);
+        Assert.NotEqual(view, PlayerReferences.instance.cameraTransform.eulerAngles.y);
         var player = PlayerReferences.instance.playerTransform;
         float y = player.position.y;
         Host.Press(KeyCode.Space);
