@@ -35,6 +35,22 @@ public class ScriptedEventTests : GameTest
         Assert.Equal(Phase.Fighting, lasers.segment);
         Assert.True(Find("Exit Laser Door").activeSelf && Find("Arena Laser Door").activeSelf);
         Assert.False(Find("Arena Exit Door").GetComponent<Door>().open);
+
+        // The chapter's last level: its exit's score screen finishes the chapter, with the ending next.
+        foreach (var gunner in Find("Arena Gunners").GetComponentsInChildren<EnemyStats>())
+            gunner.DoDamage(1000);
+        Assert.True(Host.Until(() => Find("Arena Exit Door").GetComponent<Door>().open, 300), Log.ToString());
+        Player.position = new Vector3(-26, 1.1f, -76);
+        PlayerReferences.instance.mouseLook.yRotation = 90;
+        Walk(() => Player.position.x > -14);
+        Host.Press(KeyCode.E);
+        Assert.True(Host.Until(() => Find("Next Buttons").transform.localPosition.y > -301, 900), Log.ToString());
+        var screen = Host.Screen();
+        Assert.Contains("text Text: Finish Chapter", screen);
+        Assert.DoesNotContain("image Replay", screen);
+        Assert.DoesNotContain("image Back To Menu", screen);
+        Assert.True(Host.Click("Next Level"), Log.ToString());
+        Assert.True(Host.Until(() => ActiveScene == "End Game", 900), Log.ToString());
         Assert.True(Engine.errorCount == 0, Log.ToString());
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -25,6 +26,32 @@ public class SequenceTests : GameTest
         Assert.Equal(2, Find("Puzzle Manager").GetComponent<C2L4PuzzleManager>().phase);
         Assert.Equal(3, Find("Puzzle Elevator").GetComponent<C2L4PuzzleElevator>().phase);
         Assert.Equal(new Vector3(24, 1, 43.5f), Find("Puzzle Piece 1").transform.position);
+    }
+
+    [Fact]
+    public void TheSacrificeAtItsMarkOpensTheOnlyWayToTheExit()
+    {
+        GoToLevel("C2L4");
+        var player = PlayerReferences.instance;
+        // The exit's room is closed before the sacrifice: by the gate and round its side.
+        foreach (var start in new[] { new Vector3(-30, 1.1f, 62), new Vector3(-36, 1.1f, 62) })
+        {
+            player.playerTransform.position = start;
+            Host.Hold(KeyCode.W, 60);
+            Host.Hold(KeyCode.D, 60);
+            Assert.True(player.transform.position.z < 66 || player.transform.position.x < -33, Host.Pos(player.name));
+            Host.Frames(60);
+        }
+
+        // Pressed, the creature follows the player to its mark, dies there and opens the gate.
+        player.playerTransform.position = new Vector3(-30, 1.1f, 27);
+        Host.Frames(10);
+        Host.Press(KeyCode.E);
+        Walk(() => !Find("Sacrifice Gate").activeSelf, 900);
+        Walk(() => player.transform.position.z > 78);
+        Host.Press(KeyCode.E);
+        Assert.True(Host.Until(() => Host.Screen().Any(l => l.StartsWith("text SkulliesText")), 900), Log.ToString());
+        Assert.True(Engine.errorCount == 0, Log.ToString());
     }
 
     [Fact]

@@ -21,6 +21,8 @@ public static class C1L7Scene
 
     static void Content()
     {
+        // The chapter's last level: its score screen finishes the chapter.
+        Object.FindObjectOfType<LevelStats>().lastLevel = true;
         // The laser doors: each corridor laser is off in its own interval, the arena entrance in
         // every interval, the exit laser only once the fight is finished.
         var lasers = new GameObject("Laser Doors").AddComponent<C1L7LaserDoors>();

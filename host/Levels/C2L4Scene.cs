@@ -6,7 +6,8 @@ using UnityEngine.Events;
 /// entering raises two sliding pieces in front of a wall's gap (the manager's phase 1); walking
 /// through the gap solves it (phase 2) and frees the elevator north of it, whose three floors are
 /// called from a console, with the pod switch and the pod's shoot target. West (x -30): the
-/// sacrifice creature, its mark further north and the gate its death opens, with the exit behind it.
+/// sacrifice creature, its mark further north and the gate its death opens, the only way into the
+/// exit's room.
 /// </summary>
 public static class C2L4Scene
 {
@@ -54,6 +55,10 @@ public static class C2L4Scene
 
         // The sacrifice: pressed, it follows the player; at its mark it dies and opens the gate.
         var gate = Level.Box("Sacrifice Gate", new Vector3(-30, 2.5f, 66), new Vector3(6, 5, 1));
+        // Behind the gate a room closed on its other sides, so the level ends only after the sacrifice.
+        Level.Box("Exit Room West Wall", new Vector3(-33.5f, 5, 75), new Vector3(1, 10, 19));
+        Level.Box("Exit Room East Wall", new Vector3(-26.5f, 5, 75), new Vector3(1, 10, 19));
+        Level.Box("Exit Room North Wall", new Vector3(-30, 5, 84), new Vector3(6, 10, 1));
         Level.Exit(new Vector3(-30, 1.9f, 80));
         var mark = Level.Trigger("Sacrifice Mark", new Vector3(-30, 1, 60), new Vector3(2, 2, 2));
         mark.AddComponent<GenericSerializationClass>();
