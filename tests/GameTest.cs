@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -72,6 +73,13 @@ public abstract class GameTest : IDisposable
         try { Assert.True(Host.Until(until, frames), Log.ToString()); }
         finally { Input.SetKey(KeyCode.W, false); }
         Host.Frames(10);
+    }
+
+    /// <summary>Presses the interact key at a level's exit, until the score screen's counts are in.</summary>
+    protected void PressExit()
+    {
+        Host.Press(KeyCode.E);
+        Assert.True(Host.Until(() => Host.Screen().Any(l => l.StartsWith("text SkulliesText")), 900), Log.ToString());
     }
 
     public void Dispose()

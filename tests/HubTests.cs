@@ -17,8 +17,7 @@ public class HubTests : GameTest
         Walk(() => player.position.z > 38);
         Assert.True(Host.Until(() => { Host.Press(KeyCode.F); return end.KilledEnemies == 1; }, 300), Log.ToString());
         Walk(() => player.position.z > 59);
-        Host.Press(KeyCode.E);
-        Assert.True(Host.Until(() => Host.Screen().Any(l => l.StartsWith("text SkulliesText")), 900), Log.ToString());
+        PressExit();
         string time = TimeSpan.FromSeconds(end.time).ToString().Substring(0, 8).Replace(':', '.');
         Assert.NotEqual("00.00.00", time);
 
@@ -60,8 +59,7 @@ public class HubTests : GameTest
         // Ahead through the slipgate, on east to the exit; the score screen's Next loads the hub.
         var player = PlayerReferences.instance.transform;
         Walk(() => player.position.x > 67);
-        Host.Press(KeyCode.E);
-        Assert.True(Host.Until(() => Host.Screen().Any(l => l.StartsWith("text SkulliesText")), 900), Log.ToString());
+        PressExit();
         Assert.True(Host.Click("Next Level"), Log.ToString());
         Assert.True(Host.Until(() => ActiveScene == "Hub" && PlayerReferences.instance.gameObject.scene == SceneManager.GetActiveScene(), 900), Log.ToString());
         Host.Frames(5);

@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -18,8 +17,7 @@ public class ObjectiveTests : GameTest
         Assert.True(Host.Until(() => { Host.Press(KeyCode.F); return end.KilledEnemies == 1; }, 300), Log.ToString());
 
         Walk(() => player.position.z > 59);
-        Host.Press(KeyCode.E);
-        Assert.True(Host.Until(() => Host.Screen().Any(l => l.StartsWith("text SkulliesText")), 900), Log.ToString());
+        PressExit();
         var screen = Host.Screen();
         Assert.Contains("text KillText: Kills -  1 of 1", screen);
         Assert.Contains("text SecretsText: Secrets -  1 of 1", screen);

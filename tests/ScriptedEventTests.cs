@@ -6,6 +6,12 @@ public class ScriptedEventTests : GameTest
 {
     static Transform Player => PlayerReferences.instance.playerTransform;
 
+    static void KillArenaGunners()
+    {
+        foreach (var gunner in Find("Arena Gunners").GetComponentsInChildren<EnemyStats>())
+            gunner.DoDamage(1000);
+    }
+
     [Fact]
     public void KillingTheArenaOpensTheExitAndALoadRestoresTheSavedLaserPhase()
     {
@@ -23,8 +29,7 @@ public class ScriptedEventTests : GameTest
         Host.Press(KeyCode.F5);
         Host.Frames(5);
 
-        foreach (var gunner in Find("Arena Gunners").GetComponentsInChildren<EnemyStats>())
-            gunner.DoDamage(1000);
+        KillArenaGunners();
         Assert.True(Host.Until(() => exit.open && exit.transform.position == exit.openPosition, 300), Log.ToString());
         Assert.True(Host.Until(() => lasers.segment == Phase.Finished && !Find("Exit Laser Door").activeSelf && !Find("Arena Laser Door").activeSelf, 120));
 
@@ -37,8 +42,7 @@ public class ScriptedEventTests : GameTest
         Assert.False(Find("Arena Exit Door").GetComponent<Door>().open);
 
         // The chapter's last level: its exit's score screen finishes the chapter, with the ending next.
-        foreach (var gunner in Find("Arena Gunners").GetComponentsInChildren<EnemyStats>())
-            gunner.DoDamage(1000);
+        KillArenaGunners();
         Assert.True(Host.Until(() => Find("Arena Exit Door").GetComponent<Door>().open, 300), Log.ToString());
         Player.position = new Vector3(-26, 1.1f, -76);
         PlayerReferences.instance.mouseLook.yRotation = 90;

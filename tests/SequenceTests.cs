@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -49,8 +48,7 @@ public class SequenceTests : GameTest
         Host.Press(KeyCode.E);
         Walk(() => !Find("Sacrifice Gate").activeSelf, 900);
         Walk(() => player.transform.position.z > 78);
-        Host.Press(KeyCode.E);
-        Assert.True(Host.Until(() => Host.Screen().Any(l => l.StartsWith("text SkulliesText")), 900), Log.ToString());
+        PressExit();
         Assert.True(Engine.errorCount == 0, Log.ToString());
     }
 
