@@ -57,4 +57,22 @@ public class ScriptedEventTests : GameTest
         Assert.True(Host.Until(() => ActiveScene == "End Game", 900), Log.ToString());
         Assert.True(Engine.errorCount == 0, Log.ToString());
     }
+
+    [Fact]
+    public void GunnersKilledBeforeTheWalkInLeaveTheLasersFinished()
+    {
+        GoToLevel("C1L7");
+        var lasers = Find("Laser Doors").GetComponent<C1L7LaserDoors>();
+        KillArenaGunners();
+        Assert.True(Host.Until(() => lasers.segment == Phase.Finished && Find("Arena Exit Door").GetComponent<Door>().open, 300), Log.ToString());
+
+        Player.position = new Vector3(-40, 1.1f, -56);
+        Host.Frames(60);
+        Assert.Equal(Phase.Finished, lasers.segment);
+        Assert.False(Find("Arena Laser Door").activeSelf || Find("Exit Laser Door").activeSelf);
+        Player.position = new Vector3(-26, 1.1f, -76);
+        PlayerReferences.instance.mouseLook.yRotation = 90;
+        Walk(() => Player.position.x > -14);
+        PressExit();
+    }
 }

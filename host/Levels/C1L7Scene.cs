@@ -90,10 +90,12 @@ public static class C1L7Scene
         rewardDelay.saveDelayTime = true;
         rewardDelay._event.AddListener(enable.EnableOurObjects);
 
-        // All gunners dead: the lasers finish, the exit opens, the reward comes; once.
+        // All gunners dead: the lasers finish, the exit opens, the reward comes; once. The entry
+        // turns off too, so a walk in after gunners shot from the corridor starts no fight.
         var check = new GameObject("Arena Check").AddComponent<CheckEnemiesDead>();
         check.parents = new[] { gunners.gameObject };
         check.eventAfter.AddListener(() => check.enabled = false);
+        check.eventAfter.AddListener(() => entry.SetActive(false));
         check.eventAfter.AddListener(lasers.Finish);
         check.eventAfter.AddListener(() => exit.ToggleOpen(true));
         check.eventAfter.AddListener(rewardDelay.Invoke);
