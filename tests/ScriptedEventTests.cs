@@ -12,6 +12,14 @@ public class ScriptedEventTests : GameTest
             gunner.DoDamage(1000);
     }
 
+    /// <summary>From the arena just west of its open exit door, east through it as far as the exit.</summary>
+    void WalkToArenaExit()
+    {
+        Player.position = new Vector3(-26, 1.1f, -76);
+        PlayerReferences.instance.mouseLook.yRotation = 90;
+        Walk(() => Player.position.x > -14);
+    }
+
     [Fact]
     public void KillingTheArenaOpensTheExitAndALoadRestoresTheSavedLaserPhase()
     {
@@ -44,9 +52,7 @@ public class ScriptedEventTests : GameTest
         // The chapter's last level: its exit's score screen finishes the chapter, with the ending next.
         KillArenaGunners();
         Assert.True(Host.Until(() => Find("Arena Exit Door").GetComponent<Door>().open, 300), Log.ToString());
-        Player.position = new Vector3(-26, 1.1f, -76);
-        PlayerReferences.instance.mouseLook.yRotation = 90;
-        Walk(() => Player.position.x > -14);
+        WalkToArenaExit();
         Host.Press(KeyCode.E);
         Assert.True(Host.Until(() => Find("Next Buttons").transform.localPosition.y > -301, 900), Log.ToString());
         var screen = Host.Screen();
@@ -70,9 +76,7 @@ public class ScriptedEventTests : GameTest
         Host.Frames(60);
         Assert.Equal(Phase.Finished, lasers.segment);
         Assert.False(Find("Arena Laser Door").activeSelf || Find("Exit Laser Door").activeSelf);
-        Player.position = new Vector3(-26, 1.1f, -76);
-        PlayerReferences.instance.mouseLook.yRotation = 90;
-        Walk(() => Player.position.x > -14);
+        WalkToArenaExit();
         PressExit();
     }
 }
