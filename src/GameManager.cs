@@ -1105,6 +1105,7 @@ public class GameManager : MonoBehaviour
         try
         {
             BinaryFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new SaveTypesSerializationBinder();
             levelInformation = (List<LevelSaveInformation>)formatter.Deserialize(fstream);
             fstream.Close();
         }

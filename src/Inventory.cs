@@ -943,6 +943,7 @@ public TextMeshProUGUI ammoCount;
         try
         {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveTypesSerializationBinder();
             WeaponClass[] loadedWeaps = (WeaponClass[])bf.Deserialize(dataStream);
             List<AmmoTypes> loadedAmmo = (List<AmmoTypes>)bf.Deserialize(dataStreamAmmo);
             

@@ -53,6 +53,7 @@ public class SlotSaveData
 
         file_0 = new FileStream(pathToSlots, FileMode.OpenOrCreate);
         bf_0 = new BinaryFormatter();
+        bf_0.Binder = new SaveTypesSerializationBinder();
         try
         {
             saveScenes = (ScenesForSaves)bf_0.Deserialize(file_0);
@@ -229,6 +230,7 @@ public class SlotSaveData
         Vector3Surrogate v3s = new Vector3Surrogate();
         surrogateSelector.AddSurrogate(typeof(Vector3), new StreamingContext(StreamingContextStates.All), v3s);
         bf.SurrogateSelector = surrogateSelector;
+        bf.Binder = new SaveTypesSerializationBinder();
 
         FileStream file = new FileStream(path, FileMode.OpenOrCreate);
         playerData = (PlayerSerialization)bf.Deserialize(file); //Deserialize the player data
@@ -332,6 +334,7 @@ public class SlotSaveData
         }
         FileStream file = new FileStream(path, FileMode.OpenOrCreate); //Opens the serialized data
         BinaryFormatter bf = new BinaryFormatter();
+        bf.Binder = new IntOnlySerializationBinder();
         instance.currentSaves = (int)bf.Deserialize(file);
         file.Flush();
         file.Close();
