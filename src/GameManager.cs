@@ -1113,6 +1113,10 @@ public class GameManager : MonoBehaviour
         {
             Debug.Log(e.Message);
         }
+        finally
+        {
+            fstream.Close();
+        }
         progression = (StoryProgression)LevelSaveData.LoadLevels();
 
         LoadTotalSkullies();

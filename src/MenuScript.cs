@@ -377,7 +377,7 @@ public class MenuScript : MonoBehaviour
         {
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new IntOnlySerializationBinder();
-            FileStream diff = new FileStream(slotPath + "difficulty.visc", FileMode.OpenOrCreate);
+            using FileStream diff = new FileStream(slotPath + "difficulty.visc", FileMode.OpenOrCreate);
             // A missing difficulty file is created empty here, and deserializing it then throws.
             DifficultyManager.difficultyLevel = (DifficultyManager.DifficultyLevel)((int)bf.Deserialize(diff));
 

@@ -232,7 +232,7 @@ public class SlotSaveData
         bf.SurrogateSelector = surrogateSelector;
         bf.Binder = new SaveTypesSerializationBinder();
 
-        FileStream file = new FileStream(path, FileMode.OpenOrCreate);
+        using FileStream file = new FileStream(path, FileMode.OpenOrCreate);
         playerData = (PlayerSerialization)bf.Deserialize(file); //Deserialize the player data
         enemyTransformData = (List<TransformSerializationClass>)bf.Deserialize(file); //Deserialize the enemy transform data
         enemyStats = (List<EnemySerialized>)bf.Deserialize(file); //Deserialize the enemy stats
@@ -332,7 +332,7 @@ public class SlotSaveData
             instance.currentSaves = 0;
             return;
         }
-        FileStream file = new FileStream(path, FileMode.OpenOrCreate); //Opens the serialized data
+        using FileStream file = new FileStream(path, FileMode.OpenOrCreate); //Opens the serialized data
         BinaryFormatter bf = new BinaryFormatter();
         bf.Binder = new IntOnlySerializationBinder();
         instance.currentSaves = (int)bf.Deserialize(file);

@@ -42,6 +42,23 @@ public class SaveTests : GameTest
     }
 
     [Fact]
+    public void AContinueThatReadsTheEmptyLevelInformationLeavesItFreeForTheLevelEnd()
+    {
+        NewGame();
+        // The first continue makes the profile's level information file, empty; the second reads it.
+        for (int i = 0; i < 2; i++)
+        {
+            GameManager.instance.QuitToMenu();
+            MainMenu();
+            Assert.True(Host.Click("Play"));
+            Assert.True(Host.Click("Profile 1"));
+        }
+        Assert.Contains("Attempting to deserialize an empty stream.", Log.ToString());
+        // The write a level's end makes (a shortcut), as the file's reader has let it go.
+        GameManager.SaveLevelInformationToFile();
+    }
+
+    [Fact]
     public void QuickloadBringsBackHealthTheOpenDoorAndTheDeadEnemy()
     {
         GoToLevel("C1L4");
