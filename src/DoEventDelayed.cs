@@ -51,9 +51,9 @@ public class DoEventDelayed : MonoBehaviour
 
     void SaveDelay()
     {
-        // Remaining time is delay minus elapsed time, clamped at 0. Example: delay 10, started 3 s
-        // ago, saves 7.
-        generic.genericAttributes.savedDelayEventTime = delay - (Time.time - timeDelayStarted);
+        // Remaining time is delay minus elapsed time, clamped at 0, and 0 when no delay is running.
+        // Example: delay 10, started 3 s ago, saves 7.
+        generic.genericAttributes.savedDelayEventTime = routineRunning ? delay - (Time.time - timeDelayStarted) : 0;
         generic.genericAttributes.savedDelayEventTime = Mathf.Clamp(generic.genericAttributes.savedDelayEventTime, 0, float.PositiveInfinity);
     }
 
@@ -92,6 +92,9 @@ public class DoEventDelayed : MonoBehaviour
             // The saved value is not cleared here, so later runs also wait the saved time.
             if (generic.genericAttributes.savedDelayEventTime != 0)
             {
+                // Counted from when the full delay would have started, so that a save during this
+                // wait stores what is left of it.
+                timeDelayStarted -= delay - generic.genericAttributes.savedDelayEventTime;
                 yield return new WaitForSeconds(generic.genericAttributes.savedDelayEventTime);
             }
             else

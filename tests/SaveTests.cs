@@ -59,6 +59,26 @@ public class SaveTests : GameTest
     }
 
     [Fact]
+    public void ASaveDuringAResumedDelayKeepsOnlyWhatWasLeftOfIt()
+    {
+        // C1L7's arena reward comes two seconds after its gunners die, and the wait is saved.
+        GoToLevel("C1L7");
+        foreach (var gunner in Find("Arena Gunners").GetComponentsInChildren<EnemyStats>())
+            gunner.DoDamage(1000);
+        Assert.True(Host.Until(() => Find("Arena Exit Door").GetComponent<Door>().open));
+        Host.Frames(60);
+        QuickSave();
+
+        // Loaded, saved again partway through the second left, loaded: only the rest is waited.
+        Loads(() => Host.Press(KeyCode.F9));
+        Host.Frames(20);
+        QuickSave();
+        Loads(() => Host.Press(KeyCode.F9));
+        Assert.False(Find("Reward Armour 1").activeSelf);
+        Assert.True(Host.Until(() => Find("Reward Armour 1").activeSelf, 60), Log.ToString());
+    }
+
+    [Fact]
     public void QuickloadBringsBackHealthTheOpenDoorAndTheDeadEnemy()
     {
         GoToLevel("C1L4");
