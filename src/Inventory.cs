@@ -968,7 +968,7 @@ public TextMeshProUGUI ammoCount;
             
             if (GameManager.pistolStart && !loadingQuickSave)
             {
-                for (int i = 1; i < loadedAmmo.Count - 1; i++)
+                for (int i = 1; i < loadedAmmo.Count; i++)
                 {
                     loadedAmmo[i].currentAmmo = 0;
                 }
@@ -1010,7 +1010,7 @@ public TextMeshProUGUI ammoCount;
             {
                 weapons[0].found = true; // this saves us from a freeze
 
-                for (int i = 1; i < loadedWeaps.Length - 1; i++)
+                for (int i = 1; i < loadedWeaps.Length; i++)
                 {
                     weapons[i].found = false;
                 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -76,6 +77,27 @@ public class SaveTests : GameTest
         Loads(() => Host.Press(KeyCode.F9));
         Assert.False(Find("Reward Armour 1").activeSelf);
         Assert.True(Host.Until(() => Find("Reward Armour 1").activeSelf, 60), Log.ToString());
+    }
+
+    [Fact]
+    public void PistolStartEmptiesEveryAmmoTypeButThePistolsAtTheNextLevel()
+    {
+        GoToLevel("C1L1");
+        var inventory = PlayerReferences.instance.inventory;
+        foreach (var ammo in inventory.ammo) ammo.currentAmmo = 20; // ammo for every weapon (a shortcut)
+        Host.Press(KeyCode.Escape);
+        Assert.True(Host.Click("Options") && Host.Click("Gameplay") && Host.Set("Pistol Start", "true"));
+        Assert.True(Host.Click("Gameplay Back") && Host.Click("Options Back") && Host.Click("Resume"));
+
+        // The exit, whose score screen keeps the ammo for the next level; pistol start empties it.
+        PlayerReferences.instance.playerTransform.position = new Vector3(98.5f, 1.1f, 97);
+        PlayerReferences.instance.mouseLook.yRotation = 0;
+        Host.Frames(60); // an interactable takes a press once its first second has passed
+        PressExit();
+        Assert.True(Host.Click("Next Level"), Log.ToString());
+        Assert.True(Host.Until(() => ActiveScene == "C1L2" && PlayerReferences.instance.inventory != inventory, 900), Log.ToString());
+        Host.Frames(5);
+        Assert.Equal(new int[5], PlayerReferences.instance.inventory.ammo.Skip(1).Select(a => a.currentAmmo));
     }
 
     [Fact]
