@@ -159,7 +159,7 @@ public class EnemySerialized
     public void UpdateEnemy(EnemyStats es)
     {
         es.health = health;
-        es.pathfinding.status = state;
-        es.gibParent.GetComponent<GibParent>().gibHealth = gibHealth;
+        if (es.pathfinding) es.pathfinding.status = state;
+        if (es.gibParent.GetComponent<GibParent>()) es.gibParent.GetComponent<GibParent>().gibHealth = gibHealth;
     }
 }

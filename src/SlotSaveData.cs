@@ -164,12 +164,12 @@ public class SlotSaveData
 
         for (int i = 0; i < enemies.Length; i++) //loop over every enemy
         { //add to list a new serialization of the enemy
-            if (enemies[i].GetComponent<EnemyStats>())
+            if (enemies[i] && enemies[i].GetComponent<EnemyStats>()) // A destroyed enemy is saved as null, so the load removes it
             {
                 enemyStats.Add(new EnemySerialized(enemies[i].GetComponent<EnemyStats>()));
                 enemyTransformData.Add(new TransformSerializationClass(enemies[i].transform));
             }
-            else if (enemies[i].GetComponent<Scientist>())
+            else if (enemies[i] && enemies[i].GetComponent<Scientist>())
             {
                 enemyStats.Add(new EnemySerialized(enemies[i].GetComponent<Scientist>()));
                 enemyTransformData.Add(new TransformSerializationClass(enemies[i].transform));
