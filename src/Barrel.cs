@@ -106,8 +106,8 @@ public class Barrel : MonoBehaviour, IShootable
         List<GameObject> hits = new List<GameObject>();
 
         // The blast sphere grows by 25 units per second, with one overlap check per frame. With
-        // radius 10 it lasts about 0.4 s. The hits list stops repeat damage and force, but Shot
-        // and wall destruction run on every frame a collider is inside.
+        // radius 10 it lasts about 0.4 s. The hits list stops repeat damage, shots, wall
+        // destruction and force on the later frames a collider is inside.
         while (newRadius < radius)
         {
             Collider[] hit = Physics.OverlapSphere(transform.position, newRadius, visionMask);
@@ -149,14 +149,16 @@ public class Barrel : MonoBehaviour, IShootable
                         hits.Add(h.gameObject);
                     }
 
-                    if (h.CompareTag("Breakable Wall") && destroyWall)
+                    if (h.CompareTag("Breakable Wall") && destroyWall && !hits.Contains(h.gameObject))
                     {
                         h.GetComponent<BrokenWallScript>().DestroyWall(transform.position);
+                        hits.Add(h.gameObject);
                     }
 
-                    if (shootable is not null)
+                    if (shootable is not null && !hits.Contains(h.gameObject))
                     {
                         shootable.Shot(damage, transform.position, transform);
+                        hits.Add(h.gameObject);
                     }
 
                     if (h.CompareTag("Player") && Vector3.Distance(transform.position, h.transform.position) < radius && !hits.Contains(h.gameObject))

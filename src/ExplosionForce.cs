@@ -13,15 +13,14 @@ public class ExplosionForce : MonoBehaviour {
 
         foreach (Collider col in Physics.OverlapSphere(transform.position, radius)) {
             if(Physics.Linecast(col.transform.position, transform.position, out RaycastHit hit, visionMask)) {
-                // The first collider with a blocked line of sight ends the whole loop, so
-                // colliders after it get no force.
+                // A collider with a blocked line of sight gets no force; the others still do.
                 if(hit.transform != transform)
-                    return;
+                    continue;
             }
 
             if (col.GetComponent<Rigidbody>()) {
                 if(col.CompareTag("Player") && pushPlayer) {
-                    PlayerReferences.instance.movement.KnockBack(col.transform.position - (transform.position.normalized * multiplier));
+                    PlayerReferences.instance.movement.KnockBack((col.transform.position - transform.position).normalized * multiplier);
                 }
                 col.GetComponent<Rigidbody>().AddExplosionForce(multiplier, transform.position, radius);
             }

@@ -1,3 +1,4 @@
+using System.Linq;
 using FMODUnity;
 using UnityEngine;
 using Xunit;
@@ -32,5 +33,33 @@ public class WorldTests : GameTest
         Assert.True(Host.Until(() => door.transform.position == door.openPosition, 120), Host.Pos("Blue Key Door"));
         Assert.True(door.open);
         Assert.False(player.stats.blueKey);
+    }
+
+    [Fact]
+    public void AShotBarrelHitsThePropOnceAndItsPiecesFlyApartPushingThePlayerAway()
+    {
+        GoToLevel("C1L4");
+        var player = PlayerReferences.instance;
+        var prop = Find("Prop").GetComponent<PropHealth>();
+        var pieces = Find("Barrel Remnants").GetComponentsInChildren<Rigidbody>(true);
+        var barrel = Find("Barrel").transform.position;
+        // North-west of the barrel, within its pieces' reach, facing it.
+        player.playerTransform.position = new Vector3(-2, 1.1f, -35);
+        player.mouseLook.yRotation = 135;
+        Host.Frames(10);
+        var start = player.playerTransform.position;
+
+        Host.Press(KeyCode.Mouse0);
+        Host.Frames(30);
+        Assert.True(Find("Barrel").GetComponent<Barrel>().destroyed);
+        // The blast grows over several frames; the prop in it takes its damage once.
+        Assert.Equal((75, 2), (prop.health, prop.hitPoints));
+        // The crate by the barrel stands in the floor's line to the blast; the pieces either side
+        // still fly apart.
+        Assert.True(pieces.First().transform.position.x < barrel.x - 2 && pieces.Last().transform.position.x > barrel.x + 2, Host.Pos(pieces.First().name));
+        // The player is pushed straight away from the barrel.
+        var moved = player.playerTransform.position - start;
+        Assert.InRange(Vector3.Angle(new Vector3(moved.x, 0, moved.z), new Vector3(start.x - barrel.x, 0, start.z - barrel.z)), 0, 10);
+        Assert.Equal(0, Engine.errorCount);
     }
 }

@@ -6,7 +6,7 @@ using UnityEngine.Events;
 /// "C1L4": World interaction: doors, switches, puzzles, breakables (job 10).
 /// North row (z 40): the doors, the power supply and switch, the targets and shootables; past it
 /// (z 60), the exit.
-/// South row (z -40): the barrel by the breakable wall and the prop, the push blocks, the
+/// South row (z -40): the barrel by the breakable wall, the prop and a crate, the push blocks, the
 /// player trigger and the wall the player walks through. Far south-west (job 18): two power
 /// cells and two power stations; once both stations' switches are lit, their door opens.
 /// </summary>
@@ -116,7 +116,7 @@ public static class C1L4Scene
         tank.deathObject = blast.gameObject;
         blast.gameObject.SetActive(false);
 
-        // The barrel by the breakable wall and the prop.
+        // The barrel by the breakable wall, the prop and a crate; its pieces push the player too.
         var wall = Level.Box("Breakable Wall", new Vector3(0, 2.5f, -40), new Vector3(6, 5, 1));
         wall.tag = "Breakable Wall";
         var broken = wall.AddComponent<BrokenWallScript>();
@@ -133,6 +133,8 @@ public static class C1L4Scene
         barrel.visionMask = ~(1 << 2);
         barrel.destroyedSprite = Assets.Sprite("Barrel Destroyed");
         barrel.remnants = Remnants("Barrel Remnants", barrelObject.transform);
+        barrel.remnants.GetComponent<ExplosionForce>().pushPlayer = true;
+        Level.Box("Crate", new Vector3(0, 0.5f, -35.5f), new Vector3(1, 1, 1));
 
         var prop = SpriteObject("Prop", new Vector3(3, 1, -37));
         prop.AddComponent<BoxCollider>();
