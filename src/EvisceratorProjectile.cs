@@ -222,7 +222,7 @@ public class EvisceratorProjectile : MonoBehaviour
                     else gs.Hitmarker(false);
 
                     c = Color.red;
-                    m.transform.parent = null;
+                    if (particleSystemChild && m) m.transform.parent = null;
                 }
                 else
                 {
@@ -235,7 +235,7 @@ public class EvisceratorProjectile : MonoBehaviour
                     // going and the trail should not follow a later teleport or destroy.
                     if (es.health > 0 && !shouldntpassThrough)
                     {
-                        m.transform.parent = null;
+                        if (particleSystemChild && m) m.transform.parent = null;
                     }
                     else
                     {
@@ -256,8 +256,11 @@ public class EvisceratorProjectile : MonoBehaviour
                 if (gp.healthPickup) gp.healthPickup.gravitate = true;
                 c = gp.bloodColor;
                 gp.DoDamage(damage);
-                m.transform.parent = null;
-                Destroy(m.gameObject, 1);
+                if (particleSystemChild && m)
+                {
+                    m.transform.parent = null;
+                    Destroy(m.gameObject, 1);
+                }
             }
             else if (goThroughGib)
             {

@@ -28,8 +28,8 @@ public class ProjectileExplosionScript : MonoBehaviour
         if (playerIsInShakeRadius) PlayerReferences.instance.cameraShake.Shake();
 
         float lifeTime = timeToTestForCollisions;
-        // Shared by damage, player hits, barrels and push force, so a Rigidbody on a damaged enemy
-        // or player is not pushed.
+        // Shared by damage, player hits, barrels, shootables and push force, so a Rigidbody on a
+        // damaged enemy, player or shootable is not pushed.
         List<GameObject> hits = new List<GameObject>();
 
         while (lifeTime > 0)
@@ -96,9 +96,10 @@ public class ProjectileExplosionScript : MonoBehaviour
                         
                     }
                 }
-                else if(shootable != null)
+                else if(shootable != null && !hits.Contains(c.gameObject))
                 {
                     shootable.Shot(damage, transform.position, transform);
+                    hits.Add(c.gameObject);
                 }
 
                 if (rb != null)
