@@ -322,7 +322,7 @@ public class EnemyPathFinding : MonoBehaviour
                         if (agent)
                         {
                             NavMeshAgent enemyNavMeshAgent = hitColliders[j].GetComponent<NavMeshAgent>();
-                            if (Vector3.Distance(enemyNavMeshAgent.destination, player.position) > Vector3.Distance(agent.destination, player.position) && agent)
+                            if (enemyNavMeshAgent && Vector3.Distance(enemyNavMeshAgent.destination, player.position) > Vector3.Distance(agent.destination, player.position) && agent)
                             {
                                 avoiding = true;
                                 // Double negation moves the other agent to a point

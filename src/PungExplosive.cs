@@ -112,11 +112,12 @@ public class PungExplosive : MonoBehaviour
 
         Vector3 rot = Quaternion.FromToRotation(-Vector3.forward, myHit.normal).eulerAngles;
         // Round normals to tell floors and ceilings from walls. A zero normal, which is what myHit
-        // holds if nothing was hit, is handled like the floor and ceiling case.
+        // holds if nothing was hit, is handled like the floor and ceiling case, and a zero point is
+        // treated as no hit, so the charge stays where it is rather than going to the world origin.
         if (myHit.normal.Round() == new Vector3(0, 1, 0) || myHit.normal.Round() == new Vector3(0, -1, 0) || myHit.normal.Round() == new Vector3(0,0,0))
         {
             rend.sprite = otherSprite;
-            transform.position = myHit.point;
+            if (myHit.point != Vector3.zero) transform.position = myHit.point;
             // Floor is upright. Any other case in this branch, ceiling or no hit, flips the sprite
             // and puts the remnants below.
             if (myHit.normal.Round().y == 1)
@@ -201,8 +202,7 @@ public class PungExplosive : MonoBehaviour
        if (!blocked)
        {
 
-        // Walls, props and Scientists are not added to hits, so they are hit again on every frame
-        // of the growing sphere.
+        // Walls are not added to hits; a destroyed wall is turned off, so it is not found again.
         if (c.CompareTag("Breakable Wall"))
         {
          c.GetComponent<BrokenWallScript>().DestroyWall(transform.position);
@@ -257,9 +257,10 @@ public class PungExplosive : MonoBehaviour
              Vector3.Distance(transform.position, c.transform.position) * 2;
         }
 
-        if (c.CompareTag("Destructible Prop"))
+        if (c.CompareTag("Destructible Prop") && !hits.Contains(c.gameObject))
         {
          c.GetComponent<PropHealth>().Hit(enemyDamage);
+         hits.Add(c.gameObject);
         }
 
         // Barrels must be one unit closer than the full radius to be set off.

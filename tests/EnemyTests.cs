@@ -52,8 +52,30 @@ public class EnemyTests : GameTest
         EnterRoom("Sentry Room", 20);
         var hidden = EnemyAt(Find("Sentry Room Baffle").transform.position + new Vector3(0, -5, -1.5f));
         var start = hidden.transform.position;
+        // A flyer, which has no navmesh agent, waits beside the hidden gunner: it is passed over.
+        Object.FindObjectOfType<ArialEnemyPathFinding>().transform.position = start + new Vector3(2, 0, 0);
 
         Assert.True(Host.Until(() => hidden.transform.position.z > start.z + 2, 240), Log.ToString());
         Assert.Equal(0, Engine.errorCount);
+    }
+
+    [Fact]
+    public void APungChargeThatHitsThePlayerInTheAirStaysWhereItHit()
+    {
+        GoToLevel("C1L1");
+        EnterRoom("Pung Room", 8);
+        // Jumping again and again until a charge hits.
+        PungExplosive charge = null;
+        for (int i = 0; i < 600 && charge == null; i++)
+        {
+            Input.SetKey(KeyCode.Space, i % 30 < 3);
+            Host.Frames(1);
+            charge = Object.FindObjectOfType<PungExplosive>();
+        }
+        Input.SetKey(KeyCode.Space, false);
+        Assert.NotNull(charge);
+        Host.Frames(2);
+        // With no surface in reach of its rays, it stays by the player rather than at the world's origin.
+        Assert.True(Vector3.Distance(charge.transform.position, P.transform.position) < 2, Host.Pos(charge.name) + Host.Pos("Player"));
     }
 }
