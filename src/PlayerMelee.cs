@@ -406,23 +406,29 @@ public class PlayerMelee : MonoBehaviour
                         if (c[i].GetComponent<Scientist>())
                         {
                             Scientist e = c[i].GetComponent<Scientist>();
-                            e.DoDamage((int)damage * (bloodFury ? 2 : 1));
-                            // The kill check compares health after damage against the unscaled
-                            // damage, so it does not follow the meleeMultiplier or blood fury
-                            // scaling.
-                            if (e.health - damage < 0)
+                            // esList stops a scientist taking damage on every frame of the hit
+                            // window, as for the enemies below.
+                            if (!esList.Contains(e.transform))
                             {
-                                gs.Hitmarker(true);
+                                e.DoDamage((int)damage * (bloodFury ? 2 : 1));
+                                esList.Add(e.transform);
+                                // The kill check compares health after damage against the unscaled
+                                // damage, so it does not follow the meleeMultiplier or blood fury
+                                // scaling.
+                                if (e.health - damage < 0)
+                                {
+                                    gs.Hitmarker(true);
 
+                                }
+                                else
+                                {
+                                    gs.Hitmarker(false);
+
+                                }
+
+                                //Damage enemy sound
+                                RuntimeManager.PlayOneShot(enemyHitSound);
                             }
-                            else
-                            {
-                                gs.Hitmarker(false);
-
-                            }
-
-                            //Damage enemy sound
-                            RuntimeManager.PlayOneShot(enemyHitSound);
                         }
                         else
                         {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -53,6 +54,20 @@ public class MeleeTests : GameTest
         Assert.Equal(75, prop.health);
         Assert.Equal(1, prop.hitPoints);
         Assert.Equal(30, Find("Melee Target").GetComponent<GenericShootable>().health);
+    }
+
+    [Fact]
+    public void APunchHurtsAScientistOnce()
+    {
+        GoToLevel("C1L1");
+        // Before the scientist outside the grinder, facing it.
+        var scientist = Object.FindObjectsOfType<Scientist>().OrderBy(s => s.transform.position.x).First();
+        int health = scientist.health;
+        P.transform.position = scientist.transform.position + new Vector3(0, 1.1f, -1.5f);
+        P.mouseLook.yRotation = 0;
+        Host.Frames(10);
+        Punch();
+        Assert.Equal(health - 25, scientist.health);
     }
 
     [Fact]
