@@ -415,10 +415,10 @@ public class EnemyPathFinding : MonoBehaviour
         bool choosePlayerPos = false;
         if (pathDirty)
         {
-            if (HasVisionOnPlayer())
+            if (!HasVisionOnPlayer())
             {
-                // Sets the player as a trial target, then waits one frame so the path can be
-                // computed before remainingDistance and status are read.
+                // Without sight, sets the player as a trial target, then waits one frame so the
+                // path can be computed before remainingDistance and status are read.
                 agent.SetDestination(player.position);
                 yield return null;
 

@@ -100,6 +100,7 @@ public class EnemyStats : MonoBehaviour
     public LayerMask mask;
     bool isLoading;
     Coroutine co;
+    float oldSpeed;
 
     EventInstance hurtEv;
 
@@ -223,8 +224,8 @@ public class EnemyStats : MonoBehaviour
         }
 
         // The agent speed is saved so it can be restored after the stun. A zero speed holds the
-        // enemy in place.
-        float oldSpeed = agent ? agent.speed : 0;
+        // enemy in place, so a stun that restarts one still waiting keeps the speed saved first.
+        if (stunTimesBy == 1) oldSpeed = agent ? agent.speed : 0;
         if (agent) {
             agent.destination = transform.position;
             agent.speed = 0;

@@ -281,11 +281,12 @@ public class WatcherScript : MonoBehaviour
         }
     }
     /// <summary>
-    /// Clears shared state so a disabled watcher cannot leave the player unable to see or counted
-    /// as attacked.
+    /// Clears shared state so a disabled watcher cannot leave the player unable to see or shoot, or
+    /// counted as attacked.
     /// </summary>
     private void OnDisable() {
         damaging = false;
+        if (affecting) inventory.canShoot = true;
         affecting = false;
         scareScript.canSee = false;
     }
