@@ -162,6 +162,7 @@ public class ArialEnemyPathFinding : EnemyPathFinding {
             if (Physics.Linecast(transform.position + checkPositions[i], player.position, out RaycastHit hit, 1 | 1 << 9)) {
                     if (hit.transform.CompareTag("Player")) {
                         pos = true;
+                        break;
                     } else {
                         pos = false;
                     }

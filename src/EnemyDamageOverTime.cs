@@ -40,7 +40,7 @@ public class EnemyDamageOverTime : MonoBehaviour
 						Scientist component = array[i].GetComponent<Scientist>();
 						component.DoDamage(this.damagePerTick);
 						// Compared after DoDamage has run, so health already includes this tick.
-						if (component.health - this.damagePerTick < 0)
+						if (component.health < 1)
 						{
 							this.gs.Hitmarker(true);
 						}

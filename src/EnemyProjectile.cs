@@ -140,9 +140,9 @@ public class EnemyProjectile : MonoBehaviour
             m.transform.parent = null;
             m.transform.position = transform.position;
             Destroy(m.gameObject, 1);
-            // Stopping is delayed to the next Invoke tick; the detached particle object is
-            // destroyed after 1 s.
-            Invoke("StopParticleSystem", 0);
+            // Stopped now, as an Invoke would be cancelled when this object is destroyed below; the
+            // detached particle object is destroyed after 1 s.
+            StopParticleSystem();
         }
 
         if (other.CompareTag("Player"))

@@ -231,6 +231,10 @@ public class EnemyShootScript : MonoBehaviour
         RuntimeManager.AttachInstanceToGameObject(primeSoundInstance, transform, rb);
     }
 
+    void OnDestroy() {
+        primeSoundInstance.release();
+    }
+
     /// <summary>
     /// Stops pathing and the agent for the whole attack. The single-frame yield lets the disabled
     /// pathfinding settle before the agent is frozen in place.

@@ -292,7 +292,7 @@ public class Projectile : MonoBehaviour
                         EnemyStats es = obj.GetComponent<EnemyStats>();
                         es.DoDamage(damage, false, dropBloodSprays);
                         c = es.bloodColor;
-                        if (es.health - damage < 0) gs.Hitmarker(true);
+                        if (es.health < 1) gs.Hitmarker(true);
                         else gs.Hitmarker(false);
                         if (es.health > 0 && !shouldntpassThrough)
                         {

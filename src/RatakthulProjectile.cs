@@ -112,7 +112,7 @@ public class RatakthulProjectile : MonoBehaviour
     /// </summary>
     Vector3 calcBallisticVelocityVector(Vector3 source, Vector3 target, float angle)
     {   
-        Vector3 direction = source - target;
+        Vector3 direction = target - source;
  
         float h = direction.y;
         direction.y = 0;

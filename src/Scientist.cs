@@ -120,9 +120,9 @@ public class Scientist : MonoBehaviour {
             }
         }
         else {
-            // Idle sound resumes at most once per calm stretch, and only while the scared event is
-            // still playing.
-            if (!playedIdleSound && idleSound && state == PLAYBACK_STATE.PLAYING) {
+            // Idle sound resumes at most once per calm stretch, once the scared event has stopped
+            // playing.
+            if (!playedIdleSound && idleSound && state != PLAYBACK_STATE.PLAYING) {
                 playedIdleSound = true;
                 if (!idleSound.IsPlaying()) {
                     idleSound.Play();
