@@ -322,7 +322,7 @@ public class EnemyPathFinding : MonoBehaviour
                         if (agent)
                         {
                             NavMeshAgent enemyNavMeshAgent = hitColliders[j].GetComponent<NavMeshAgent>();
-                            if (Vector3.Distance(enemyNavMeshAgent.destination, player.position) > Vector3.Distance(agent.destination, player.position) && agent)
+                            if (enemyNavMeshAgent && Vector3.Distance(enemyNavMeshAgent.destination, player.position) > Vector3.Distance(agent.destination, player.position) && agent)
                             {
                                 avoiding = true;
                                 // Double negation moves the other agent to a point
@@ -415,10 +415,10 @@ public class EnemyPathFinding : MonoBehaviour
         bool choosePlayerPos = false;
         if (pathDirty)
         {
-            if (HasVisionOnPlayer())
+            if (!HasVisionOnPlayer())
             {
-                // Sets the player as a trial target, then waits one frame so the path can be
-                // computed before remainingDistance and status are read.
+                // Without sight, sets the player as a trial target, then waits one frame so the
+                // path can be computed before remainingDistance and status are read.
                 agent.SetDestination(player.position);
                 yield return null;
 
