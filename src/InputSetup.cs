@@ -627,17 +627,18 @@ public class InputSetup
         //Send pressed keycode
         for (var i = 0; i < keyCheck.Length; i++)
         {
-            // Axis buttons return as soon as they appear in keyCheck.
+            // Axis buttons return only while their end of the axis is held, or just released when
+            // checkingUp.
             if (useController)
             {
                 //checks joyAxis status
                 foreach (JoyAxis ja in joyAxis)
                 {
-                    if (ja.plusKey == keyCheck[i])
+                    if (ja.plusKey == keyCheck[i] && (checkingUp ? ja.plusUp : ja.plusPressed))
                     {
                         return ja.plusKey;
                     }
-                    if (ja.minusKey == keyCheck[i])
+                    if (ja.minusKey == keyCheck[i] && (checkingUp ? ja.minusUp : ja.minusPressed))
                     {
                         return ja.minusKey;
                     }

@@ -475,7 +475,8 @@ public TextMeshProUGUI ammoCount;
 
             for (int i = 0; i < binds.Length; i++)
         {
-            if ((binds[0] == binds[1] && k == binds[0]) || (binds2[0] == binds2[1] && k == binds2[0]))
+            // Slots 1 and 2 sharing a key pick one of the two on the first pass only.
+            if (i == 0 && ((binds[0] == binds[1] && k == binds[0]) || (binds2[0] == binds2[1] && k == binds2[0])))
             {
                 i = (weapons[currentWeapon].itemName != "Shredder" && weapons[1].found) ? 1 : 0;
             }
