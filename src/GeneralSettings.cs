@@ -150,8 +150,8 @@ public class GeneralSettings : MonoBehaviour
     public void Init()
     {
         // This sets a 144 cap before the saved settings load. PingSettingsChange only changes the
-        // cap when targetFPS differs from the value it held before, so a saved 144 is applied
-        // through this line.
+        // cap when targetFPS differs from the value it held before, so the saved cap is applied
+        // at the end.
         Application.targetFrameRate = 144;
         // The dropdown options must exist before GetSettings, because the option searches read
         // them.
@@ -161,6 +161,7 @@ public class GeneralSettings : MonoBehaviour
         // reads the controls back and applies them, so the order matters.
         GetSettings();
         PingSettingsChange();
+        Application.targetFrameRate = globalSettings.targetFPS;
     }
 
     public void ApplyPostProcessingSettings() //Runs off a ping from the slider
@@ -432,11 +433,11 @@ public class GeneralSettings : MonoBehaviour
         {
             return fpsDropdown.options.Count - 1;
         }
-        for (int i = 0; i < fpsDropdown.options.Count; i++)
+        for (int i = 0; i < fpsDropdown.options.Count - 1; i++)
         {
             // The label is parsed as a number once the prefix is removed. The last label,
-            // "Uncapped", has no prefix and would throw if reached, so it is handled by the 999
-            // check above.
+            // "Uncapped", has no prefix, so the loop stops before it and the 999 check above
+            // handles it.
             if (int.Parse(fpsDropdown.options[i].text.Replace(fpsLabelString, "")) == targetFPS)
             {
                 return i;

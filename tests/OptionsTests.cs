@@ -36,4 +36,19 @@ public class OptionsTests : GameTest
         Assert.Equal(3, GameManager.GibsInteractitvityLevel);
         Assert.Equal(0, Engine.errorCount);
     }
+
+    [Fact]
+    public void TheSavedFrameCapIsAppliedAndOneNotListedFallsBackTo144()
+    {
+        string file = Path.Combine(DataPath, "Global Settings.ini");
+        File.WriteAllText(file, "{\"targetFPS\": 60}");
+        Restart();
+        Assert.True(Host.Until(() => GameManager.instance != null), Log.ToString());
+        Assert.Equal(60, Application.targetFrameRate);
+
+        File.WriteAllText(file, "{\"targetFPS\": 50}");
+        Restart();
+        Assert.True(Host.Until(() => GameManager.instance != null), Log.ToString());
+        Assert.Equal((144, 0), (Application.targetFrameRate, Engine.errorCount));
+    }
 }
