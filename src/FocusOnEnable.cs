@@ -36,8 +36,8 @@ public class FocusOnEnable: MonoBehaviour
     private void Update()
     {
         // Takes focus back whenever the selection is lost or hidden, so a controller always has
-        // something selected.
-        if(ev.currentSelectedGameObject == null || !ev.currentSelectedGameObject.activeInHierarchy)
+        // something selected; mouse users keep nothing selected.
+        if(ev && Input.GetJoystickNames().Length > 0 && (ev.currentSelectedGameObject == null || !ev.currentSelectedGameObject.activeInHierarchy))
             Select();
         if (!needsToUpdate) return;
         if (!ev) return;
