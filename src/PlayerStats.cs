@@ -534,12 +534,12 @@ public class PlayerStats : MonoBehaviour
     }
 
     /// <summary>
-    /// Dealing exactly the current health with the death camera as the source marks this as a
-    /// crush. Die then plays the gib sound instead of the death line.
+    /// Dealing the current health plus the armour kills through any armour, and the death camera
+    /// as the source marks this as a crush. Die then plays the gib sound instead of the death line.
     /// </summary>
     public void Crush()
     {
-        DoDamage(health, deathCamera.transform);
+        DoDamage(health + armor, deathCamera.transform);
     }
 
     public void DoRandomizer()

@@ -69,4 +69,14 @@ public class HealthTests : GameTest
         Stats.LoadHealth(0);
         Assert.Equal(GameManager.instance.assistOptionValuesSO.minHealth, Stats.health);
     }
+
+    [Fact]
+    public void TheCrusherKillsThroughArmour()
+    {
+        GoToLevel("C1L3");
+        Stats.PickupHealth(0, 150);
+        PlayerReferences.instance.transform.position = new Vector3(-30, 1.1f, 25);
+        Assert.True(Host.Until(() => Stats.armor < 150 || GameManager.GAME_STATE == GameManager.GameState.Dead, 30), Log.ToString());
+        Assert.Equal(GameManager.GameState.Dead, GameManager.GAME_STATE);
+    }
 }
