@@ -185,6 +185,7 @@ public class HealthPickup : MonoBehaviour
 	public void Respawn()
 	{
 		this.waitingForRespawn = false;
+		this.gravitate = false;
 	}
 
 	[Header("Stats")]

@@ -174,10 +174,16 @@ public class PickupNotificationScript : MonoBehaviour
             textSinceLastCheck = target.text.text;
             yield return new WaitForSeconds(timeToStay);
         }
-        while (target.text.color.a > .05f)
+        while (target.text.color.a > .05f && amountSinceLastCheck == target.increase && textSinceLastCheck == target.text.text)
         {
             target.text.color = new Color(color.r, color.g, color.b, Mathf.Lerp(target.text.color.a, 0, animationSpeed * Time.deltaTime));
             yield return null;
+        }
+        // A pickup during the fade shows again from here instead of being reset away.
+        if (amountSinceLastCheck != target.increase || textSinceLastCheck != target.text.text)
+        {
+            StartCoroutine(AnimateTextPopup(target));
+            yield break;
         }
         // Resets to its default state so the next pickup starts from zero.
         target.text.color = target.text.color = new Color(color.r, color.g, color.b, 0);

@@ -40,12 +40,29 @@ public class PickupTests : GameTest
     }
 
     [Fact]
+    public void APickupWhileItsNoticeFadesIsAddedAndShown()
+    {
+        GoToLevel("C1L2");
+        var notice = Find("ammo Notification").GetComponent<TextMeshProUGUI>();
+        Put(0, 19);
+        Assert.True(Host.Until(() => notice.color.a > 0.9f, 120), Log.ToString());
+        Assert.True(Host.Until(() => notice.color.a < 0.5f, 300), Log.ToString());
+        Put(0, 35);
+        Host.Frames(60);
+        Assert.Contains("text ammo Notification: +40 Bullets", Host.Screen());
+    }
+
+    [Fact]
     public void HealthStopsAtTheCapOverhealDecaysAndARespawningPickupComesBack()
     {
         GoToLevel("C1L2");
         Stats.health = 150;
-        Put(-20, 20); // the large health pickup, +100
-        Host.Frames(2);
+        var large = Find("Large Health Pickup").GetComponent<HealthPickup>();
+        large.respawning = true; // as a crusher's health pickup comes back
+        large.respawnTime = 5;
+        Put(-20, 17); // 3 short of the large health pickup, +100: it flies to the player
+        Assert.True(Host.Until(() => Stats.health == 200, 30));
+        Host.Frames(1);
         Assert.Equal((200, "200"), (Stats.health, Hud("Health")));
         Host.Frames(180); // decay waits 1.5 s after a pickup, then takes 1 a second
         Assert.Equal(198, Stats.health);
@@ -61,6 +78,8 @@ public class PickupTests : GameTest
         Put(-20, 52);
         Host.Frames(2);
         Assert.Equal(70, Bullets.currentAmmo);
+        // The health pickup came back where it was taken, and stays there with the player away.
+        Assert.InRange(large.transform.position.z, 17, 20);
     }
 
     [Fact]
