@@ -751,7 +751,7 @@ public class PlayerMovement : MonoBehaviour
 
         // While dashing, having enemies within 2 units of the next-frame position scales movement
         // by enemySlowDownSpeed.
-        Collider[] cols = Physics.OverlapSphere(transform.position + dir, 2f, enemyDetectionMask);
+        Collider[] cols = Physics.OverlapSphere(transform.position + transform.TransformDirection(dir) * Time.deltaTime, 2f, enemyDetectionMask);
 
         if (cols.Length == 0) {
             return 1f;

@@ -38,4 +38,33 @@ public class MovementTests : GameTest
         float dash = WalkForward(40, true);
         Assert.True(dash > walk + 2, $"dash {dash} walk {walk}");
     }
+
+    /// <summary>From x 0 at that z, facing east: walks 10 frames, dashes, and gives how far east
+    /// the next 8 frames of the dash carry the player.</summary>
+    float DashEast(float z)
+    {
+        Player.position = new Vector3(0, 1.1f, z);
+        PlayerReferences.instance.mouseLook.yRotation = 90;
+        Host.Frames(30);
+        Input.SetKey(KeyCode.W, true);
+        Host.Frames(10);
+        Host.Press(KeyCode.LeftShift);
+        float x = Player.position.x;
+        Host.Frames(8);
+        Input.SetKey(KeyCode.W, false);
+        float distance = Player.position.x - x;
+        Host.Frames(90);
+        return distance;
+    }
+
+    [Fact]
+    public void ADashFacingEastIsSlowedBesideEnemies()
+    {
+        NewGame();
+        // Two gunners beside the way at z 0, their pathfinding off so that no shot pushes the player.
+        foreach (float x in new[] { 2f, 6f })
+            Enemies.Make(Enemies.Kind.Gunner, new Vector3(x, 0, 1.5f), 270).GetComponent<EnemyPathFinding>().enabled = false;
+        float clear = DashEast(-20), near = DashEast(0);
+        Assert.True(near < clear - 0.2f, $"near {near} clear {clear}");
+    }
 }
