@@ -50,7 +50,7 @@ public class Axis
 	{
 		get
 		{
-			return (!((float)rawKey > Mathf.Abs(axisPosition))) ? 5 : 10;
+			return (!((float)Mathf.Abs(rawKey) > Mathf.Abs(axisPosition))) ? 5 : 10;
 		}
 	}
 

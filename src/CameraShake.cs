@@ -45,10 +45,11 @@ public class CameraShake : MonoBehaviour
         }
 
         jolt = Mathf.SmoothDamp(jolt, 0.0f, ref v, landJoltRecovery);
-        realJolt = Mathf.SmoothDamp(realJolt, jolt, ref v, landJoltRecovery);
+        realJolt = Mathf.SmoothDamp(realJolt, jolt, ref realV, landJoltRecovery);
     }
 
 	float v;
+	float realV;
 
    public void Jolt(float landDistance, float prevVel)
     {

@@ -8,10 +8,9 @@ public class CustomSlider: Slider
     enum Axis { Horizontal = 0, Vertical = 1 };
 
     /// <summary>
-    /// This private field shadows the base direction and stays LeftToRight, so axis is always
-    /// horizontal unless it is changed in this class.
+    /// Reads the base direction, so vertical and reversed sliders step along their own axis.
     /// </summary>
-    private Direction m_Direction = Direction.LeftToRight;
+    private Direction m_Direction { get { return direction; } }
 
     /// <summary>
     /// Sliders whose max is at most 1.25 treat the range as 0 to 1 and move 0.01 per step; larger

@@ -232,7 +232,7 @@ public class EndGameManager : MonoBehaviour
 				darkPanel.color = new Color(0,0,0,0);
 
                 var timeSpan = TimeSpan.FromSeconds(time);
-                string timeText = timeSpan.ToString();
+                string timeText = timeSpan.ToString(@"hh\:mm\:ss\.fffffff");
                 // Drops the hours: "00:02:05.4000000" becomes "02:05.400", and the insert at index
                 // 6 shows the milliseconds at three quarters of the font size.
                 timeText = timeText.Substring(3, 9);
@@ -293,7 +293,7 @@ public class EndGameManager : MonoBehaviour
 			var waitBetweenReveals = 0.75f;
 
             var timeSpan = TimeSpan.FromSeconds(time);
-            string timeText = timeSpan.ToString();
+            string timeText = timeSpan.ToString(@"hh\:mm\:ss\.fffffff");
             timeText = timeText.Substring(3, 9);
             timeText = timeText.Replace(":", ".");
             timeText = timeText.Insert(6, "<size=" + (this.timeText.fontSize * 0.75f).ToString() + ">");

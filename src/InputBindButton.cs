@@ -96,9 +96,7 @@ public class InputBindButton : MonoBehaviour
 				}
 				break;
 			case BindType.melee:
-				// Also checks the ObjectiveToggleKey length, so a melee label shows only if both
-				// arrays cover bindIndex.
-				if (bindIndex <= InputSetup.MeleeKey.Length - 1 && bindIndex <= InputSetup.ObjectiveToggleKey.Length - 1)
+				if (bindIndex <= InputSetup.MeleeKey.Length - 1)
 				{
 					text.text = GameManager.INPUT.GetInputString(InputSetup.MeleeKey[bindIndex].ToString());
 				}

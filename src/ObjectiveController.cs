@@ -139,6 +139,7 @@ public class ObjectiveController : MonoBehaviour
         foundObjective = true;
         playedObjPopup = false;
         running = true;
+        blinking = true;
         c = StartCoroutine(Blink());
     }
 

@@ -88,9 +88,8 @@ public class PlayerInteract : MonoBehaviour
         {
             if (hit.collider.CompareTag("Interactable"))
             {
-                // A Transform is compared with an InteractScript, so the two are never equal and
-                // the old target is always turned off before the new one.
-                if (hit.transform != lastInteract)
+                // The old target is turned off only when the player looks at another one.
+                if (hit.collider.GetComponent<InteractScript>() != lastInteract)
                 {
                     if (lastInteract)
                         lastInteract.CanActivate(false);
