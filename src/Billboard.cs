@@ -38,6 +38,8 @@ public class Billboard : MonoBehaviour
         }
 
         TryGetComponent(out rb);
+        // An object with a body gets no container (below), so Update turns the object itself.
+        if (rb) hasContainer = false;
 
         if (hasContainer && !rb) //Rigidbodies break with containers so we can assume that the object doesn't need one
         {
