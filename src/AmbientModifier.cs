@@ -5,7 +5,8 @@ public class AmbientModifier: MonoBehaviour
 {
     public StudioEventEmitter[] ambientSounds;
 
-    private int _currentAmbientSound;
+    // No sound is current before Start, so the saved index starts its sound even when it is 0.
+    private int _currentAmbientSound = -1;
     private GenericSerializationClass _generic;
 
     public int currentAmbientSound
@@ -41,7 +42,7 @@ public class AmbientModifier: MonoBehaviour
 
     private void Start()
     {
-        // The saved index comes from slot 0, so at the default of 0 nothing plays at start.
+        // The saved index comes from slot 0; at the default of 0 the first sound plays.
         currentAmbientSound = generic.genericAttributes.specialSerialization[0];
     }
 }

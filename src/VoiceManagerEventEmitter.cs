@@ -28,6 +28,10 @@ public class VoiceManagerEventEmitter : MonoBehaviour
         if (playOnAwake) Play();
     }
 
+    // Turning the object off stops the play routine, and Play on an inactive object starts none,
+    // so the flag is cleared each time the emitter comes back on.
+    void OnEnable() => playing = false;
+
     // An empty attachedTo array is passed on as null.
     VoiceClip NewClip(string e) => new VoiceClip(PlayerReferences.instance.voiceManager, e, priority, chance, coolOff, attachedTo.Length == 0 ? null : attachedTo);
 

@@ -43,12 +43,14 @@ public class VoiceTests : GameTest
         Input.SetKey(KeyCode.W, false);
     }
 
-    /// <summary>The radio's line, then its event: the alarm ambience and the intercom's other
-    /// line (PlayOtherEvent); after that the intercom's trigger plays its own line again.</summary>
+    /// <summary>The hum ambience from the start; the radio's line, then its event: the alarm
+    /// ambience and the intercom's other line (PlayOtherEvent); after that the intercom's trigger
+    /// plays its own line again.</summary>
     [Fact]
     public void RadioLineFiresAlarmAndIntercomReplyThenIntercomPlaysItsOwnLine()
     {
         GoToLevel("C1L6");
+        Assert.True(Find("Ambience Hum").GetComponent<StudioEventEmitter>().IsPlaying());
         var intercom = Find("Intercom").GetComponent<VoiceManagerEventEmitter>();
         int n = RuntimeManager.started.Count;
         string[] Heard() => RuntimeManager.started.Skip(n).Where(e => e.StartsWith("event:/Dialogue") || e.StartsWith("event:/Ambience")).ToArray();
@@ -64,5 +66,25 @@ public class VoiceTests : GameTest
         Assert.True(Host.Until(() => Heard().Length == 4));
         Assert.Equal("event:/Dialogue/C1L6/Intercom", Heard()[3]);
         Assert.Equal(0, Engine.errorCount);
+    }
+
+    /// <summary>The intercom turned off and on again in the middle of its line plays it again the
+    /// next time its trigger is entered.</summary>
+    [Fact]
+    public void AnEmitterTurnedOffMidLinePlaysAgainOnceBackOn()
+    {
+        GoToLevel("C1L6");
+        var player = PlayerReferences.instance.transform;
+        int Heard() => RuntimeManager.started.Count(e => e == "event:/Dialogue/C1L6/Intercom");
+        player.position = new Vector3(-40, 1.1f, 40);
+        Assert.True(Host.Until(() => Heard() == 1));
+        var intercom = Find("Intercom");
+        intercom.SetActive(false);
+        intercom.SetActive(true);
+        player.position = new Vector3(0, 1.1f, 0);
+        Host.Frames(90);
+
+        player.position = new Vector3(-40, 1.1f, 40);
+        Assert.True(Host.Until(() => Heard() == 2, 60));
     }
 }

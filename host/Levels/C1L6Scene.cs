@@ -19,7 +19,6 @@ public static class C1L6Scene
         var ambience = new GameObject("Ambience");
         ambience.AddComponent<GenericSerializationClass>().genericAttributes.t = new TransformSerializationClass(ambience.transform);
         var hum = MenuScene.Emitter("Ambience Hum", "event:/Ambience/C1L6/Hum", ambience.transform);
-        hum.PlayEvent = EmitterGameEvent.ObjectStart;
         var alarm = MenuScene.Emitter("Ambience Alarm", "event:/Ambience/C1L6/Alarm", ambience.transform);
         ambience.AddComponent<AmbientModifier>().ambientSounds = new[] { hum, alarm };
         RuntimeManager.eventLengths[hum.Event] = RuntimeManager.eventLengths[alarm.Event] = 0;
