@@ -89,6 +89,10 @@ public class InteractScript : MonoBehaviour
                 if (GeneralSettings.globalSettings.oneliners)
                     noKeyClip.PlayClip(0);
             }
+
+			// A fake object, or too few objectives, refuses whatever keys are held.
+			if (fake || objectiveController.objectivesCollected < needsObjective)
+				return;
 			
 			// With no key needed, the event fires when enough objectives are collected and
 			// deductsObjective is taken off. Each held key that is needed fires the event again

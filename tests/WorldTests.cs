@@ -33,4 +33,26 @@ public class WorldTests : GameTest
         Assert.True(door.open);
         Assert.False(player.stats.blueKey);
     }
+
+    [Fact]
+    public void AFakeDoorAndADoorShortOfObjectivesRefuseAndTheKeyIsKept()
+    {
+        GoToLevel("C1L4");
+        var player = PlayerReferences.instance;
+        player.playerTransform.position = new Vector3(54, 1.1f, 37.5f);
+        Host.Frames(70);
+        Host.Press(KeyCode.E);
+        Host.Frames(60);
+        Assert.False(Find("Fake Door").GetComponent<Door>().open);
+
+        // The green key lies before its door, which needs an objective too.
+        player.playerTransform.position = new Vector3(62, 1.1f, 31);
+        Walk(() => player.stats.greenKey);
+        Host.Hold(KeyCode.W, 30);
+        Host.Press(KeyCode.E);
+        Host.Frames(60);
+        Assert.Contains("event:/Misc. SFX/Doors/No Key Error", RuntimeManager.started);
+        Assert.False(Find("Green Key Door").GetComponent<Door>().open);
+        Assert.True(player.stats.greenKey);
+    }
 }

@@ -45,6 +45,15 @@ public static class C1L4Scene
         elevator.closeEvent.AddPersistentListener(button, nameof(ElevatorButton.Switch));
         Level.Exit(new Vector3(0, 1.9f, 60));
 
+        // A fake door that never opens, and one that needs the green key (lying before it) and an objective.
+        var fakeDoor = Level.SlidingDoor("Fake Door", new Vector3(54, 2, 40), new Vector3(4, 4, 0.5f));
+        Level.Interact(fakeDoor.gameObject, fakeDoor.ToggleOpen).fake = true;
+        var greenDoor = Level.SlidingDoor("Green Key Door", new Vector3(62, 2, 40), new Vector3(4, 4, 0.5f));
+        var greenLock = Level.Interact(greenDoor.gameObject, greenDoor.ToggleOpen);
+        greenLock.needsGreenKey = true;
+        greenLock.needsObjective = 1;
+        Pickups.Key("Green Key", new Vector3(62, 1, 34), Key.KeyColor.Green);
+
         // The power switch turns on by interact; shooting the power supply cuts its power.
         Sprite[] powerSprites = { Assets.Sprite("Switch Off"), Assets.Sprite("Switch On"), Assets.Sprite("Switch No Power") };
         var powerSwitch = SpriteObject("Power Switch", new Vector3(-24, 1.5f, 39.5f));
