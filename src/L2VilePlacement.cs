@@ -93,13 +93,15 @@ public class L2VilePlacement : MonoBehaviour
         }
     }
     public void Place() {
-        // Marks the cell as placed in the save data before the objective count is checked.
+        // Marks the cell as placed in the save data before the objective count is checked; a
+        // refusal clears the mark again.
         placed = true;
         generic.genericAttributes.specialSerialization[0] = 1;
-        // Placing is refused only when the count is negative; zero still lets the cell be placed.
-        if (obj.objectivesCollected < 0) {
+        // Placing needs a collected objective (the cell), except when a save restores it.
+        if (!loading && obj.objectivesCollected <= 0) {
             RuntimeManager.PlayOneShot(noPlaceSound, transform.position);
             placed = false;
+            generic.genericAttributes.specialSerialization[0] = 0;
             return;
         }
         StartCoroutine(StartPlacement());

@@ -1,3 +1,4 @@
+using FMODUnity;
 using UnityEngine;
 using Xunit;
 
@@ -69,6 +70,30 @@ public class SequenceTests : GameTest
         Assert.True(Host.Until(() => Find("Power Station Switch").activeSelf, 120));
         Assert.Equal(0, PlayerReferences.instance.objectiveController.objectivesCollected);
         Assert.Null(Find("Power Cell"));
+    }
+
+    [Fact]
+    public void AStationPressedWithoutACellRefusesAndALoadKeepsItEmpty()
+    {
+        GoToLevel("C1L4");
+        var player = PlayerReferences.instance;
+        player.playerTransform.position = new Vector3(-66, 1.1f, -92);
+        Walk(() => player.transform.position.z > -75.2f);
+        Host.Frames(60);
+        Host.Press(KeyCode.E);
+        Assert.True(Host.Until(() => Find("Power Station 1 Switch").activeSelf, 120));
+
+        // The second station, with the one cell used.
+        player.playerTransform.position = new Vector3(-74, 1.1f, -75.1f);
+        Host.Frames(10);
+        Host.Press(KeyCode.E);
+        Host.Frames(60);
+        Assert.Contains("event:/Misc. SFX/Power Cell Refuse", RuntimeManager.started);
+        Assert.Equal(0, player.objectiveController.objectivesCollected);
+        QuickSaveAndLoad(player);
+        Assert.True(Host.Until(() => Find("Power Station 1 Switch").activeSelf, 300));
+        Assert.False(Find("Power Station 2 Switch").activeSelf);
+        Assert.Equal(0, PlayerReferences.instance.objectiveController.objectivesCollected);
     }
 
     /// <summary>A beacon as a pickup gives it, the quick save (F5), then the quick load (F9).</summary>

@@ -75,8 +75,8 @@ public static class C1L2Scene
         vile.noPlaceVoiceClip = "event:/Player/Caroline/Global/Won't Open";
         var slot = Level.Box(name + " Slot", Vector3.zero, new Vector3(2, 3, 0.1f), station.transform);
         slot.transform.localPosition = new Vector3(0, 0, -0.55f);
+        // The station itself refuses a press without a cell.
         var use = Level.Interact(slot, vile.Place);
-        use.needsObjective = 1;
         use.enabled = false;
         slot.AddComponent<C1L2HeadPlacement>();
         vile.powerStationInteract = slot;
