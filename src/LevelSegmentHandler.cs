@@ -61,10 +61,9 @@ public class LevelSegmentHandler : MonoBehaviour
     IEnumerator ChangeSegmentRoutine(int index)
     {
         SegmentStructure s = segments[currentSegment];
-        currentSegment = index;
         // A transitionTime of zero or less swaps instantly without fading. Larger values fade
         // faster; at 2, the fade to black takes about 0.5 s.
-        if(segments[currentSegment].transitionTime > 0)
+        if(segments[index].transitionTime > 0)
         {
             while (blackout.color.a < 0.95f)
             {
@@ -81,6 +80,9 @@ public class LevelSegmentHandler : MonoBehaviour
             g.SetActive(false);
         }
         s.segmentParent.SetActive(false);
+        // Changed only now, so a change that cancels this one during the fade still turns off
+        // the segment that is active.
+        currentSegment = index;
         segments[currentSegment].segmentParent.SetActive(true);
         foreach (GameObject g in segments[currentSegment].otherParents)
         {

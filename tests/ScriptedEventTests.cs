@@ -64,6 +64,23 @@ public class ScriptedEventTests : GameTest
         Assert.True(Engine.errorCount == 0, Log.ToString());
     }
 
+    /// <summary>Into the lower floor's gate, out and in again while the screen fades: one floor
+    /// is left on, the lower one.</summary>
+    [Fact]
+    public void ASecondGateEntryDuringTheFadeLeavesOnlyTheNewFloorOn()
+    {
+        GoToLevel("C1L7");
+        var gate = Find("Lower Floor Gate");
+        gate.SetActive(true); // as the gate check shows it, the captain dead and the cell taken
+        foreach (var at in new[] { gate.transform.position, new Vector3(26, 1.1f, -64), gate.transform.position })
+        {
+            Player.position = at;
+            Host.Frames(3);
+        }
+        Assert.True(Host.Until(() => Find("Lower Floor").activeSelf && Find("Segment Blackout").GetComponent<UnityEngine.UI.Image>().color.a == 0, 180));
+        Assert.False(Find("Main Floor").activeSelf);
+    }
+
     [Fact]
     public void GunnersKilledBeforeTheWalkInLeaveTheLasersFinished()
     {
