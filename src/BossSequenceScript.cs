@@ -54,7 +54,8 @@ public class BossSequenceScript : MonoBehaviour
         bossHealthbar = healthBarObject.GetComponent<EnemyHealthBar>();
 
         // Saved slots are read only after quick-save loading ends. Slot 0 equal to 1 means the
-        // fight began, as set at the end of BossLowering.
+        // fight began, as set at the end of BossLowering; the music intensity in slot 1 comes
+        // back either way.
         while (GameManager.LoadingQuickSave)
             yield return null;
 
@@ -62,7 +63,7 @@ public class BossSequenceScript : MonoBehaviour
         {
             LoadFromSave();
         }
-        else if (genericSerializationClass.genericAttributes.specialSerialization[1] != (int)musicIntensity)
+        if (genericSerializationClass.genericAttributes.specialSerialization[1] != (int)musicIntensity)
         {
             musicIntensity = genericSerializationClass.genericAttributes.specialSerialization[1];
         }

@@ -17,11 +17,11 @@ public class BossTests : GameTest
         return m.lasers[0].activeSelf ? "Lasers" : m.turretsUp ? "Turrets" : null;
     }
 
-    [Fact]
-    public void TheBossAttacksInTurnHurtingThePlayerUntilKilled()
+    /// <summary>Into the arena, facing the screen as it comes down; shot, it breaks and the boss
+    /// comes, until its fight starts.</summary>
+    EnemyStats StartTheFight()
     {
         GoToLevel("C1L7");
-        // Into the arena, facing the screen as it comes down; shot, it breaks and the boss comes.
         P.transform.position = new Vector3(0, 1.1f, 34);
         var screen = Find("Boss Screen").GetComponent<L7BossScreen>();
         Assert.True(Host.Until(() => screen.enabled, 600), Log.ToString());
@@ -31,8 +31,15 @@ public class BossTests : GameTest
             Host.Frames(20);
         }
         var boss = Find("Boss").GetComponent<EnemyStats>();
-        var attacks = boss.GetComponent<BansheeProjectileManager>();
         Assert.True(Host.Until(() => boss.GetComponent<BossManager>().enabled, 1800), Log.ToString());
+        return boss;
+    }
+
+    [Fact]
+    public void TheBossAttacksInTurnHurtingThePlayerUntilKilled()
+    {
+        var boss = StartTheFight();
+        var attacks = boss.GetComponent<BansheeProjectileManager>();
         P.transform.position = new Vector3(0, 1.1f, 45);
 
         // Each attack hurts the player before the next one begins.
@@ -54,6 +61,25 @@ public class BossTests : GameTest
         Assert.Equal(health, P.stats.health);
         Assert.Equal(0f, Find("Boss Health Fill").GetComponent<UnityEngine.UI.Image>().fillAmount);
         Assert.Equal(0, Engine.errorCount);
+    }
+
+    [Fact]
+    public void AQuickLoadInTheFightBringsBackTheMusicIntensity()
+    {
+        var boss = StartTheFight();
+        var music = Find("Boss Sequence").GetComponent<BossSequenceScript>();
+        // Down to the second phase's health: the music rises to 75 as its next move begins.
+        boss.DoDamage(boss.health - 800);
+        Assert.True(Host.Until(() => music.musicIntensity == 75, 600), Log.ToString());
+        P.playerSaveBeaconSpawn.currentSaves = 1;
+        Host.Press(KeyCode.F5);
+        Host.Frames(5);
+
+        var before = P;
+        Host.Press(KeyCode.F9);
+        Assert.True(Host.Until(() => P != before && !GameManager.LoadingQuickSave, 900), Log.ToString());
+        Host.Frames(2);
+        Assert.Equal(75, Find("Boss Sequence").GetComponent<BossSequenceScript>().musicIntensity);
     }
 
     [Fact]
