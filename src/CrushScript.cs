@@ -18,7 +18,8 @@ public class CrushScript : MonoBehaviour
         Gizmos.DrawWireCube(transform.position + center, size);
     }
     private void FixedUpdate() {
-        currentlyColliding = Physics.OverlapBox(transform.position + center, size, transform.rotation, (int)detectionMask);
+        // OverlapBox takes half extents; size is the whole box, as the gizmo draws it.
+        currentlyColliding = Physics.OverlapBox(transform.position + center, size / 2, transform.rotation, (int)detectionMask);
         // A crush needs at least two overlapping colliders.
         if (currentlyColliding.Length <= 1) return;
         foreach (Collider col in detectsAgainst) {

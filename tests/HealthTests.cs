@@ -37,6 +37,18 @@ public class HealthTests : GameTest
     }
 
     [Fact]
+    public void TheCrusherKillsInsideItsBoxAndNotBesideIt()
+    {
+        GoToLevel("C1L3");
+        // Just east of the 5 wide box under the press (x -32.5 to -27.5), then a step west into it.
+        PlayerReferences.instance.transform.position = new Vector3(-26.5f, 1.1f, 25);
+        Host.Frames(30);
+        Assert.Equal(GameManager.GameState.Playing, GameManager.GAME_STATE);
+        Host.Hold(KeyCode.A, 20);
+        Assert.True(Host.Until(() => GameManager.GAME_STATE == GameManager.GameState.Dead, 60), Host.Pos("Player"));
+    }
+
+    [Fact]
     public void ArmourTakesHitsFirstAndAssistOptionsChangeTheNumbers()
     {
         GoToLevel("C1L3");

@@ -45,7 +45,7 @@ public static class C1L3Scene
         crush.detectsAgainst = new Collider[] { GameObject.Find("Floor West").GetComponent<Collider>() };
         crush.detectionMask = 1 | 1 << Player.Layer;
         crush.center = new Vector3(0, -2.5f, 0);
-        crush.size = new Vector3(2.5f, 1.25f, 2.5f);
+        crush.size = new Vector3(5, 2.5f, 5);
 
         // Across the pit a gunner holds its post, its shots at the player on the way there. Behind
         // the spawn, in a room whose door is in its south wall, a Ratakthul's bombs burst on the

@@ -360,7 +360,7 @@ public static class C1L7Scene
         crush.detectsAgainst = new[] { ceiling.GetComponent<Collider>() };
         crush.detectionMask = 1 | 1 << Player.Layer;
         crush.center = new Vector3(0, 2, 0);
-        crush.size = new Vector3(0.9f, 1, 0.9f);
+        crush.size = new Vector3(1.8f, 2, 1.8f);
 
         var crushers = pedestal.AddComponent<L7Crushers>();
         crushers.matSetOn = new[] { Assets.Material("Crusher Light On") };
