@@ -178,7 +178,7 @@ public class Pully : MonoBehaviour
     float bufferAfterLatch = 0.1f;
     public void TogglePulling()
     {
-        pos = t.position;
+        pos = t.localPosition;
         pulling = !pulling;
         if (inPosition)
         {

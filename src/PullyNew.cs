@@ -254,9 +254,9 @@ public class PullyNew : MonoBehaviour
 
         rb.velocity = velocity * speed;
 
-        // Compares last frame's position with pos, which is only set on toggle, so the sound
-        // follows distance from the grab point rather than movement in this frame.
-        if(Vector3.Distance(prevPosition, pos) >= 0.01f)
+        // Compares the position before the latest physics step with the current one, so the
+        // sound follows the object's movement, also in frames without a physics step.
+        if(Vector3.Distance(prevPosition, t.position) >= 0.01f)
         {
             if(!movingSound.IsPlaying())
             {
@@ -279,9 +279,9 @@ public class PullyNew : MonoBehaviour
         
     }
 
-    private void LateUpdate()
+    private void FixedUpdate()
     {
-        // Recorded after Update so the next frame compares against this frame's final position.
+        // Recorded before each physics step, which is what moves the object.
         prevPosition = t.position;
     }
 

@@ -34,6 +34,33 @@ public class WorldTests : GameTest
         Assert.False(player.stats.blueKey);
     }
 
+    /// <summary>The block in its pen stays where it is grabbed and goes east to its latch; the new
+    /// block's moving sound stops once it is held still.</summary>
+    [Fact]
+    public void PushBlocksMoveFromWhereTheyAreGrabbedAndSoundOnlyWhileMoving()
+    {
+        GoToLevel("C1L4");
+        var player = PlayerReferences.instance;
+        var block = Find("Push Block").transform;
+        player.playerTransform.position = new Vector3(16, 1.1f, -41.6f);
+        Host.Frames(70);
+        Host.Press(KeyCode.E);
+        Host.Frames(2);
+        Assert.Equal(new Vector3(16, 1, -40), block.position);
+        Host.Hold(KeyCode.D, 300);
+        Assert.Equal(new Vector3(24, 1, -40), block.position);
+
+        var sound = Find("Push Block New").GetComponent<StudioEventEmitter>();
+        Host.Frames(60);
+        player.playerTransform.position = new Vector3(36, 1.1f, -41.6f);
+        Host.Frames(10);
+        Host.Press(KeyCode.E);
+        Host.Hold(KeyCode.W, 10);
+        Assert.True(sound.IsPlaying());
+        Host.Frames(20); // the axis falls back to 0 in a fifth of a second
+        Assert.False(sound.IsPlaying());
+    }
+
     [Fact]
     public void AFakeDoorAndADoorShortOfObjectivesRefuseAndTheKeyIsKept()
     {

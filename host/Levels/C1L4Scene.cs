@@ -156,11 +156,14 @@ public static class C1L4Scene
         propHealth.gib = Remnants("Prop Gibs", prop.transform);
         propHealth.disableCol = true;
 
-        // Push blocks: each is grabbed by interact and latches at its target.
+        // Push blocks: each is grabbed by interact and latches at its target. The first stands in
+        // a pen at x 20, its bounds and target in the pen's space.
+        var pen = Level.Child("Push Block Pen", null, new Vector3(20, 0, -40)).transform;
         var pully = PushBlock("Push Block", new Vector3(16, 1, -40)).AddComponent<Pully>();
-        pully.moveAlongVectorMin = new Vector3(16, 1, -44);
-        pully.moveAlongVectorMax = new Vector3(24, 1, -40);
-        pully.targetLocation = new Vector3(24, 1, -40);
+        pully.transform.SetParent(pen, true);
+        pully.moveAlongVectorMin = new Vector3(-4, 1, -4);
+        pully.moveAlongVectorMax = new Vector3(4, 1, 0);
+        pully.targetLocation = new Vector3(4, 1, 0);
         pully.targetLooseness = 0.3f;
         pully.playerStandOffset = new Vector3(0, 0.1f, -2);
         pully.metMaterial = Assets.Material("Block Met");
