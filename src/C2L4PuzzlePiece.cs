@@ -33,11 +33,11 @@ public class C2L4PuzzlePiece : MonoBehaviour
         yield return new WaitForEndOfFrame();
 
         targetPos = transform.localPosition;
-        // Finds the nearest slot; it compares the world position against possiblePositions, which
-        // are also used as local targets.
+        // Finds the nearest slot; possiblePositions are local targets, so the local position is
+        // compared.
         float minDist = 999f;
         for (int i = 0; i < possiblePositions.Length; i++) {
-            float dist = Vector3.Distance(possiblePositions[i], transform.position); 
+            float dist = Vector3.Distance(possiblePositions[i], transform.localPosition); 
             if (dist < minDist) {
                 currentPositionIndex = i;
                 minDist = dist;
@@ -60,8 +60,9 @@ public class C2L4PuzzlePiece : MonoBehaviour
             // Direction 1 scans the slots in reverse, so on equal distances a different slot wins.
             int ind = direction == 0 ? i : possiblePositions.Length - 1 - i;
             // Skips any slot blocked by geometry on layer 0, using a ray cast from half a unit
-            // below the piece.
-            if (Physics.Linecast(transform.position - (Vector3.up * 0.5f), possiblePositions[ind], 1)) continue;
+            // below the piece to the slot, taken from the parent's space into the world.
+            Vector3 slot = transform.parent ? transform.parent.TransformPoint(possiblePositions[ind]) : possiblePositions[ind];
+            if (Physics.Linecast(transform.position - (Vector3.up * 0.5f), slot, 1)) continue;
             // Keeps the reachable slot farthest from the piece, with later ties winning.
             if (target == Vector3.zero || (Vector3.Distance(target, transform.localPosition) <= Vector3.Distance(possiblePositions[ind], transform.localPosition))) {
                 target = possiblePositions[ind];

@@ -47,8 +47,10 @@ public static class C2L4Scene
         var manager = new GameObject("Puzzle Manager").AddComponent<C2L4PuzzleManager>();
         manager.gameObject.AddComponent<GenericSerializationClass>();
         manager.pieceTargetYEnabled = 1;
-        var slots = new[] { new Vector3(24, 1, 43.5f), new Vector3(27, 1, 43.5f), new Vector3(30, 1, 43.5f), new Vector3(33, 1, 43.5f), new Vector3(36, 1, 43.5f) };
-        manager.puzzlePieces = new[] { Piece("Puzzle Piece 1", 30, slots), Piece("Puzzle Piece 2", 36, slots) };
+        // The pieces stand under a parent at the gap, their slots in its space.
+        var pieces = Level.Child("Puzzle Pieces", null, new Vector3(30, 0, 0)).transform;
+        var slots = new[] { new Vector3(-6, 1, 43.5f), new Vector3(-3, 1, 43.5f), new Vector3(0, 1, 43.5f), new Vector3(3, 1, 43.5f), new Vector3(6, 1, 43.5f) };
+        manager.puzzlePieces = new[] { Piece("Puzzle Piece 1", 30, slots, pieces), Piece("Puzzle Piece 2", 36, slots, pieces) };
         // Room-wide volumes that fire once; their saves keep them spent.
         Level.Once("Puzzle Start", new Vector3(30, 1, 38), new Vector3(20, 2, 2), () => manager.phase = 1).gameObject.AddComponent<GenericSerializationClass>();
         Level.Once("Puzzle Solved", new Vector3(30, 1, 48), new Vector3(20, 2, 2), () => manager.phase = 2).gameObject.AddComponent<GenericSerializationClass>();
@@ -88,9 +90,9 @@ public static class C2L4Scene
 
     /// <summary>A piece standing sunk below the floor on its slot row, raised by the puzzle; its two
     /// interacts (one a push direction) on its south face slide it.</summary>
-    static C2L4PuzzlePiece Piece(string name, float x, Vector3[] slots)
+    static C2L4PuzzlePiece Piece(string name, float x, Vector3[] slots, Transform parent)
     {
-        var go = Level.Box(name, new Vector3(x, -1.5f, 43.5f), new Vector3(2, 2, 2));
+        var go = Level.Box(name, new Vector3(x, -1.5f, 43.5f), new Vector3(2, 2, 2), parent);
         go.AddComponent<MeshRenderer>().materials = new[] { Assets.Material("Piece 0") };
         go.AddComponent<GenericSerializationClass>();
         var piece = go.AddComponent<C2L4PuzzlePiece>();
