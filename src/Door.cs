@@ -315,7 +315,7 @@ public class Door : MonoBehaviour
     {
         yield return Toggle(!open);
 
-        transform.position = targetPosition;
+        transform.localPosition = targetPosition;
 
         yield return new WaitForSeconds(timeToReset);
 

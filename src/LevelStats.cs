@@ -169,8 +169,8 @@ public class LevelStats : MonoBehaviour
         return anyError;
     }
     /// <summary>
-    /// Only appends entries for scene collectables past the current list length. Existing entries
-    /// keep their IDs, so saved progress still matches.
+    /// Only appends entries for scene collectables not yet listed. Existing entries keep their IDs,
+    /// so saved progress still matches.
     /// </summary>
     public void SetSkullies()
     {
@@ -182,7 +182,7 @@ public class LevelStats : MonoBehaviour
         {
             for (int i = 0; i < cols.Length; i++)
             {
-                if (collectables.Count <= i)
+                if (!collectables.Exists(c => c.collectable == cols[i]))
                 {
                     collectables.Add(new SeralizedCollectable()
                     {
