@@ -13,6 +13,7 @@ public class SpriteChanger : MonoBehaviour {
 	public int changeMatIndex;
 
 	private float lastEmissionIntensity;
+	private Texture currentEmitMap;
 
 	[Range(-10, 10)]public float emissionIntensity = 1.4f;
 
@@ -66,10 +67,11 @@ public class SpriteChanger : MonoBehaviour {
     // Update is called once per frame
     void Update () {
 
-		// Reapplies emission whenever emissionIntensity differs from the last value applied.
+		// Reapplies the current emission map whenever emissionIntensity differs from the last
+		// value applied.
 		if(lastEmissionIntensity != emissionIntensity)
 		{
-			ChangeEmission(emitTex);
+			ChangeEmission(currentEmitMap);
 		}
 	}
 
@@ -120,6 +122,7 @@ public class SpriteChanger : MonoBehaviour {
 
 		// Recording the value stops Update from reapplying every frame.
 		lastEmissionIntensity = emissionIntensity;
+		currentEmitMap = emitMap;
 	}
 
 	public void ChangeSprite(Sprite newSprite)
