@@ -34,6 +34,31 @@ public class WorldTests : GameTest
         Assert.False(player.stats.blueKey);
     }
 
+    /// <summary>Shot from the north, the barrel bursts; its pieces fly apart, each turning to the
+    /// player.</summary>
+    [Fact]
+    public void AShotBarrelsPiecesFlyApartFacingThePlayer()
+    {
+        GoToLevel("C1L4");
+        var player = PlayerReferences.instance;
+        player.playerTransform.position = new Vector3(0, 1.1f, -29);
+        player.mouseLook.yRotation = 180;
+        Host.Frames(10);
+        var remnants = Find("Barrel Remnants");
+        for (int i = 0; i < 10 && !remnants.activeInHierarchy; i++)
+        {
+            Host.Press(KeyCode.Mouse0);
+            Host.Frames(20);
+        }
+        Assert.True(remnants.activeInHierarchy);
+        Host.Frames(30);
+        var piece = Find("Barrel Remnants Piece 1").transform;
+        var toPlayer = player.transform.position - piece.position;
+        toPlayer.y = 0;
+        Assert.True(Vector3.Angle(piece.forward, toPlayer) < 1, Host.Pos(piece.name));
+        Assert.Equal(0, Engine.errorCount);
+    }
+
     /// <summary>The block in its pen stays where it is grabbed and goes east to its latch; the new
     /// block's moving sound stops once it is held still.</summary>
     [Fact]

@@ -233,7 +233,7 @@ public static class C1L4Scene
     }
 
     /// <summary>The inactive pieces left when something breaks, pushed apart by ExplosionForce; on
-    /// "Ignore Raycast", so they block no shot or blast.</summary>
+    /// "Ignore Raycast", so they block no shot or blast. Each is a sprite turned to the player.</summary>
     static GameObject Remnants(string name, Transform parent)
     {
         var remnants = Level.Child(name, parent, Vector3.zero);
@@ -243,6 +243,8 @@ public static class C1L4Scene
             piece.layer = 2;
             piece.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
             piece.AddComponent<Rigidbody>();
+            piece.AddComponent<SpriteRenderer>().sprite = Assets.Sprite(name);
+            piece.AddComponent<Billboard>();
         }
         var force = remnants.AddComponent<ExplosionForce>();
         force.radius = 3;
