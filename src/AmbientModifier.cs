@@ -18,10 +18,11 @@ public class AmbientModifier: MonoBehaviour
         set
         {
             // Returning early when the value is unchanged stops the sound from restarting; a value
-            // out of range throws.
+            // out of range throws. The index is kept in slot 0, which Start reads back.
             if (_currentAmbientSound == value)
                 return;
             _currentAmbientSound = value;
+            generic.genericAttributes.specialSerialization[0] = value;
             for (int i = 0; i < ambientSounds.Length; i++)
             {
                 ambientSounds[i].Stop();

@@ -45,7 +45,7 @@ public class VoiceTests : GameTest
 
     /// <summary>The hum ambience from the start; the radio's line, then its event: the alarm
     /// ambience and the intercom's other line (PlayOtherEvent); after that the intercom's trigger
-    /// plays its own line again.</summary>
+    /// plays its own line again, and a load keeps the alarm.</summary>
     [Fact]
     public void RadioLineFiresAlarmAndIntercomReplyThenIntercomPlaysItsOwnLine()
     {
@@ -66,6 +66,17 @@ public class VoiceTests : GameTest
         Assert.True(Host.Until(() => Heard().Length == 4));
         Assert.Equal("event:/Dialogue/C1L6/Intercom", Heard()[3]);
         Assert.Equal(0, Engine.errorCount);
+
+        // A quick save and load keeps the alarm ambience.
+        var before = PlayerReferences.instance;
+        before.playerSaveBeaconSpawn.currentSaves = 1;
+        Host.Press(KeyCode.F5);
+        Host.Frames(5);
+        Host.Press(KeyCode.F9);
+        Assert.True(Host.Until(() => PlayerReferences.instance != before && !GameManager.LoadingQuickSave, 900), Log.ToString());
+        Host.Frames(5);
+        Assert.True(Find("Ambience Alarm").GetComponent<StudioEventEmitter>().IsPlaying());
+        Assert.False(Find("Ambience Hum").GetComponent<StudioEventEmitter>().IsPlaying());
     }
 
     /// <summary>The intercom turned off and on again in the middle of its line plays it again the
