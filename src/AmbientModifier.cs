@@ -5,7 +5,8 @@ public class AmbientModifier: MonoBehaviour
 {
     public StudioEventEmitter[] ambientSounds;
 
-    private int _currentAmbientSound;
+    // No sound is current before Start, so the saved index starts its sound even when it is 0.
+    private int _currentAmbientSound = -1;
     private GenericSerializationClass _generic;
 
     public int currentAmbientSound
@@ -17,10 +18,11 @@ public class AmbientModifier: MonoBehaviour
         set
         {
             // Returning early when the value is unchanged stops the sound from restarting; a value
-            // out of range throws.
+            // out of range throws. The index is kept in slot 0, which Start reads back.
             if (_currentAmbientSound == value)
                 return;
             _currentAmbientSound = value;
+            generic.genericAttributes.specialSerialization[0] = value;
             for (int i = 0; i < ambientSounds.Length; i++)
             {
                 ambientSounds[i].Stop();
@@ -41,7 +43,7 @@ public class AmbientModifier: MonoBehaviour
 
     private void Start()
     {
-        // The saved index comes from slot 0, so at the default of 0 nothing plays at start.
+        // The saved index comes from slot 0; at the default of 0 the first sound plays.
         currentAmbientSound = generic.genericAttributes.specialSerialization[0];
     }
 }

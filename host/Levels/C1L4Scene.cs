@@ -45,6 +45,15 @@ public static class C1L4Scene
         elevator.closeEvent.AddPersistentListener(button, nameof(ElevatorButton.Switch));
         Level.Exit(new Vector3(0, 1.9f, 60));
 
+        // A fake door that never opens, and one that needs the green key (lying before it) and an objective.
+        var fakeDoor = Level.SlidingDoor("Fake Door", new Vector3(54, 2, 40), new Vector3(4, 4, 0.5f));
+        Level.Interact(fakeDoor.gameObject, fakeDoor.ToggleOpen).fake = true;
+        var greenDoor = Level.SlidingDoor("Green Key Door", new Vector3(62, 2, 40), new Vector3(4, 4, 0.5f));
+        var greenLock = Level.Interact(greenDoor.gameObject, greenDoor.ToggleOpen);
+        greenLock.needsGreenKey = true;
+        greenLock.needsObjective = 1;
+        Pickups.Key("Green Key", new Vector3(62, 1, 34), Key.KeyColor.Green);
+
         // The power switch turns on by interact; shooting the power supply cuts its power.
         Sprite[] powerSprites = { Assets.Sprite("Switch Off"), Assets.Sprite("Switch On"), Assets.Sprite("Switch No Power") };
         var powerSwitch = SpriteObject("Power Switch", new Vector3(-24, 1.5f, 39.5f));
@@ -149,11 +158,14 @@ public static class C1L4Scene
         propHealth.gib = Remnants("Prop Gibs", prop.transform);
         propHealth.disableCol = true;
 
-        // Push blocks: each is grabbed by interact and latches at its target.
+        // Push blocks: each is grabbed by interact and latches at its target. The first stands in
+        // a pen at x 20, its bounds and target in the pen's space.
+        var pen = Level.Child("Push Block Pen", null, new Vector3(20, 0, -40)).transform;
         var pully = PushBlock("Push Block", new Vector3(16, 1, -40)).AddComponent<Pully>();
-        pully.moveAlongVectorMin = new Vector3(16, 1, -44);
-        pully.moveAlongVectorMax = new Vector3(24, 1, -40);
-        pully.targetLocation = new Vector3(24, 1, -40);
+        pully.transform.SetParent(pen, true);
+        pully.moveAlongVectorMin = new Vector3(-4, 1, -4);
+        pully.moveAlongVectorMax = new Vector3(4, 1, 0);
+        pully.targetLocation = new Vector3(4, 1, 0);
         pully.targetLooseness = 0.3f;
         pully.playerStandOffset = new Vector3(0, 0.1f, -2);
         pully.metMaterial = Assets.Material("Block Met");
@@ -223,7 +235,7 @@ public static class C1L4Scene
     }
 
     /// <summary>The inactive pieces left when something breaks, pushed apart by ExplosionForce; on
-    /// "Ignore Raycast", so they block no shot or blast.</summary>
+    /// "Ignore Raycast", so they block no shot or blast. Each is a sprite turned to the player.</summary>
     static GameObject Remnants(string name, Transform parent)
     {
         var remnants = Level.Child(name, parent, Vector3.zero);
@@ -233,6 +245,8 @@ public static class C1L4Scene
             piece.layer = 2;
             piece.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
             piece.AddComponent<Rigidbody>();
+            piece.AddComponent<SpriteRenderer>().sprite = Assets.Sprite(name);
+            piece.AddComponent<Billboard>();
         }
         var force = remnants.AddComponent<ExplosionForce>();
         force.radius = 3;
