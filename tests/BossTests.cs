@@ -71,14 +71,8 @@ public class BossTests : GameTest
         // Down to the second phase's health: the music rises to 75 as its next move begins.
         boss.DoDamage(boss.health - 800);
         Assert.True(Host.Until(() => music.musicIntensity == 75, 600), Log.ToString());
-        P.playerSaveBeaconSpawn.currentSaves = 1;
-        Host.Press(KeyCode.F5);
-        Host.Frames(5);
-
-        var before = P;
-        Host.Press(KeyCode.F9);
-        Assert.True(Host.Until(() => P != before && !GameManager.LoadingQuickSave, 900), Log.ToString());
-        Host.Frames(2);
+        QuickSave();
+        Loads(() => Host.Press(KeyCode.F9));
         Assert.Equal(75, Find("Boss Sequence").GetComponent<BossSequenceScript>().musicIntensity);
     }
 

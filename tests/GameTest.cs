@@ -82,6 +82,24 @@ public abstract class GameTest : IDisposable
         Assert.True(Host.Until(() => Host.Screen().Any(l => l.StartsWith("text SkulliesText")), 900), Log.ToString());
     }
 
+    /// <summary>The quicksave key with one beacon in hand, until the save is written.</summary>
+    protected void QuickSave()
+    {
+        PlayerReferences.instance.playerSaveBeaconSpawn.currentSaves = 1;
+        Host.Press(KeyCode.F5);
+        Host.Frames(2);
+        Assert.Contains("text SaveBeaconCounter: 00", Host.Screen());
+    }
+
+    /// <summary>Runs a load that reloads the scene, until the new player has had the save applied.</summary>
+    protected void Loads(Action load)
+    {
+        var before = PlayerReferences.instance;
+        load();
+        Assert.True(Host.Until(() => PlayerReferences.instance != before && !GameManager.LoadingQuickSave, 900), Log.ToString());
+        Host.Frames(5);
+    }
+
     public void Dispose()
     {
         try { Directory.Delete(DataPath, true); } catch (IOException) { }

@@ -8,24 +8,6 @@ public class SaveTests : GameTest
     static EnemyStats Gunner => Find("Gunner").GetComponent<EnemyStats>();
     static RotateDoor Door => Find("Rotating Door").GetComponent<RotateDoor>();
 
-    /// <summary>The quicksave key with one beacon in hand, until the save is written.</summary>
-    void QuickSave()
-    {
-        PlayerReferences.instance.playerSaveBeaconSpawn.currentSaves = 1;
-        Host.Press(KeyCode.F5);
-        Host.Frames(2);
-        Assert.Contains("text SaveBeaconCounter: 00", Host.Screen());
-    }
-
-    /// <summary>Runs a load that reloads the scene, until the new player has had the save applied.</summary>
-    void Loads(System.Action load)
-    {
-        var before = PlayerReferences.instance;
-        load();
-        Assert.True(Host.Until(() => PlayerReferences.instance != before && !GameManager.LoadingQuickSave, 900), Log.ToString());
-        Host.Frames(5);
-    }
-
     /// <summary>Pause, then the pause menu's Load and its autosave slot.</summary>
     void LoadAutosave()
     {

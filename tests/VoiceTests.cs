@@ -68,13 +68,8 @@ public class VoiceTests : GameTest
         Assert.Equal(0, Engine.errorCount);
 
         // A quick save and load keeps the alarm ambience.
-        var before = PlayerReferences.instance;
-        before.playerSaveBeaconSpawn.currentSaves = 1;
-        Host.Press(KeyCode.F5);
-        Host.Frames(5);
-        Host.Press(KeyCode.F9);
-        Assert.True(Host.Until(() => PlayerReferences.instance != before && !GameManager.LoadingQuickSave, 900), Log.ToString());
-        Host.Frames(5);
+        QuickSave();
+        Loads(() => Host.Press(KeyCode.F9));
         Assert.True(Find("Ambience Alarm").GetComponent<StudioEventEmitter>().IsPlaying());
         Assert.False(Find("Ambience Hum").GetComponent<StudioEventEmitter>().IsPlaying());
     }
