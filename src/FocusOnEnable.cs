@@ -37,7 +37,7 @@ public class FocusOnEnable: MonoBehaviour
     {
         // Takes focus back whenever the selection is lost or hidden, so a controller always has
         // something selected; mouse users keep nothing selected.
-        if(ev && Input.GetJoystickNames().Length > 0 && (ev.currentSelectedGameObject == null || !ev.currentSelectedGameObject.activeInHierarchy))
+        if(ev && (ev.currentSelectedGameObject == null || !ev.currentSelectedGameObject.activeInHierarchy) && Input.GetJoystickNames().Length > 0)
             Select();
         if (!needsToUpdate) return;
         if (!ev) return;
