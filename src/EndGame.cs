@@ -22,12 +22,12 @@ public class EndGame : MonoBehaviour
 
     public IEnumerator Start()
     {
-        float k = -1;
+        float masterVolume = -1;
 
         // timeScale is reset so the scaled waits and deltaTime below advance.
         Time.timeScale = 1;
 
-        RuntimeManager.GetVCA("vca:/Master VCA").getVolume(out k);
+        RuntimeManager.GetVCA("vca:/Master VCA").getVolume(out masterVolume);
 
         // Wait until video is prepared
         videoPlayer.Prepare();

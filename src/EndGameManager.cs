@@ -57,7 +57,7 @@ public class EndGameManager : MonoBehaviour
     public MonoBehaviour[] behaviours;
 
     private bool loaded;
-    private float dpa;
+    private float darkPanelAlpha;
     private bool showButtons;
     private bool done;
 	private bool hasSkipped;
@@ -168,7 +168,7 @@ public class EndGameManager : MonoBehaviour
 		if(!loaded)
 		{
             loaded = true;
-            inGameStatsDisplay.gameObject.SetActive(PlayerPrefs.GetInt("In Game Stats Display", 1) == 0 ? false : true);
+            inGameStatsDisplay.gameObject.SetActive(PlayerPrefs.GetInt("In Game Stats Display", 1) != 0);
         }
 
         if (GameManager.IsDev)
@@ -198,8 +198,8 @@ public class EndGameManager : MonoBehaviour
         {
             if (_async.progress > 0.8f)
             {
-                darkPanel.color = new Color(0, 0, 0, dpa);
-                dpa += Time.deltaTime * 1.5f;
+                darkPanel.color = new Color(0, 0, 0, darkPanelAlpha);
+                darkPanelAlpha += Time.deltaTime * 1.5f;
             }
         }
 
@@ -248,7 +248,7 @@ public class EndGameManager : MonoBehaviour
 		}
 
 		// If skullyCount is 0 the float division gives NaN or infinity instead of throwing.
-		skullyBar.fillAmount = (float)ch.collection / (float)ls.skullyCount;
+		skullyBar.fillAmount = (float)ch.collection / ls.skullyCount;
 
 		// The three images unlock at 50%, 75% and 100% of the collectables and stay lit.
 		if(skullyBar.fillAmount >= 0.5f)
@@ -385,10 +385,10 @@ public class EndGameManager : MonoBehaviour
 		PlayerReferences.instance.playerGameObject.GetComponentsInChildren<Animator>()[1].enabled = false;
 		PlayerReferences.instance.playerGameObject.GetComponent<Collider>().enabled = false;
 		Destroy(GameObject.Find("Enemies"));
-		var bbs = FindObjectsOfType<Billboard>();
-		for (int i = 0; i < bbs.Length; i++)
+		var billboards = FindObjectsOfType<Billboard>();
+		for (int i = 0; i < billboards.Length; i++)
 		{
-			Destroy(bbs[i].gameObject);
+			Destroy(billboards[i].gameObject);
 		}
 
 		Time.timeScale = 0;
@@ -498,11 +498,11 @@ public class EndGameManager : MonoBehaviour
 
         levelNameText.text = ls.nextLevelRealName + " Loaded.";
 
-        // Spins until Update's fade takes dpa past 1.5, then lets the scene activate and stops the
-        // audio.
+        // Spins until Update's fade takes darkPanelAlpha past 1.5, then lets the scene activate and
+        // stops the audio.
         while (_async.progress > 0.89f)
         {
-            if (dpa > 1.5f)
+            if (darkPanelAlpha > 1.5f)
             {
                 music.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
                 music.release();

@@ -290,9 +290,9 @@ public class HubManager : MonoBehaviour
 
     public void DoTPEffect()
     {
-        var x = tpVignette.color;
+        var vignetteColor = tpVignette.color;
 
-        tpVignette.color = new Color(x.r, x.g, x.b, .9f);
+        tpVignette.color = new Color(vignetteColor.r, vignetteColor.g, vignetteColor.b, .9f);
     }
 
     public void DisplayShow(string level)
@@ -322,13 +322,13 @@ public class HubManager : MonoBehaviour
             // cutting to 8 characters. At a day or more, the string gains a day prefix and the cut
             // shifts.
             TimeSpan t = TimeSpan.FromSeconds(info.time);
-            string answer = t.ToString();
-            answer = answer.Substring(0, 8);
-            answer = answer.Replace(':', '.');
+            string timeText = t.ToString();
+            timeText = timeText.Substring(0, 8);
+            timeText = timeText.Replace(':', '.');
 
             skullyCounter.text = $"Skullies: {info.skulliesFound}/{info.totalSkullies}";
             secretCounter.text = $"Secrets: {info.secretsFound}/{info.totalSecrets}";
-            timeCounter.text = $"Time: {answer}";
+            timeCounter.text = $"Time: {timeText}";
         }
         else
         {

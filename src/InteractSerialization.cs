@@ -28,7 +28,7 @@ public class InteractSerialization: MonoBehaviour
 
     public void Deserialize()
     {
-        interact.enabled = generic.genericAttributes.specialSerialization[0] == 1 ? false : true;
+        interact.enabled = generic.genericAttributes.specialSerialization[0] != 1;
     }
 
 

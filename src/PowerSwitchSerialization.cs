@@ -31,7 +31,7 @@ public class PowerSwitchSerialization : MonoBehaviour
         yield return new WaitForEndOfFrame();
 
         // On a fresh object, [1] is not 1, so the scene's authored state is left untouched.
-        bool isInitalized = generic.genericAttributes.specialSerialization[1] == 1 ? true : false;
+        bool isInitalized = generic.genericAttributes.specialSerialization[1] == 1;
         int emitState = generic.genericAttributes.specialSerialization[2];
 
         if (isInitalized)
