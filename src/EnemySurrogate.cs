@@ -38,6 +38,6 @@ sealed class EnemySurrogate : ISerializationSurrogate
 
         enemyStats.gibParent.GetComponent<GibParent>().gibHealth = (int)info.GetValue("gibHealth", typeof(int));
 
-        obj = enemyStats; return obj;
+        return enemyStats;
     }
 }

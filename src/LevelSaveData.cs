@@ -31,7 +31,7 @@ public class LevelSaveData
 	public static int LoadLevels()
 	{
 		int result = 0;
-		if (!File.Exists(string.Concat(appPath + "/" + loadedFileName + "/levels.visc")))
+		if (!File.Exists(appPath + "/" + loadedFileName + "/levels.visc"))
 		{
 			SaveLevels(0);
 		}

@@ -92,7 +92,7 @@ public static class MaterialSaveScheduler
     /// </summary>
     public static Material[] ApplySerializedMaterials(Material[] mats, string[] desiredMats)
     {
-        Material[] mats2 = new Material[mats.Length];
+        Material[] appliedMats = new Material[mats.Length];
 
         for (int i = 0; i < mats.Length; i++)
         {
@@ -110,7 +110,7 @@ public static class MaterialSaveScheduler
             {
                 if(mats[i])
                 {
-                    mats2[i] = mats[i];
+                    appliedMats[i] = mats[i];
                 }
                 continue;
             }
@@ -121,7 +121,7 @@ public static class MaterialSaveScheduler
             {
                 if (materialLibrary.ContainsKey(desiredMats[i]))
                 {
-                    mats2[i] = materialLibrary[desiredMats[i]];
+                    appliedMats[i] = materialLibrary[desiredMats[i]];
                 }
                 else
                 {
@@ -132,12 +132,12 @@ public static class MaterialSaveScheduler
             }
             else
             {
-                mats2[i] = mats[i];
+                appliedMats[i] = mats[i];
                 continue;
             }
         }
 
-        return mats2;
+        return appliedMats;
     }
 
     /// <summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Indexed list of materials, so a material can be saved as its position in the array.
+/// List of the materials a save can name; MaterialSaveScheduler looks them up by name.
 /// </summary>
 [CreateAssetMenu(fileName = "Material Library", menuName = "Viscerafest/Create Serialized Material Library", order = 1)]
 public class SerializableMaterialDictionarySO : ScriptableObject

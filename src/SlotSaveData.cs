@@ -33,37 +33,37 @@ public class SlotSaveData
     {
         if (!Directory.Exists(GameManager.appPath + "/" + GameManager.loadedFileName + "/")) Directory.CreateDirectory(GameManager.appPath + "/" + GameManager.loadedFileName + "/");
 
-        FileStream file_0;
-        BinaryFormatter bf_0;
+        FileStream slotsFile;
+        BinaryFormatter slotsFormatter;
 
 
         if (!File.Exists(pathToSlots))
         {
             File.Create(pathToSlots).Close();
 
-            file_0 = new FileStream(pathToSlots, FileMode.OpenOrCreate);
-            bf_0 = new BinaryFormatter();
+            slotsFile = new FileStream(pathToSlots, FileMode.OpenOrCreate);
+            slotsFormatter = new BinaryFormatter();
             saveScenes.slots[0] = "Intro Level"; //Autosaves should only save to level 2, from the intro, but i dont want it to break
-            bf_0.Serialize(file_0, saveScenes);
-            file_0.Flush();
-            file_0.Close();
+            slotsFormatter.Serialize(slotsFile, saveScenes);
+            slotsFile.Flush();
+            slotsFile.Close();
 
             return;
         }
 
-        file_0 = new FileStream(pathToSlots, FileMode.OpenOrCreate);
-        bf_0 = new BinaryFormatter();
-        bf_0.Binder = new SaveTypesSerializationBinder();
+        slotsFile = new FileStream(pathToSlots, FileMode.OpenOrCreate);
+        slotsFormatter = new BinaryFormatter();
+        slotsFormatter.Binder = new SaveTypesSerializationBinder();
         try
         {
-            saveScenes = (ScenesForSaves)bf_0.Deserialize(file_0);
+            saveScenes = (ScenesForSaves)slotsFormatter.Deserialize(slotsFile);
         }
         catch (System.Exception err)
         {
             Debug.LogError(err.Message + " : " + err.StackTrace);
         }
-        file_0.Flush();
-        file_0.Close();
+        slotsFile.Flush();
+        slotsFile.Close();
     }
 
     public static void Init() //Called before saving or loading
@@ -146,14 +146,14 @@ public class SlotSaveData
         bf.SurrogateSelector = surrogateSelector;
 
         FileStream file = new FileStream(path, FileMode.OpenOrCreate);
-        FileStream file_0 = new FileStream(pathToSlots, FileMode.OpenOrCreate);
+        FileStream slotsFile = new FileStream(pathToSlots, FileMode.OpenOrCreate);
 
         ScreenCapture.CaptureScreenshot(GameManager.appPath + "/" + GameManager.loadedFileName + "/Save " + slot.ToString() + "/" + "Snapshot.png");
 
         saveScenes.slots[slot] = SceneManager.GetActiveScene().name;
-        bf.Serialize(file_0, saveScenes);
-        file_0.Flush();
-        file_0.Close();
+        bf.Serialize(slotsFile, saveScenes);
+        slotsFile.Flush();
+        slotsFile.Close();
 
         playerData.Serialize(player, endGameManager); //Saving the player, by setting the variables from player to the serialization class
 
@@ -267,12 +267,12 @@ public class SlotSaveData
             }
             if (enemies[i].GetComponent<Scientist>())
             {
-                Scientist stats = enemies[i].GetComponent<Scientist>();
-                stats.gibParent.GetComponent<GibParent>().isLoading = true;
-                stats.Awake();
-                stats.health = enemyStats[i].health;
-                stats.dead = enemyStats[i].dead;
-                if (stats.dead) stats.Die();
+                Scientist scientist = enemies[i].GetComponent<Scientist>();
+                scientist.gibParent.GetComponent<GibParent>().isLoading = true;
+                scientist.Awake();
+                scientist.health = enemyStats[i].health;
+                scientist.dead = enemyStats[i].dead;
+                if (scientist.dead) scientist.Die();
             }
         }
 

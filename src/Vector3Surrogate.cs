@@ -29,7 +29,6 @@ sealed class Vector3Surrogate : ISerializationSurrogate
         v3.x = (float)info.GetValue("x", typeof(float));
         v3.y = (float)info.GetValue("y", typeof(float));
         v3.z = (float)info.GetValue("z", typeof(float));
-        obj = v3;
-        return obj;
+        return v3;
     }
 }
