@@ -174,9 +174,9 @@ public class LevelStats : MonoBehaviour
     /// </summary>
     public void SetSkullies()
     {
-        int newID = 0;
-        // Sorting by distance from the origin gives a repeatable order, so index i means the same
-        // object between runs as long as nothing moves.
+        int addedCount = 0;
+        // Sorting by distance from the origin gives a repeatable order, so new entries are appended
+        // in the same order between runs as long as nothing moves.
         Collectable[] cols = Object.FindObjectsOfType<Collectable>(true).OrderBy(x => Vector3.Distance(x.transform.position, Vector3.zero)).ToArray();
         if (cols.Length > collectables.Count)
         {
@@ -188,7 +188,7 @@ public class LevelStats : MonoBehaviour
                     {
                         collectable = cols[i], ID = CheckSkullyID(cols[i]), pos = cols[i].transform.position
                     });
-                    newID++;
+                    addedCount++;
                 }
             }
         }
@@ -197,7 +197,7 @@ public class LevelStats : MonoBehaviour
             Debug.LogError("SETTING SKULLIES ABORTED: You have less or the same amount of skullies in the scene as before. ");
         }
 
-        Debug.Log($"Applied {newID} ID's to Skullies");
+        Debug.Log($"Applied {addedCount} ID's to Skullies");
     }
 
     /// <summary>
@@ -208,7 +208,6 @@ public class LevelStats : MonoBehaviour
     {
      int randomInt = Random.Range(1000, 9999);
 
-     bool breakWhile = true;
      bool newIntFound = false;
      // Repeats the full pass after any bump, since a raised value may clash with an entry checked
      // earlier. For example, with 1500 and 1501 taken, a roll of 1500 settles on 1502.
@@ -226,9 +225,7 @@ public class LevelStats : MonoBehaviour
               }
           }
       }
-
-      breakWhile = newIntFound;
-     } while (breakWhile);
+     } while (newIntFound);
      
      return randomInt;
     }

@@ -4,14 +4,14 @@ public class PlayerSaveBeaconParentScript : MonoBehaviour
 {
     void Start()
     {
-        RaycastHit floorDist;
-        if (Physics.Raycast(transform.position - transform.forward, Vector3.down, out floorDist,
+        RaycastHit floorHit;
+        if (Physics.Raycast(transform.position - transform.forward, Vector3.down, out floorHit,
         float.PositiveInfinity, 1)){
             // Parents the beacon only to untagged floor on layer mask 1, the Default layer, so it
             // moves with platforms.
-            if(floorDist.transform.CompareTag("Untagged"))
+            if(floorHit.transform.CompareTag("Untagged"))
             {
-                transform.parent = floorDist.transform;
+                transform.parent = floorHit.transform;
             }
         }
     }

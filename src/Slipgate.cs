@@ -7,7 +7,7 @@ public class Slipgate : MonoBehaviour
     public Transform targetTransform;
     public float delayTime;
 
-    bool didThings;
+    bool teleporting;
     bool doingVignette;
 
     Image vignette;
@@ -22,10 +22,10 @@ public class Slipgate : MonoBehaviour
 
     private void OnTriggerEnter(Collider col)
     {
-        // didThings blocks re-entry until DoTP has moved the player and cleared it.
-        if (col.CompareTag("Player") && !didThings)
+        // teleporting blocks re-entry until DoTP has moved the player and cleared it.
+        if (col.CompareTag("Player") && !teleporting)
         {
-            didThings = true;
+            teleporting = true;
             StartCoroutine(DoTP());
             // A flash still running is not restarted, so two fades never fight over the same
             // image.
@@ -68,13 +68,13 @@ public class Slipgate : MonoBehaviour
         // Pitch resets to level and yaw takes the target's facing.
         mouseLook.xRotation = 0;
         mouseLook.yRotation = targetTransform.eulerAngles.y;
-        didThings = false;
+        teleporting = false;
 
         // Includes inactive particle systems; each is moved one unit in front of the camera, then
         // activated.
-        ParticleSystem[] renderers = targetTransform.GetComponentsInChildren<ParticleSystem>(true);
+        ParticleSystem[] particleSystems = targetTransform.GetComponentsInChildren<ParticleSystem>(true);
 
-        foreach (var item in renderers)
+        foreach (var item in particleSystems)
         {
             item.transform.position = Camera.main.transform.position + Camera.main.transform.forward;
             item.gameObject.SetActive(true);
