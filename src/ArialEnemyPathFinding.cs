@@ -20,8 +20,8 @@ public class ArialEnemyPathFinding : EnemyPathFinding {
     public ArialPathMaster.ArialPathNode currentNode;
 
     /// <summary>
-    /// Offsets from the body that vision tests cast from; only the last offset's result decides
-    /// vision, since each pass overwrites the previous one.
+    /// Offsets from the body that vision tests cast from; vision holds as soon as any one of them
+    /// reaches the player.
     /// </summary>
     Vector3[] checkPositions = {Vector3.right, Vector3.left, Vector3.zero, Vector3.up * 0.5f ,Vector3.up, Vector3.up * 1.5f};
 
@@ -155,24 +155,24 @@ public class ArialEnemyPathFinding : EnemyPathFinding {
     float curveEval = 0;
 
     protected override bool HasVisionOnPlayer() {
-        bool pos = false;
+        bool seesPlayer = false;
 
         for (int i = 0; i < checkPositions.Length; i++) {
 
             if (Physics.Linecast(transform.position + checkPositions[i], player.position, out RaycastHit hit, 1 | 1 << 9)) {
                     if (hit.transform.CompareTag("Player")) {
-                        pos = true;
+                        seesPlayer = true;
                         break;
                     } else {
-                        pos = false;
+                        seesPlayer = false;
                     }
                 } else {
-                    pos = false;
+                    seesPlayer = false;
                 }
 
         }
 
-        hasVisionOnPlayer = pos;
+        hasVisionOnPlayer = seesPlayer;
         return hasVisionOnPlayer;
     }
 }

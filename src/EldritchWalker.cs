@@ -8,7 +8,7 @@ public class EldritchWalker : Powerup
 	{
 		base.Start();
 		// Collects every pathfinder, inactive ones too, once at Start; later spawns are missed.
-		this.enemyStats = Object.FindObjectsOfType<EnemyPathFinding>(true);
+		this.pathFinders = Object.FindObjectsOfType<EnemyPathFinding>(true);
 	}
 
 	public override void Pickup()
@@ -27,11 +27,10 @@ public class EldritchWalker : Powerup
 		base.stats.damaged1AnimatorController = this.bustDamaged1;
 		base.stats.damaged2AnimatorController = this.bustDamaged2;
 		base.stats.eldritchWalking = true;
-		EnemyPathFinding[] array = this.enemyStats;
 		// Every cached enemy is set to Idle once, at the start only.
-		for (int i = 0; i < array.Length; i++)
+		foreach (EnemyPathFinding pathFinder in this.pathFinders)
 		{
-			array[i].status = EnemyPathFinding.Status.Idle;
+			pathFinder.status = EnemyPathFinding.Status.Idle;
 		}
 		yield return base.StartCoroutine(base.ActionRoutine());
 		// Second Finish, after the one the base routine made.
@@ -60,5 +59,5 @@ public class EldritchWalker : Powerup
 
 	private RuntimeAnimatorController oldBustDamaged2;
 
-	private EnemyPathFinding[] enemyStats;
+	private EnemyPathFinding[] pathFinders;
 }

@@ -218,7 +218,7 @@ public class EnemyPathFinding : MonoBehaviour
 
             // While other enemies are being pushed away, this enemy holds its current path instead
             // of re-targeting the player.
-            if (avoiding == false)
+            if (!avoiding)
             {
                 if (Vector3.Distance(transform.position, player.position) < minDistanceToAttack)
                 {
@@ -449,24 +449,24 @@ public class EnemyPathFinding : MonoBehaviour
 
     private void SetToOtherPosition()
     {
-        Vector3 navMeshHit = transform.position;
+        Vector3 destination = transform.position;
 
         // After more than 3 ticks without sight, falls back to the last place vision was recorded
         // and resets the count.
         if (lacksVisionTicks > 3)
         {
-            navMeshHit = lastVisionPosition;
+            destination = lastVisionPosition;
             lacksVisionTicks = 0;
         }
 
         // ignoreVisionCorrection overrides everything and heads straight for the player.
         if (ignoreVisionCorrection)
         {
-            navMeshHit = player.position;
+            destination = player.position;
         }
 
         if (agent)
-            agent.SetDestination(navMeshHit);
+            agent.SetDestination(destination);
         pathDirty = false;
         currentWait = waitOnSpot;
     }
@@ -481,11 +481,11 @@ public class EnemyPathFinding : MonoBehaviour
         // Only the sample's success is used; the sampled point itself is not.
         bool onNavMesh = NavMesh.SamplePosition(randomPos, out NavMeshHit pathHit, 5, 1 << NavMesh.GetAreaFromName("Walkable"));
 
-        Vector3 navMeshHit = randomPos;
+        Vector3 destination = randomPos;
 
         if (lacksVisionTicks > 3)
         {
-            navMeshHit = lastVisionPosition;
+            destination = lastVisionPosition;
             lacksVisionTicks = 0;
         }
 
@@ -493,7 +493,7 @@ public class EnemyPathFinding : MonoBehaviour
         // next call retries.
         if (onNavMesh)
         {
-            Collider[] hitColliders = Physics.OverlapSphere(navMeshHit, avoidRadius, avoidMask);
+            Collider[] hitColliders = Physics.OverlapSphere(destination, avoidRadius, avoidMask);
             if (hitColliders.Length != 0)
             {
                 for (int j = 0; j < hitColliders.Length; j++)
@@ -510,7 +510,7 @@ public class EnemyPathFinding : MonoBehaviour
             }
 
             if (agent)
-                agent.SetDestination(navMeshHit);
+                agent.SetDestination(destination);
             pathDirty = false;
             currentWait = waitOnSpot;
         }

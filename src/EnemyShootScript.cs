@@ -157,7 +157,7 @@ public class EnemyShootScript : MonoBehaviour
     /// minAndMaxShotsPerFire.x, truncated to int.
     /// </summary>
     public virtual void Init() {
-        // This reads waitBetweenBursts before it is overwritten two lines below, so the first
+        // This reads waitBetweenBursts before it is overwritten below, so the first
         // countdown uses the inspector value and later resets use the balance value.
         currentWaitBetweenBursts = waitBetweenBursts;
         currentProjectileSpeed = stats.balance.balance.projectileSpeed;
@@ -364,18 +364,18 @@ public class EnemyShootScript : MonoBehaviour
     /// stood, not where the player was.
     /// </summary>
     bool HasVisionOnPlayer() {
-        bool b = false;
+        bool seesPlayer = false;
         for (int i = 0; i < playerPositions.Length; i++) {
             RaycastHit hit;
             Vector3 pPos = player.position + playerPositions[i];
             if (Physics.Linecast(bulletSpawn.position, pPos, out hit, mask)) {
                 if (hit.transform.CompareTag("Player")) {
-                    b = true;
+                    seesPlayer = true;
                     lastVisionPosition = transform.position;
                 }
             }
         }
-        hasVisionOnPlayer = b;
-        return b;
+        hasVisionOnPlayer = seesPlayer;
+        return seesPlayer;
     }
 }

@@ -188,8 +188,8 @@ public class SpawnlingPathfinding : EnemyPathFinding {
     /// <summary>
     /// Angle between local down and the direction to a point, in degrees.
     /// </summary>
-    float GetAngle(Vector3 angle) {
-        return Vector3.Angle(-transform.up, angle - transform.position);
+    float GetAngle(Vector3 point) {
+        return Vector3.Angle(-transform.up, point - transform.position);
     }
 
     private void OnCollisionEnter(Collision other) {

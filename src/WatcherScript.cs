@@ -44,13 +44,13 @@ public class WatcherScript : MonoBehaviour
     float currentLooseness;
     private bool damaging {
         get {
-            return _damaged;
+            return _damaging;
         }
         set {
             // Only real changes adjust the shared watchersAttacking count, so it stays balanced
             // across repeated sets.
-            if(_damaged != value) {
-                _damaged = value;
+            if(_damaging != value) {
+                _damaging = value;
                 scareScript.watchersAttacking += (value) ? 1 : -1;
                 if(value) {
                     if (!screamSoundEvent.IsPlaying()) {
@@ -70,7 +70,7 @@ public class WatcherScript : MonoBehaviour
     public ParticleSystem dashEffect;
 
     bool spawning;
-    bool _damaged;
+    bool _damaging;
     float lifetime;
 
     public StudioEventEmitter idleSoundEvent;
@@ -95,7 +95,7 @@ public class WatcherScript : MonoBehaviour
     /// </summary>
     bool hasLOS {
         get {
-            bool b = false;
+            bool inSight = false;
 
             if (rend.isVisible) {
                 RaycastHit hit;
@@ -113,12 +113,12 @@ public class WatcherScript : MonoBehaviour
                 for (int i = 0; i < watcherColliders.Length; i++) {
                     if (Physics.Linecast(watcherColliders[i], playerColliders[i], out hit, detectionMask)) {
                         if (hit.transform.CompareTag("Player"))
-                            b = true;
+                            inSight = true;
                     }
                 }
             }
 
-            return b;
+            return inSight;
         }
     }
 
