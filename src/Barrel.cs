@@ -50,7 +50,7 @@ public class Barrel : MonoBehaviour, IShootable
 
     public void LoadData()
     {
-        loadedDeath = generic.genericAttributes.specialSerialization[0] == 1 ? true : false;
+        loadedDeath = generic.genericAttributes.specialSerialization[0] == 1;
 
         if (loadedDeath)
         {
@@ -114,32 +114,32 @@ public class Barrel : MonoBehaviour, IShootable
 
             foreach (Collider h in hit)
             {
-                bool _break = false;
+                bool inSight = false;
 
                 // Checks only layer mask 1. The target counts as hit when it is the first collider
                 // on that line or when nothing is on the line.
                 if (Physics.Linecast(transform.position, h.transform.position, out RaycastHit _hit, 1))
                 {
-                    if (_hit.collider == h) _break = true;
+                    if (_hit.collider == h) inSight = true;
                 }
                 else
                 {
-                    _break = true;
+                    inSight = true;
                 }
 
-                if (_break)
+                if (inSight)
                 {
                     IShootable shootable = h.GetComponent<IShootable>();
                     Rigidbody rb = h.GetComponent<Rigidbody>();
 
                     if (h.CompareTag("Enemy") && Vector3.Distance(transform.position, h.transform.position) < radius && !hits.Contains(h.gameObject))
                     {
-                        Scientist searchForEnemy = h.GetComponent<Scientist>();
+                        Scientist scientist = h.GetComponent<Scientist>();
                         var blackOpsEnemy = h.GetComponent<EnemyStats>();
 
-                        if (searchForEnemy)
+                        if (scientist)
                         {
-                            searchForEnemy.DoDamage(enemyDamage);
+                            scientist.DoDamage(enemyDamage);
                         }
                         else if (blackOpsEnemy)
                         {

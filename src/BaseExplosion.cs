@@ -62,20 +62,20 @@ public class BaseExplosion : MonoBehaviour
 
         foreach (Collider h in hit)
         {
-            bool _break = false;
+            bool inSight = false;
 
             // A target counts as hit only if it is the first collider on layer mask 1 along the
             // line, or if the line is clear.
             if (Physics.Linecast(transform.position, h.transform.position, out RaycastHit _hit, 1))
             {
-                if (_hit.collider == h) _break = true;
+                if (_hit.collider == h) inSight = true;
             }
             else
             {
-                _break = true;
+                inSight = true;
             }
 
-            if (_break)
+            if (inSight)
             {
                 IShootable shootable = h.GetComponent<IShootable>();
                 Rigidbody rb = h.GetComponent<Rigidbody>();
@@ -84,12 +84,12 @@ public class BaseExplosion : MonoBehaviour
                 // than once.
                 if (h.CompareTag("Enemy") && Vector3.Distance(transform.position, h.transform.position) < radius && !hits.Contains(h.gameObject))
                 {
-                    Scientist searchForEnemy = h.GetComponent<Scientist>();
+                    Scientist scientist = h.GetComponent<Scientist>();
                     var blackOpsEnemy = h.GetComponent<EnemyStats>();
 
-                    if (searchForEnemy)
+                    if (scientist)
                     {
-                        searchForEnemy.DoDamage(enemyDamage);
+                        scientist.DoDamage(enemyDamage);
                     }
                     else if (blackOpsEnemy)
                     {

@@ -30,17 +30,17 @@ public class EnemyDamageOverTime : MonoBehaviour
 		{
 			// OverlapBox takes half extents, so the default 4 covers an 8 unit cube, twice the
 			// gizmo size.
-			Collider[] array = Physics.OverlapBox(base.transform.position, this.damageBox);
-			for (int i = 0; i < array.Length; i++)
+			Collider[] colliders = Physics.OverlapBox(base.transform.position, this.damageBox);
+			for (int i = 0; i < colliders.Length; i++)
 			{
-				if (array[i].CompareTag("Enemy"))
+				if (colliders[i].CompareTag("Enemy"))
 				{
-					if (array[i].GetComponent<Scientist>())
+					if (colliders[i].GetComponent<Scientist>())
 					{
-						Scientist component = array[i].GetComponent<Scientist>();
-						component.DoDamage(this.damagePerTick);
+						Scientist scientist = colliders[i].GetComponent<Scientist>();
+						scientist.DoDamage(this.damagePerTick);
 						// Compared after DoDamage has run, so health already includes this tick.
-						if (component.health < 1)
+						if (scientist.health < 1)
 						{
 							this.gs.Hitmarker(true);
 						}
@@ -49,9 +49,9 @@ public class EnemyDamageOverTime : MonoBehaviour
 							this.gs.Hitmarker(false);
 						}
 					}
-					else if (array[i].GetComponent<EnemyStats>())
+					else if (colliders[i].GetComponent<EnemyStats>())
 					{
-						array[i].GetComponent<EnemyStats>().DoDamage(this.damagePerTick, true);
+						colliders[i].GetComponent<EnemyStats>().DoDamage(this.damagePerTick, true);
 					}
 				}
 			}

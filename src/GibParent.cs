@@ -43,7 +43,7 @@ public class GibParent : MonoBehaviour
     private void Start() {
         // Gibs that start with no health, for example when restored from a save, explode
         // immediately.
-        if ((gibHealth <= 0 && !gibbed)) {
+        if (gibHealth <= 0 && !gibbed) {
             Gib();
         }
 

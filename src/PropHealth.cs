@@ -138,7 +138,7 @@ public class PropHealth : MonoBehaviour, IShootable
 
                 this.enabled = false;
 
-                col.enabled = disableCol ? false : true;
+                col.enabled = !disableCol;
             }
 
             currentHealthLevel++;

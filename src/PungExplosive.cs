@@ -216,11 +216,11 @@ public class PungExplosive : MonoBehaviour
             {
                 if (c.GetComponent<Scientist>())
                 {
-                    Scientist stats = c.GetComponent<Scientist>();
-                    stats.DoDamage(enemyDamage);
+                    Scientist scientist = c.GetComponent<Scientist>();
+                    scientist.DoDamage(enemyDamage);
                     // Reads health after DoDamage and subtracts the damage again, so the kill
                     // marker compares against health that was already reduced.
-                    if (stats.health - enemyDamage < 0)
+                    if (scientist.health - enemyDamage < 0)
                     {
                         gs.Hitmarker(true);
                     }
