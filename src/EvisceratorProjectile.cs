@@ -245,7 +245,7 @@ public class EvisceratorProjectile : MonoBehaviour
                         if (shouldntpassThrough)
                         {
                             breakOut = false;
-                            if (particleSystemChild & m) m.transform.parent = null;
+                            if (particleSystemChild && m) m.transform.parent = null;
                         }
                     }
                 }

@@ -57,7 +57,7 @@ public class GunScript : MonoBehaviour
         {
             _trackingEnemy = value;
             // Setting null hides the lock marker; any enemy shows it above that enemy.
-            tracking = value == null ? false : true;
+            tracking = value != null;
             controllerLock.gameObject.SetActive(tracking);
             if (!tracking)
             {
@@ -149,9 +149,7 @@ public class GunScript : MonoBehaviour
         if (tracking)
         {
             controllerLock.transform.position = trackingEnemy.transform.position + trackingEnemy.burnEffectPositionModifier * 1.5f;
-            Quaternion rot;
-
-            rot = Quaternion.LookRotation((trackingEnemy.transform.position + trackingEnemy.burnEffectPositionModifier * 1.5f - camTransform.position).normalized);
+            Quaternion rot = Quaternion.LookRotation((trackingEnemy.transform.position + trackingEnemy.burnEffectPositionModifier * 1.5f - camTransform.position).normalized);
             // Converts the pitch to -180..180 so looking up gives a negative angle, e.g. 350
             // becomes -10.
             float x = rot.eulerAngles.x % 360;
@@ -278,21 +276,21 @@ public class GunScript : MonoBehaviour
         float distance = 999;
         float angle = 25;
         EnemyStats closestEnemy = null;
-        foreach (var i in FindObjectsOfType<EnemyStats>())
+        foreach (var enemy in FindObjectsOfType<EnemyStats>())
         {
             // An enemy only counts if the line of sight reaches it first.
-            Physics.Linecast(camTransform.position, i.transform.position + Vector3.up, out RaycastHit hit, 4097);
-            float dist = Vector3.Distance(transform.position, i.transform.position);
-            float angleAmt = Vector3.Angle(camTransform.forward, i.transform.position + i.burnEffectPositionModifier - camTransform.position);
-            if (hit.transform == i.transform && !i.dead && angleAmt < angle)
+            Physics.Linecast(camTransform.position, enemy.transform.position + Vector3.up, out RaycastHit hit, 4097);
+            float dist = Vector3.Distance(transform.position, enemy.transform.position);
+            float angleAmt = Vector3.Angle(camTransform.forward, enemy.transform.position + enemy.burnEffectPositionModifier - camTransform.position);
+            if (hit.transform == enemy.transform && !enemy.dead && angleAmt < angle)
             {
                 angle = angleAmt;
-                closestEnemy = i;
+                closestEnemy = enemy;
                 // The tighter angle decides the pick; the distance check never changes the result.
                 if (dist < distance)
                 {
                     distance = dist;
-                    closestEnemy = i;
+                    closestEnemy = enemy;
                 }
             }
         }

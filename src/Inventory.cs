@@ -171,8 +171,7 @@ public TextMeshProUGUI ammoCount;
 
     void Start()
     {
-        var coroutine = FirstEquip();
-        StartCoroutine(coroutine);
+        StartCoroutine(FirstEquip());
     }
 
 
@@ -222,15 +221,15 @@ public TextMeshProUGUI ammoCount;
 
         if (weaponWheelOpen) UpdateWheel();
 
-        KeyCode a = InputSetup.IsKey(InputSetup.InventoryBinds);
-        KeyCode b = InputSetup.IsKey(InputSetup.InventoryBinds2);
-        if (InputSetup.GetKeyDown(a))
+        KeyCode slotKey = InputSetup.IsKey(InputSetup.InventoryBinds);
+        KeyCode slotKey2 = InputSetup.IsKey(InputSetup.InventoryBinds2);
+        if (InputSetup.GetKeyDown(slotKey))
         {
-            HitSwitchKey(a);
+            HitSwitchKey(slotKey);
         }
-        if (InputSetup.GetKeyDown(b))
+        if (InputSetup.GetKeyDown(slotKey2))
         {
-            HitSwitchKey(b);
+            HitSwitchKey(slotKey2);
         }
 
         if (InputSetup.GetKeyDown(InputSetup.IsKey(InputSetup.LastWeapon)) && amountOfHeldWeapons > 1)
@@ -437,8 +436,8 @@ public TextMeshProUGUI ammoCount;
 
     IEnumerator FillMe2()
     {
-        bool boolean = true;
-        while (boolean)
+        bool keepFilling = true;
+        while (keepFilling)
         {
             for (int i = 0; i < ammo.Count; i++)
             {

@@ -214,7 +214,7 @@ public class PlayerMelee : MonoBehaviour
         yield return new WaitForEndOfFrame();
         while (true)
         {
-            bool t = false;
+            bool targetDetected = false;
 
             if (!meleeing)
             {
@@ -265,14 +265,14 @@ public class PlayerMelee : MonoBehaviour
                 if (((c[i].CompareTag("Enemy") || c[i].CompareTag("Power Supply")) || c[i].CompareTag("Barrel") && c[i].name.ToLower().Contains("collectable")) && targetInVision)
                 {
                     if (targetInVision)
-                        t = true;
+                        targetDetected = true;
                 }
             }
 
             // The setter is only hit when the value changes, so the interact colour is not
             // rewritten every frame.
-            if(t != detectedEnemy)
-                detectedEnemy = t;
+            if(targetDetected != detectedEnemy)
+                detectedEnemy = targetDetected;
 
             yield return null;
         }
@@ -401,7 +401,7 @@ public class PlayerMelee : MonoBehaviour
                 }
                 if (c[i].CompareTag("Enemy") && targetInVision)
                 {
-                    if (!(c[i].name == "Gib"))
+                    if (c[i].name != "Gib")
                     {
                         if (c[i].GetComponent<Scientist>())
                         {

@@ -52,21 +52,21 @@ public class VisceraHot : BaseModifier
 		}
 		if (this.movement.rawDir.magnitude > 0.5f || this.meleeing)
 		{
-			this.lerp = 1f;
+			this.targetTimeScale = 1f;
 			RuntimeManager.StudioSystem.setParameterByName("Menu Filter", 0f, false);
 		}
 		else
 		{
 			// Scales with unscaled time so the fire-rate boost and blend speed hold even when
 			// timeScale is low.
-			this.lerp = 0.025f;
+			this.targetTimeScale = 0.025f;
 			// Shortens the shot cooldown by a third of real time while standing still.
 			this.gs.waitTilNextShot -= Time.unscaledDeltaTime / 3f;
 			RuntimeManager.StudioSystem.setParameterByName("Menu Filter", 1f, false);
 		}
 		// Eases timeScale toward the target; at 60 fps each frame closes about 7.5% of the gap.
-		Time.timeScale = Mathf.Lerp(Time.timeScale, this.lerp, 4.5f * Time.unscaledDeltaTime);
+		Time.timeScale = Mathf.Lerp(Time.timeScale, this.targetTimeScale, 4.5f * Time.unscaledDeltaTime);
 	}
 
-	private float lerp;
+	private float targetTimeScale;
 }
