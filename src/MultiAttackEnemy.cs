@@ -146,14 +146,14 @@ public class MultiAttackEnemy : EnemyShootScript
                 // The int overload returns 0 to 99, so rolls are whole numbers and a range
                 // reaching 100 is never fully used.
                 float attackRoll = Random.Range(0, 100);
-                int penalty = 0;
+                int chosenIndex = 0;
                 for (int i = 0; i < attacks.Length; i++) {
                     // Every attack whose chance range contains the roll overwrites the choice, so
                     // with overlapping ranges the last one wins; a roll in no range picks the
                     // first attack.
-                    if (attackRoll >= attacks[i].chanceForAttack.x && attackRoll <= attacks[i].chanceForAttack.y) penalty = i;
+                    if (attackRoll >= attacks[i].chanceForAttack.x && attackRoll <= attacks[i].chanceForAttack.y) chosenIndex = i;
                 }
-                currentAttackIndex = penalty;
+                currentAttackIndex = chosenIndex;
                 break;
         }
     }

@@ -97,17 +97,17 @@ public class PulperAttackScript : MonoBehaviour
         yield return new WaitForSeconds(waitToDoCharge);
         anim.Play("Attack", 0, 0f);
         Vector3 attackDirection = (player.position - transform.position).normalized;
-        float distance = distanceToChargeOver;
+        float chargeTimeLeft = distanceToChargeOver;
         bool hit = false;
         agent.velocity = Vector3.zero;
         FMODUnity.RuntimeManager.PlayOneShotAttached(attackSwingSound,gameObject);
 
         // The charge lasts distanceToChargeOver seconds, since it counts down by frame time; a
         // wall within 1.75 units ends it at once.
-        while (distance > 0f) {
-            distance -= Time.deltaTime;
+        while (chargeTimeLeft > 0f) {
+            chargeTimeLeft -= Time.deltaTime;
             if (Physics.Raycast(transform.position, attackDirection, out var obstruction, 1.75f, mask)) {
-                distance = -1;
+                chargeTimeLeft = -1;
             } else {
                 agent.Move(attackDirection * Time.deltaTime * attackSpeed);
             }

@@ -33,18 +33,18 @@ public class StalkerBulletHellSpawner : MonoBehaviour {
             // All three arrays are indexed by difficulty and default to 5 entries, one per level.
             yield return new WaitForSeconds(spawnRatePerDifficulty[(int)DifficultyManager.difficultyLevel]);
 
-            EnemyProjectile leftProj = Instantiate(projectile, transform.position, rightSpawn.rotation)
+            EnemyProjectile rightProj = Instantiate(projectile, transform.position, rightSpawn.rotation)
                 .GetComponent<EnemyProjectile>();
 
             FMODUnity.RuntimeManager.PlayOneShot("event:/Enemies/Stalker/Stalker Spreading Shots");
 
 
-            leftProj.SetVars(org, damagesPerDifficulty[(int)DifficultyManager.difficultyLevel], 
+            rightProj.SetVars(org, damagesPerDifficulty[(int)DifficultyManager.difficultyLevel], 
                 projectileSpeedPerDifficulty[(int)DifficultyManager.difficultyLevel]);
 
-            EnemyProjectile rightProj = Instantiate(projectile, transform.position,
+            EnemyProjectile leftProj = Instantiate(projectile, transform.position,
                 leftSpawn.rotation).GetComponent<EnemyProjectile>();
-            rightProj.SetVars(org, damagesPerDifficulty[(int)DifficultyManager.difficultyLevel],
+            leftProj.SetVars(org, damagesPerDifficulty[(int)DifficultyManager.difficultyLevel],
                 projectileSpeedPerDifficulty[(int)DifficultyManager.difficultyLevel]);
             // Waits one frame before the next interval starts.
             yield return null;

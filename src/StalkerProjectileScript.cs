@@ -28,7 +28,7 @@ public class StalkerProjectileScript : MonoBehaviour {
     Transform player;
     Transform org;
     int damage;
-    float travelDistance;
+    float lastDistanceToPlayer;
     bool shouldCheck;
     bool didCheck;
     float slowFactor = 1f;
@@ -41,7 +41,7 @@ public class StalkerProjectileScript : MonoBehaviour {
     private void OnEnable() {
         player = PlayerReferences.instance.playerTransform;
         // Starting distance to the player, used as the previous distance for the pass test.
-        travelDistance = Vector3.Distance(transform.position, player.position);
+        lastDistanceToPlayer = Vector3.Distance(transform.position, player.position);
         if (!rb) {
             rb = GetComponent<Rigidbody>();
         }
@@ -59,7 +59,7 @@ public class StalkerProjectileScript : MonoBehaviour {
     void Update() {
         if (!didCheck) {
             //This is the new rotation for the bullet.
-            Quaternion targetRotation = Quaternion.LookRotation(new Vector3(player.position.x, player.position.y, player.position.z) - transform.position);
+            Quaternion targetRotation = Quaternion.LookRotation(player.position - transform.position);
             //Makes the bullet rotate based off the new rotation and the speed.
             transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, Time.deltaTime * seekTolerance);
             // Travel direction trails the rotation at 5 per second, which gives curved paths
@@ -75,12 +75,12 @@ public class StalkerProjectileScript : MonoBehaviour {
                     shouldCheck = true;
                 }
 
-                if (distanceToPlayer > travelDistance && shouldCheck) {
+                if (distanceToPlayer > lastDistanceToPlayer && shouldCheck) {
                     didCheck = true;
                 }
             }
 
-            travelDistance = Vector3.Distance(player.position, transform.position);
+            lastDistanceToPlayer = Vector3.Distance(player.position, transform.position);
         }
 
         // Every nearby projectile closer to the player than this one takes 0.25 off speed, each
