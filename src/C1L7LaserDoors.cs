@@ -81,7 +81,7 @@ public class C1L7LaserDoors : MonoBehaviour
         // A saved 0 has no bits, so every door is shown. Values below 8 (none or an Interval)
         // restart the cycle, while Fighting (8) and Finished (16) do not.
         currentPhase = (SequenceSegment)generic.genericAttributes.specialSerialization[0];
-        if ((int)currentPhase < 8)
+        if (currentPhase < SequenceSegment.Fighting)
         {
             StartCoroutine(Iterate());
         }

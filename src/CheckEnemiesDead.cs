@@ -87,7 +87,7 @@ public class CheckEnemiesDead : MonoBehaviour
             // Destroyed or empty entries count as dead.
             if (enemiesToCheck[i])
             {
-                if (enemiesToCheck[i].dead == true)
+                if (enemiesToCheck[i].dead)
                 {
                     deaths++;
                 }

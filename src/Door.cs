@@ -110,7 +110,7 @@ public class Door : MonoBehaviour
             success = false;
         }  
         
-        if (success == false)
+        if (!success)
         {
             Debug.LogError(string.Format("{0} failed to parse closed/open values! Original value: {1}", this.name, origValue));
         }
@@ -127,7 +127,7 @@ public class Door : MonoBehaviour
             closedPosition = SafePosition(generic.genericAttributes.specialSerializationStrings[1].ToVector(), closedPosition);
         }
 
-        open = generic.genericAttributes.specialSerialization[0] == 0 ? false : true;
+        open = generic.genericAttributes.specialSerialization[0] != 0;
 
         targetPosition = open ? openPosition : closedPosition;
 
@@ -278,7 +278,7 @@ public class Door : MonoBehaviour
     {
         // The state is saved before the delay, so a save made during the wait already records the
         // new state.
-        generic.genericAttributes.specialSerialization[0] = _open == true ? 1 : 0;
+        generic.genericAttributes.specialSerialization[0] = _open ? 1 : 0;
         yield return new WaitForSeconds(delay);
 
         RuntimeManager.PlayOneShotAttached(openSound, this.gameObject);

@@ -148,7 +148,7 @@ public class L6Sequence : MonoBehaviour
         // starts drawing.
         blackoutImage.color = new Color(0,0,0,0);
         videoPlayer.Prepare();
-        while(videoPlayer.isPrepared == false)
+        while(!videoPlayer.isPrepared)
         {
             yield return null;
         }

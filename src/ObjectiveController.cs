@@ -59,7 +59,7 @@ public class ObjectiveController : MonoBehaviour
 	
 	// Update is called once per frame
 	void Update () {
-		if(foundObjective == false)
+		if(!foundObjective)
         {
             targetPosition = offScreenLocation;
         }
@@ -67,7 +67,7 @@ public class ObjectiveController : MonoBehaviour
         {
             // The popup sound waits until no tutorial is showing, and plays once per found
             // objective.
-            if (playedObjPopup == false && !GameManager.ShowingTutorial)
+            if (!playedObjPopup && !GameManager.ShowingTutorial)
             {
                 RuntimeManager.PlayOneShot("event:/Misc. SFX/Objective New");
                 playedObjPopup = true;
@@ -76,7 +76,7 @@ public class ObjectiveController : MonoBehaviour
             if(InputSetup.GetKeyDown(InputSetup.IsKey(InputSetup.ObjectiveToggleKey, false)))
             {
                 // The first toggle stops the blink and leaves the panel on its off sprite.
-                if (blinking == true)//Turn blinking off if its still blinking
+                if (blinking)//Turn blinking off if its still blinking
                 {
                     StopCoroutine(c);
                     objectivePanelImg.sprite = objectiveOffSprite;
@@ -114,7 +114,7 @@ public class ObjectiveController : MonoBehaviour
     IEnumerator Blink()
     {
         
-        while (running == true)
+        while (running)
         {
             yield return new WaitForSeconds(timeBetweenFlash);
             objectivePanelImg.sprite = objectiveOnSprite;

@@ -17,7 +17,7 @@ public class PullyNew : MonoBehaviour
             // and colliders are not toggled twice.
             if (_pulling == value) return;
             
-            if(value == false)
+            if(!value)
             {
                 // Clears leftover push speed so the object stops where it was released instead of
                 // sliding.

@@ -61,7 +61,7 @@ public class RotateDoor : Door
 				FMODUnity.RuntimeManager.PlayOneShotAttached(finishSound, gameObject);
 			}
 		}
-		else if ((bool)aud && !hasReached && aud.Event != null && !aud.IsPlaying())
+		else if (aud && !hasReached && aud.Event != null && !aud.IsPlaying())
 		{
 			aud.Play();
 		}

@@ -37,7 +37,7 @@ public class TrailMesh : MonoBehaviour {
     }
 
     private void Update() {
-        if(destroy == false) {
+        if(!destroy) {
             if(transform.localScale != desiredScaleNormal) {
                 transform.localScale = Vector3.MoveTowards(transform.localScale, desiredScaleNormal, scaleSpeedNormal * Time.deltaTime);
             }

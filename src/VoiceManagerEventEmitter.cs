@@ -58,8 +58,7 @@ public class VoiceManagerEventEmitter : MonoBehaviour
     public bool IsPlaying()
     {
         clip.GetInstance().getPlaybackState(out var state);
-        if (state == FMOD.Studio.PLAYBACK_STATE.PLAYING || state == FMOD.Studio.PLAYBACK_STATE.STARTING) return true;
-        else return false;
+        return state == FMOD.Studio.PLAYBACK_STATE.PLAYING || state == FMOD.Studio.PLAYBACK_STATE.STARTING;
     }
 
     IEnumerator PlayRoutine()
