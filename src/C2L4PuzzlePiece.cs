@@ -28,7 +28,6 @@ public class C2L4PuzzlePiece : MonoBehaviour
         rend = GetComponent<Renderer>();
         generic = GetComponent<GenericSerializationClass>();
 
-        _ = GameManager.LoadingQuickSave;
         // Waits a frame so the saved position is in place before it is read below.
         yield return new WaitForEndOfFrame();
 

@@ -31,8 +31,7 @@ public class PowerSupply : MonoBehaviour, IShootable
     {
         // Slot 0 of specialSerialization stores the off state, 1 meaning off. The array must have
         // at least one element.
-        bool newOff = generic.genericAttributes.specialSerialization[0] == 1;
-        off = newOff;
+        off = generic.genericAttributes.specialSerialization[0] == 1;
         if (off)
         {
             sprRend.sprite = offSprite;

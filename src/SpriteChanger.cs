@@ -109,7 +109,6 @@ public class SpriteChanger : MonoBehaviour {
 		try
 		{
 			block.SetTexture ("_EmissionMap", emitMap);
-			block.SetTexture("_EmissionMap", emitMap);
 			// Intensity is converted from linear to gamma space before scaling white.
 			block.SetColor ("_EmissionColor", Color.white * Mathf.LinearToGammaSpace(emissionIntensity));
 		}

@@ -68,9 +68,7 @@ public class VoiceClip
         {
             for (int i = 0; i < objectsAttachedTo.Length; i++)
             {
-                EventInstance temp = RuntimeManager.CreateInstance(studioEvent);
-
-                eventInstance.Add(temp);
+                eventInstance.Add(RuntimeManager.CreateInstance(studioEvent));
             }
         }
         else
