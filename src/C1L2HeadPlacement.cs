@@ -5,7 +5,7 @@ using UnityEngine.UI;
 public class C1L2HeadPlacement : MonoBehaviour
 {
     private ObjectiveController inv { get { return PlayerReferences.instance.objectiveController; } }
-    bool yes;
+    bool interactEnabled;
 
     InteractScript interactScript;
 
@@ -17,9 +17,9 @@ public class C1L2HeadPlacement : MonoBehaviour
     private void LateUpdate()
     {
         // The flag makes this fire once. Later disabling of interactScript is not undone here.
-        if(inv.objectivesCollected >= 1 && !yes)
+        if(inv.objectivesCollected >= 1 && !interactEnabled)
         {
-            yes = true;
+            interactEnabled = true;
             interactScript.enabled = true;
         }
     }

@@ -198,18 +198,18 @@ public class C2L4PuzzleElevator : MonoBehaviour
 
     #region Helper Functions
     void ToggleGroupActive(GameObject[] group, bool active) {
-        foreach (GameObject radio in group) {
-            radio.SetActive(active);
+        foreach (GameObject member in group) {
+            member.SetActive(active);
         }
     }
     void ToggleColliderActive(GameObject[] group, bool active) {
-        foreach (GameObject radio in group) {
-            radio.GetComponent<Collider>().enabled = active;
+        foreach (GameObject member in group) {
+            member.GetComponent<Collider>().enabled = active;
         }
     }
     void ChangeMaterial(GameObject[] group, Material targetMaterial) {
-        foreach (GameObject radio in group) {
-            radio.GetComponent<Renderer>().material = targetMaterial;
+        foreach (GameObject member in group) {
+            member.GetComponent<Renderer>().material = targetMaterial;
         }
     }
     #endregion

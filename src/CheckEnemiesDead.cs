@@ -41,13 +41,13 @@ public class CheckEnemiesDead : MonoBehaviour
 
                 for (int k = 0; k < parents[pa].transform.childCount; k++)
                 {
-                    EnemyStats test = null;
+                    EnemyStats enemy = null;
 
-                    parents[pa].transform.GetChild(k).TryGetComponent(out test);
+                    parents[pa].transform.GetChild(k).TryGetComponent(out enemy);
 
-                    if (test != null)
+                    if (enemy != null)
                     {
-                        enemiesToCheck.Add(test);
+                        enemiesToCheck.Add(enemy);
                     }
                 }
             }
@@ -60,13 +60,13 @@ public class CheckEnemiesDead : MonoBehaviour
         {
             for (int k = 0; k < parentToAdd.childCount; k++)
             {
-                EnemyStats test = null;
+                EnemyStats enemy = null;
 
-                parentToAdd.GetChild(k).TryGetComponent(out test);
+                parentToAdd.GetChild(k).TryGetComponent(out enemy);
 
-                if (test != null)
+                if (enemy != null)
                 {
-                    enemiesToCheck.Add(test);
+                    enemiesToCheck.Add(enemy);
                 }
             }
         }

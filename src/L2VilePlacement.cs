@@ -16,7 +16,7 @@ public class L2VilePlacement : MonoBehaviour
     /// <summary>
     /// Slot 0 of specialSerialization holds 1 once the cell is placed.
     /// </summary>
-    private ObjectiveController obj { get { return PlayerReferences.instance.objectiveController; } }
+    private ObjectiveController objectiveController { get { return PlayerReferences.instance.objectiveController; } }
     private Renderer rend;
 
     [EventRef]
@@ -47,8 +47,8 @@ public class L2VilePlacement : MonoBehaviour
         if (animationOnly) return;
         // A placement restored from a save sets loading, so it does not use up an objective a
         // second time.
-        bool placed = generic.genericAttributes.specialSerialization[0] == 1;
-        if (placed) {
+        bool savedPlaced = generic.genericAttributes.specialSerialization[0] == 1;
+        if (savedPlaced) {
             this.loading = true;
             Place();
         }
@@ -98,7 +98,7 @@ public class L2VilePlacement : MonoBehaviour
         placed = true;
         generic.genericAttributes.specialSerialization[0] = 1;
         // Placing needs a collected objective (the cell), except when a save restores it.
-        if (!loading && obj.objectivesCollected <= 0) {
+        if (!loading && objectiveController.objectivesCollected <= 0) {
             RuntimeManager.PlayOneShot(noPlaceSound, transform.position);
             placed = false;
             generic.genericAttributes.specialSerialization[0] = 0;
@@ -106,7 +106,7 @@ public class L2VilePlacement : MonoBehaviour
         }
         StartCoroutine(StartPlacement());
         RuntimeManager.PlayOneShot(placeSound, transform.position);
-        if (!loading) obj.objectivesCollected--;
+        if (!loading) objectiveController.objectivesCollected--;
     }
     private IEnumerator StartPlacement() {
         currentIdleFrame = 0;

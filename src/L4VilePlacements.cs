@@ -27,17 +27,17 @@ public class L4VilePlacements : MonoBehaviour
 		{
             yield return new WaitForSeconds(0.25f);
 
-            int i = 0;
+            int activeCount = 0;
             for (int k = 0; k < blankChecks.Length; k++)
             {
                 if (blankChecks[k].activeInHierarchy)
                 {
-                    i++;
+                    activeCount++;
                 }
             }
 
             // An empty array always counts as complete, so eventInvoke fires on the first check.
-            if (i >= blankChecks.Length)
+            if (activeCount >= blankChecks.Length)
             {
                 if(!invoked)
                 {

@@ -2,13 +2,13 @@ using UnityEngine;
 
 public class ShowObjectiveOnHit : MonoBehaviour
 {
-    ObjectiveController obj => PlayerReferences.instance.objectiveController;
+    ObjectiveController objectiveController => PlayerReferences.instance.objectiveController;
 
     private void OnTriggerEnter(Collider other)
     {
         if (other.CompareTag("Player"))
         {
-            obj.foundObjective = true;
+            objectiveController.foundObjective = true;
             // Destroying the trigger means the objective is flagged only once.
             Destroy(gameObject);
         }

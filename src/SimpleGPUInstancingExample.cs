@@ -14,7 +14,7 @@ public class SimpleGPUInstancingExample : MonoBehaviour
         for (int i = 0; i < 1000; ++i)
         {
             // spawn instance
-            Transform obj = Instantiate(Prefab, new Vector3(Random.Range(-bounds, bounds), bounds + Random.Range(-bounds, bounds), Random.Range(-bounds, bounds)), Quaternion.identity);
+            Transform instance = Instantiate(Prefab, new Vector3(Random.Range(-bounds, bounds), bounds + Random.Range(-bounds, bounds), Random.Range(-bounds, bounds)), Quaternion.identity);
 
             // set random color
             var prop = new MaterialPropertyBlock();
@@ -22,7 +22,7 @@ public class SimpleGPUInstancingExample : MonoBehaviour
             prop.SetColor("_Color", color);
             // One property block per renderer keeps a single shared material, so all 1000 copies
             // can still be instanced while each gets its own _Color.
-            obj.GetComponent<MeshRenderer>().SetPropertyBlock(prop);
+            instance.GetComponent<MeshRenderer>().SetPropertyBlock(prop);
         }
     }
 }
