@@ -30,7 +30,7 @@ public class L6Sequence : MonoBehaviour
     /// Pure-alpha step, so adding it to the blackout raises only opacity and leaves the black
     /// colour alone.
     /// </summary>
-    Color c = new Color(0, 0, 0, 1);
+    Color alphaStep = new Color(0, 0, 0, 1);
     public void EndLevel()
     {
         PlayerReferences.instance.inventory.enabled = false;
@@ -63,20 +63,20 @@ public class L6Sequence : MonoBehaviour
         // 60 fps each step adds about 0.083.
         while (segmentHandler.blackout.color.a < knockoutMidDensity)
         {
-            segmentHandler.blackout.color += c * knockoutBlackoutSpeed * Time.deltaTime;
+            segmentHandler.blackout.color += alphaStep * knockoutBlackoutSpeed * Time.deltaTime;
             yield return null;
         }
         // Stops at the first frame alpha drops to zero or below, which can leave a small negative
         // alpha before the final fade-in.
         while (segmentHandler.blackout.color.a > 0)
         {
-            segmentHandler.blackout.color -= c * knockoutBlackoutSpeed * Time.deltaTime;
+            segmentHandler.blackout.color -= alphaStep * knockoutBlackoutSpeed * Time.deltaTime;
             yield return null;
         }
 
         while (segmentHandler.blackout.color.a < 1)
         {
-            segmentHandler.blackout.color += c * knockoutBlackoutSpeed * Time.deltaTime;
+            segmentHandler.blackout.color += alphaStep * knockoutBlackoutSpeed * Time.deltaTime;
             yield return null;
         }
         PlayVideoCall();
@@ -127,18 +127,18 @@ public class L6Sequence : MonoBehaviour
         GetComponent<Camera>().enabled = true;
         PauseScript.CanPause = false;
         System.GC.Collect(0);
-        float v = -1;
+        float volume = -1;
         // The starting volume is stored so that the master VCA can be restored after
         // StopAllMusicAndSounds. Without it, the game would stay muted.
         float orig;
         RuntimeManager.GetVCA("vca:/Master VCA").getVolume(out orig);
-        RuntimeManager.GetVCA("vca:/Master VCA").getVolume(out v);
+        RuntimeManager.GetVCA("vca:/Master VCA").getVolume(out volume);
         // Fades master volume by 0.75 per second, so a volume of 1 reaches zero in about 1.33
         // seconds. This relies on the VCA reporting zero or less once it is set there.
-        while (v > 0)
+        while (volume > 0)
         {
-            RuntimeManager.GetVCA("vca:/Master VCA").setVolume(v - (Time.deltaTime * 0.75f));
-            RuntimeManager.GetVCA("vca:/Master VCA").getVolume(out v);
+            RuntimeManager.GetVCA("vca:/Master VCA").setVolume(volume - (Time.deltaTime * 0.75f));
+            RuntimeManager.GetVCA("vca:/Master VCA").getVolume(out volume);
             yield return null;
         }
 

@@ -19,7 +19,7 @@ public class Locker : MonoBehaviour
 
     Vector3 targetEuler;
     bool open;
-    private LockerDisable dis;
+    private LockerDisable lockerDisable;
     private GenericSerializationClass generic;
     private void OnEnable()
     {
@@ -29,7 +29,7 @@ public class Locker : MonoBehaviour
 
     void Start()
     {
-        dis = GetComponentInChildren<LockerDisable>();
+        lockerDisable = GetComponentInChildren<LockerDisable>();
         targetEuler = closedEuler;
         if (generic.genericAttributes.specialSerialization[0] == 1)
         {
@@ -60,9 +60,9 @@ public class Locker : MonoBehaviour
             Invoke("TurnDoorColliderOn", 0.5f);
         }
 
-        if(dis && open)
+        if(lockerDisable && open)
         {
-            dis.SendOpen();
+            lockerDisable.SendOpen();
         }
 
         targetEuler = open ? openEuler : closedEuler;

@@ -39,14 +39,14 @@ public class ObjectiveController : MonoBehaviour
     public Image[] objectiveImgs;
     bool playedObjPopup = false;
 
-    private Coroutine c;
+    private Coroutine blinkRoutine;
     private Vector3 targetPosition;
     // Use this for initialization
     void Start ()
     {
         targetPosition = offScreenLocation;
         // The blink starts at once, but the panel stays off screen until foundObjective is set.
-        c = StartCoroutine(Blink());
+        blinkRoutine = StartCoroutine(Blink());
         objectiveText.text = ls.objectiveDescription;
         if (ls.objSprite != null)
         {
@@ -78,7 +78,7 @@ public class ObjectiveController : MonoBehaviour
                 // The first toggle stops the blink and leaves the panel on its off sprite.
                 if (blinking)//Turn blinking off if its still blinking
                 {
-                    StopCoroutine(c);
+                    StopCoroutine(blinkRoutine);
                     objectivePanelImg.sprite = objectiveOffSprite;
                     blinking = false;
                 }
@@ -134,13 +134,13 @@ public class ObjectiveController : MonoBehaviour
     /// </summary>
     public void DeCompleteObjective()
     {
-        if(c != null)
-            StopCoroutine(c);
+        if(blinkRoutine != null)
+            StopCoroutine(blinkRoutine);
         foundObjective = true;
         playedObjPopup = false;
         running = true;
         blinking = true;
-        c = StartCoroutine(Blink());
+        blinkRoutine = StartCoroutine(Blink());
     }
 
     /// <summary>
@@ -148,7 +148,7 @@ public class ObjectiveController : MonoBehaviour
     /// </summary>
     IEnumerator CompleteObjectives()
     {
-        StopCoroutine(c);
+        StopCoroutine(blinkRoutine);
         running = false;
         objectivePanelImg.sprite = objectiveOnSprite;
         RuntimeManager.PlayOneShot("event:/Misc. SFX/Objective Complete");

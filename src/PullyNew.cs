@@ -50,12 +50,12 @@ public class PullyNew : MonoBehaviour
             // Includes inactive gibs, so ones enabled later still ignore this collider; this scans
             // the whole scene on every toggle.
             var gibs = FindObjectsOfType<GibScript>(true);
-            foreach (var item in gibs)
+            foreach (var gib in gibs)
             {
-                Collider col1 = item.GetComponent<Collider>();
-                if (col1)
+                Collider gibCollider = gib.GetComponent<Collider>();
+                if (gibCollider)
                 {
-                    Physics.IgnoreCollision(col1, col, pulling);
+                    Physics.IgnoreCollision(gibCollider, col, pulling);
                 }
             }
             
@@ -178,8 +178,8 @@ public class PullyNew : MonoBehaviour
             return input.magnitude; 
         } }
 
-    private Vector3 a;
-    private Vector3 b;
+    private Vector3 beginVis;
+    private Vector3 endVis;
 
 
     private PlayerMovement movementScript { get {
@@ -294,11 +294,11 @@ public class PullyNew : MonoBehaviour
     private void OnDrawGizmosSelected()
     {
         Gizmos.color = Color.red;
-        Gizmos.DrawSphere(a, 0.5f);
+        Gizmos.DrawSphere(beginVis, 0.5f);
         Gizmos.color = Color.blue;
-        Gizmos.DrawSphere(b, 0.5f);
+        Gizmos.DrawSphere(endVis, 0.5f);
         Gizmos.color = Color.yellow;
-        Gizmos.DrawLine(a, b);
+        Gizmos.DrawLine(beginVis, endVis);
     }
 
     /// <summary>

@@ -9,20 +9,20 @@ public class SlowInside : MonoBehaviour {
 
     private void OnTriggerExit(Collider other)
     {
-        bool cond = false;
+        bool isPlayer = false;
 
         // With advanced set, only the waterPlayer collider counts; otherwise any Player-tagged
         // collider does.
         if(advanced)
         {
-            cond = other == PlayerReferences.instance.waterPlayer;
+            isPlayer = other == PlayerReferences.instance.waterPlayer;
         }
         else
         {
-            cond = other.CompareTag("Player");
+            isPlayer = other.CompareTag("Player");
         }
 
-        if (cond)
+        if (isPlayer)
         {
             PlayerReferences.instance.movement.slowModifier = 1f;
             PlayerReferences.instance.movement.checkSlow = true;
@@ -32,18 +32,18 @@ public class SlowInside : MonoBehaviour {
 
     private void OnTriggerEnter(Collider other)
     {
-        bool cond = false;
+        bool isPlayer = false;
 
         if (advanced)
         {
-            cond = other == PlayerReferences.instance.waterPlayer;
+            isPlayer = other == PlayerReferences.instance.waterPlayer;
         }
         else
         {
-            cond = other.CompareTag("Player");
+            isPlayer = other.CompareTag("Player");
         }
 
-        if (cond)
+        if (isPlayer)
         {
             PlayerReferences.instance.movement.slowModifier = 0.5f;
             PlayerReferences.instance.movement.checkSlow = true;

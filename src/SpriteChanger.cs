@@ -4,7 +4,7 @@ using System.Collections;
 public class SpriteChanger : MonoBehaviour {
 
 	SpriteRenderer rend;
-	Renderer rend2;
+	Renderer meshRend;
 	Material mat;
 
 	public Texture emitTex;
@@ -30,7 +30,7 @@ public class SpriteChanger : MonoBehaviour {
 		}
 		else
 		{
-			rend2 = GetComponent<MeshRenderer>();
+			meshRend = GetComponent<MeshRenderer>();
 		}
 	}
 
@@ -98,11 +98,11 @@ public class SpriteChanger : MonoBehaviour {
 			}
 		} else
 		{
-			rend2.GetPropertyBlock (block);
+			meshRend.GetPropertyBlock (block);
 
-			if (!rend2.material.IsKeywordEnabled ("_EMISSION"))
+			if (!meshRend.material.IsKeywordEnabled ("_EMISSION"))
 			{
-				rend2.material.EnableKeyword ("_EMISSION");
+				meshRend.material.EnableKeyword ("_EMISSION");
 			}
 		}
 
@@ -117,7 +117,7 @@ public class SpriteChanger : MonoBehaviour {
 		}
 			
 		if (rend) rend.SetPropertyBlock (block);
-		else rend2.SetPropertyBlock (block);
+		else meshRend.SetPropertyBlock (block);
 
 		// Recording the value stops Update from reapplying every frame.
 		lastEmissionIntensity = emissionIntensity;
@@ -132,7 +132,7 @@ public class SpriteChanger : MonoBehaviour {
 		}
 		else
 		{
-            rend2.material.mainTexture = newSprite.texture;
+            meshRend.material.mainTexture = newSprite.texture;
         }
 	}
 
@@ -140,8 +140,8 @@ public class SpriteChanger : MonoBehaviour {
 	{
 		// materials returns a copy of the array, so it is edited and assigned back; changeMatIndex
 		// must be in range.
-		Material[] mat = rend2.materials;
+		Material[] mat = meshRend.materials;
 		mat [changeMatIndex] = newMat;
-		rend2.materials = mat;
+		meshRend.materials = mat;
 	}
 }

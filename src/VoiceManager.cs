@@ -39,13 +39,13 @@ public class VoiceManager : MonoBehaviour
     public void PlayOneLiner()
     {
         if (GameManager.GAME_STATE == GameManager.GameState.Dead || !GeneralSettings.globalSettings.oneliners) return;
-        var type = oneLiner.PlayClip(extraChanceForOneLiner);
+        var result = oneLiner.PlayClip(extraChanceForOneLiner);
 
         // Each missed chance raises the next one-liner's bonus chance by 5. Any other result,
         // played or blocked, resets the bonus to 0.
-        extraChanceForOneLiner = type == VoiceClip.ReturnReason.MissedChance ? extraChanceForOneLiner + 5 : 0;
+        extraChanceForOneLiner = result == VoiceClip.ReturnReason.MissedChance ? extraChanceForOneLiner + 5 : 0;
 
-        if (type == VoiceClip.ReturnReason.Complete)
+        if (result == VoiceClip.ReturnReason.Complete)
         {
             ResetOneLiner();
         }

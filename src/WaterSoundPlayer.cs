@@ -9,7 +9,7 @@ public class WaterSoundPlayer : MonoBehaviour
 
     bool played;
 
-    Collider c;
+    Collider waterCollider;
 
     /// <summary>
     /// Each frame casts 0.25 units down from the water player against this collider only; a hit
@@ -18,13 +18,13 @@ public class WaterSoundPlayer : MonoBehaviour
     System.Collections.IEnumerator Start()
     {
         var ray = new Ray(PlayerReferences.instance.PlayerPosition, Vector3.down);
-        c = GetComponent<Collider>();
+        waterCollider = GetComponent<Collider>();
 
         while (true)
         {
             ray.origin = PlayerReferences.instance.waterPlayer.transform.position;
 
-            if (c.Raycast(ray, out RaycastHit hit, 0.25f))
+            if (waterCollider.Raycast(ray, out RaycastHit hit, 0.25f))
             {
                 // played is shared with the trigger callbacks, so enter and exit sounds always
                 // alternate whichever path notices first.
