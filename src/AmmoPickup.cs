@@ -33,8 +33,8 @@ public class AmmoPickup : MonoBehaviour
 			// Going back to visible shows the flash sprite first; Update swaps to the default
 			// sprite after 0.1 s.
 			this.rend.sprite = (value ? this.disabledSprite : this.flashSprite);
-			this.mat.SetFloat("_ColorBobSpeed", (float)(value ? 0 : 15));
-			this.mat.SetFloat("_ColorAmount", (float)(value ? 0 : 1));
+			this.mat.SetFloat("_ColorBobSpeed", value ? 0f : 15f);
+			this.mat.SetFloat("_ColorAmount", value ? 0f : 1f);
 			this.currentWaitToRespawn = this.respawnTime;
 			// The collider is off while waiting, so the pickup cannot be collected again before it
 			// respawns.

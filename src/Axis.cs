@@ -31,8 +31,7 @@ public class Axis
 		set
 		{
 			_controllerAxisName = value;
-			JoyAxis[] array = InputSetup.joyAxis;
-			foreach (JoyAxis joyAxis in array)
+			foreach (JoyAxis joyAxis in InputSetup.joyAxis)
 			{
 				if (joyAxis.joyName == value)
 				{
@@ -50,16 +49,16 @@ public class Axis
 	{
 		get
 		{
-			return (!((float)Mathf.Abs(rawKey) > Mathf.Abs(axisPosition))) ? 5 : 10;
+			return (Mathf.Abs(rawKey) > Mathf.Abs(axisPosition)) ? 10 : 5;
 		}
 	}
 
 	public void UpdatePosition()
 	{
-		float num = 0f;
+		float controllerValue = 0f;
 		if (controllerAxisName.Length > 0)
 		{
-			num = Input.GetAxis(controllerAxisName) * ((!invert) ? 1 : (-1));
+			controllerValue = Input.GetAxis(controllerAxisName) * (invert ? -1 : 1);
 		}
 		// A direction held last frame wins over the opposite key, so pressing both keeps the first
 		// one.
@@ -71,9 +70,9 @@ public class Axis
 		{
 			rawKey = -1;
 		}
-		else if (num != 0f)
+		else if (controllerValue != 0f)
 		{
-			rawKey = ((num < 0f) ? (-1) : 1);
+			rawKey = (controllerValue < 0f) ? -1 : 1;
 		}
 		else
 		{
@@ -90,9 +89,9 @@ public class Axis
 			axisPosition = 0f;
 		}
 		// A live controller reading is used as is, without smoothing.
-		if (num != 0f)
+		if (controllerValue != 0f)
 		{
-			axisPosition = num;
+			axisPosition = controllerValue;
 		}
 		else
 		{

@@ -19,8 +19,8 @@ public class HealthPickup : MonoBehaviour
 		{
 			this._waiting = value;
 			this.mat.SetColor("_DisabledColor", value ? new Color(0.2f, 0.2f, 0.2f, 0f) : Color.white);
-			this.mat.SetFloat("_ColorBobSpeed", (float)(value ? 0 : 15));
-			this.mat.SetFloat("_ColorAmount", (float)(value ? 0 : 1));
+			this.mat.SetFloat("_ColorBobSpeed", value ? 0f : 15f);
+			this.mat.SetFloat("_ColorAmount", value ? 0f : 1f);
 			this.currentWaitToRespawn = this.respawnTime;
 		}
 	}

@@ -90,7 +90,7 @@ public class JoyAxis
 			{
 				return 0f;
 			}
-			return Input.GetAxis(joyName) * ((!invert) ? 1 : (-1));
+			return Input.GetAxis(joyName) * (invert ? -1 : 1);
 		}
 	}
 
@@ -129,7 +129,7 @@ public class JoyAxis
 		}
 		// Any nonzero reading counts as pressed, so there is no dead zone beyond what the input
 		// manager applies.
-		plusPressed = ((!excluded) ? (axisDirection > 0f) : false);
-		minusPressed = ((!excluded) ? (axisDirection < 0f) : false);
+		plusPressed = !excluded && axisDirection > 0f;
+		minusPressed = !excluded && axisDirection < 0f;
 	}
 }

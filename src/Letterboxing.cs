@@ -16,20 +16,20 @@ public class Letterboxing : MonoBehaviour
 
 	private void Update()
 	{
-		float num = (float)Screen.width / (float)Screen.height;
-		// Example: on 4:3, ratio 0.75 gives num2 0.25, so the rect is y 0.125 and height 0.75.
-		float num2 = 1f - num / (16f / 9f);
-		float num3 = num / (16f / 9f);
-		float num4 = 1f / num3;
-		if (num3 < 1f)
+		float screenAspect = (float)Screen.width / Screen.height;
+		// Example: on 4:3, ratio 0.75 gives barHeight 0.25, so the rect is y 0.125 and height 0.75.
+		float barHeight = 1f - screenAspect / KEEP_ASPECT;
+		float heightScale = screenAspect / KEEP_ASPECT;
+		float widthScale = 1f / heightScale;
+		if (heightScale < 1f)
 		{
-			cam.rect = new Rect(0f, num2 / 2f, 1f, 1f - num2);
+			cam.rect = new Rect(0f, barHeight / 2f, 1f, 1f - barHeight);
 		}
 		else
 		{
-			// Example: on 21:9, num4 is about 0.76, so about 12% of the width is barred on each
-			// side.
-			cam.rect = new Rect((1f - num4) / 2f, 0f, num4, 1f);
+			// Example: on 21:9, widthScale is about 0.76, so about 12% of the width is barred on
+			// each side.
+			cam.rect = new Rect((1f - widthScale) / 2f, 0f, widthScale, 1f);
 		}
 	}
 }

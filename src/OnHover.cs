@@ -8,7 +8,7 @@ public class OnHover : MonoBehaviour, IPointerEnterHandler, IEventSystemHandler,
 {
 	private void Start()
 	{
-		this.butt = base.GetComponent<Selectable>();
+		this.selectable = base.GetComponent<Selectable>();
 	}
 
 	/// <summary>
@@ -17,22 +17,17 @@ public class OnHover : MonoBehaviour, IPointerEnterHandler, IEventSystemHandler,
 	/// </summary>
 	public void OnPointerEnter(PointerEventData pointerEventData)
 	{
-		if (this.butt && this.butt.enabled && this.butt.interactable)
+		if (this.selectable && this.selectable.enabled && this.selectable.interactable)
 		{
-			this.butt.Select();
+			this.selectable.Select();
 			return;
 		}
 		// Objects with a Selectable that is disabled or not interactable get no hover feedback
 		// here.
-		if (!this.butt)
+		if (!this.selectable)
 		{
 			RuntimeManager.PlayOneShot(this.hoverSound, default(Vector3));
-			UnityEvent hoverEvent = this.HoverEvent;
-			if (hoverEvent == null)
-			{
-				return;
-			}
-			hoverEvent.Invoke();
+			this.HoverEvent?.Invoke();
 		}
 	}
 
@@ -42,17 +37,12 @@ public class OnHover : MonoBehaviour, IPointerEnterHandler, IEventSystemHandler,
 	/// </summary>
 	public void OnSelect(BaseEventData eventData)
 	{
-		if (this.butt && !this.butt.enabled && !this.butt.interactable)
+		if (this.selectable && !this.selectable.enabled && !this.selectable.interactable)
 		{
 			return;
 		}
 		RuntimeManager.PlayOneShot(this.hoverSound, default(Vector3));
-		UnityEvent hoverEvent = this.HoverEvent;
-		if (hoverEvent == null)
-		{
-			return;
-		}
-		hoverEvent.Invoke();
+		this.HoverEvent?.Invoke();
 	}
 
 	/// <summary>
@@ -68,16 +58,11 @@ public class OnHover : MonoBehaviour, IPointerEnterHandler, IEventSystemHandler,
 
 	public void OnPointerExit(PointerEventData pointerEventData)
 	{
-		if (this.butt && !this.butt.enabled && !this.butt.interactable)
+		if (this.selectable && !this.selectable.enabled && !this.selectable.interactable)
 		{
 			return;
 		}
-		UnityEvent unHoverEvent = this.UnHoverEvent;
-		if (unHoverEvent == null)
-		{
-			return;
-		}
-		unHoverEvent.Invoke();
+		this.UnHoverEvent?.Invoke();
 	}
 
 	public void PlayClickSound()
@@ -97,5 +82,5 @@ public class OnHover : MonoBehaviour, IPointerEnterHandler, IEventSystemHandler,
 
 	public bool UnHoverOnDeslect;
 
-	private Selectable butt;
+	private Selectable selectable;
 }
