@@ -13,7 +13,7 @@ public class DeathCamera : MonoBehaviour
     public ImageFader fader;
 
     float t = 0;
-    bool b;
+    bool continueStarted;
 
     Transform tracking;
 
@@ -100,10 +100,10 @@ public class DeathCamera : MonoBehaviour
         if (tracking && tracking != transform)
             transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(pos), Time.time * 7f);
 
-        // b makes sure Continue starts only once.
-        if(t < 0 && Input.anyKey && !b)
+        // continueStarted makes sure Continue starts only once.
+        if(t < 0 && Input.anyKey && !continueStarted)
         {
-            b = true;
+            continueStarted = true;
             StartCoroutine(Continue());
         }
     }

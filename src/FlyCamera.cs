@@ -113,7 +113,7 @@ public class FlyCamera : MonoBehaviour
         rotationY = mainCam.rotation.y;
         playing = !playing;
 
-        cam.enabled = playing ? true : false;
+        cam.enabled = playing;
         player.SetActive(!playing);
         // The game is paused while flying, so movement below uses unscaled time.
         Time.timeScale = playing ? 0 : 1;

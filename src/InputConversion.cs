@@ -13,9 +13,9 @@ public class InputConversion
 
     }
 
-    public InputConversion(string org, string neww)
+    public InputConversion(string original, string formatted)
     {
-        originalName = org;
-        formattedName = neww;
+        originalName = original;
+        formattedName = formatted;
     }
 }

@@ -622,7 +622,7 @@ public class InputSetup
         }
 
         //Early out when nothing is pressed
-        if (!Input.anyKey && checkingUp == false && !useController) { return KeyCode.None; }
+        if (!Input.anyKey && !checkingUp && !useController) { return KeyCode.None; }
 
         //Send pressed keycode
         for (var i = 0; i < keyCheck.Length; i++)

@@ -19,15 +19,15 @@ public class KeepInScrollView: MonoBehaviour
         if (EventSystem.current.currentSelectedGameObject != gameObject || !GameManager.NavigatingWithController) return;
         rectTransform.GetWorldCorners(corners);
 
-        // Index 0 of GetWorldCorners is the bottom-left corner despite the name; it is compared
-        // with screen pixels, 60 from the top and 10 from the bottom.
-        var topLef = corners[0];
-        if (topLef.y > Screen.height - 60)
+        // Index 0 of GetWorldCorners is the bottom-left corner; it is compared with screen pixels,
+        // 60 from the top and 10 from the bottom.
+        var bottomLeft = corners[0];
+        if (bottomLeft.y > Screen.height - 60)
         {
             scroll.value += Time.unscaledDeltaTime * 2;
         }
 
-        if (topLef.y < 10)
+        if (bottomLeft.y < 10)
         {
             scroll.value -= Time.unscaledDeltaTime * 2;
         }

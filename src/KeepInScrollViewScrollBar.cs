@@ -8,7 +8,7 @@ public class KeepInScrollViewScrollBar: MonoBehaviour
     private RectTransform rectTransform;
     public RectTransform window;
     private Vector3[] corners = new Vector3[4];
-    private Vector3[] corners2 = new Vector3[4];
+    private Vector3[] windowCorners = new Vector3[4];
     void Start()
     {
         rectTransform = GetComponent<RectTransform>();
@@ -18,18 +18,18 @@ public class KeepInScrollViewScrollBar: MonoBehaviour
     {
         if (EventSystem.current.currentSelectedGameObject != gameObject || !GameManager.NavigatingWithController) return;
         rectTransform.GetWorldCorners(corners);
-        window.GetWorldCorners(corners2);
-        var botRight = corners[0];
-        var topRightWindow = corners2[0];
+        window.GetWorldCorners(windowCorners);
+        var bottomLeft = corners[0];
+        var windowBottomLeft = windowCorners[0];
         // A 20-unit band around the window's bottom edge where no scrolling happens, so the view
         // does not shake.
         var boundsSize = 20;
-        if (botRight.y > topRightWindow.y+ boundsSize)
+        if (bottomLeft.y > windowBottomLeft.y+ boundsSize)
         {
             scroll.verticalNormalizedPosition += Time.unscaledDeltaTime * 2;
         }
 
-        if (botRight.y < topRightWindow.y - boundsSize)
+        if (bottomLeft.y < windowBottomLeft.y - boundsSize)
         {
             scroll.verticalNormalizedPosition -= Time.unscaledDeltaTime * 2;
         }

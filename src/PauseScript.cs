@@ -54,7 +54,7 @@ public class PauseScript : MonoBehaviour
     {
         // Input is ignored while dead or while playing with pausing blocked, such as during
         // cutscenes.
-        if (GameManager.GAME_STATE == GameManager.GameState.Dead || (GameManager.GAME_STATE == GameManager.GameState.Playing && CanPause == false))
+        if (GameManager.GAME_STATE == GameManager.GameState.Dead || (GameManager.GAME_STATE == GameManager.GameState.Playing && !CanPause))
             return;
 
 

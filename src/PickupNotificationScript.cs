@@ -162,7 +162,7 @@ public class PickupNotificationScript : MonoBehaviour
             yield return null;
         }
 
-        target.text.color = target.text.color = new Color(color.r, color.g, color.b, 1);
+        target.text.color = new Color(color.r, color.g, color.b, 1);
 
         yield return new WaitForSeconds(timeToStay);
 
@@ -186,7 +186,7 @@ public class PickupNotificationScript : MonoBehaviour
             yield break;
         }
         // Resets to its default state so the next pickup starts from zero.
-        target.text.color = target.text.color = new Color(color.r, color.g, color.b, 0);
+        target.text.color = new Color(color.r, color.g, color.b, 0);
         target.onScreen = false;
         target.increase = 0;
         target.text.text = target.defaultString;

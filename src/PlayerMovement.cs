@@ -555,7 +555,7 @@ public class PlayerMovement : MonoBehaviour
 
 
             if (InputSetup.GetKeyDown(InputSetup.IsKey(InputSetup.JumpKey))) {
-                bunnyHopped = (bunnyHopIncrease > 0f) ? true : false;
+                bunnyHopped = bunnyHopIncrease > 0f;
                 DoJump();
             }
 
@@ -969,9 +969,9 @@ public class PlayerMovement : MonoBehaviour
 
     float xRotationV;
     float yRotationV;
-    Vector3 targetMath;
-    Vector3 mathVel;
-    Vector3 math = Vector3.zero;
+    Vector3 targetSway;
+    Vector3 swayVel;
+    Vector3 sway = Vector3.zero;
 
     public Vector3 GunSway() {
        
@@ -983,13 +983,13 @@ public class PlayerMovement : MonoBehaviour
             yRotation = -Input.GetAxis("Mouse Y") * mouseLook.sensitivity;
         // While dashing, the gun swings opposite to the raw sideways input. The result is eased
         // and clamped to the sway ranges.
-        targetMath.x = (xRotation * 0.01f) - (stance == Stance.Dashing ? inputXRaw : 0);
-        targetMath.y = yRotation * 0.01f;
-        math = Vector3.Lerp(math, targetMath, weaponSwayAmount * Time.deltaTime);
+        targetSway.x = (xRotation * 0.01f) - (stance == Stance.Dashing ? inputXRaw : 0);
+        targetSway.y = yRotation * 0.01f;
+        sway = Vector3.Lerp(sway, targetSway, weaponSwayAmount * Time.deltaTime);
 
-        math.x = Mathf.Clamp(math.x, weaponSwayXClamp.x, weaponSwayXClamp.y);
-        math.y = Mathf.Clamp(math.y, weaponSwayYClamp.x, weaponSwayYClamp.y);
+        sway.x = Mathf.Clamp(sway.x, weaponSwayXClamp.x, weaponSwayXClamp.y);
+        sway.y = Mathf.Clamp(sway.y, weaponSwayYClamp.x, weaponSwayYClamp.y);
 
-        return math;
+        return sway;
     }
 }

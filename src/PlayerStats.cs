@@ -313,8 +313,7 @@ public class PlayerStats : MonoBehaviour
         if (frc.enabled)
         {
             var frcValue = 1.0f / deltaTime;
-            string text = $"FPS - {frcValue:0.}";
-            frc.text = text;
+            frc.text = $"FPS - {frcValue:0.}";
         }
 
         // Health and armour are capped at 200 here and again on pickup.
