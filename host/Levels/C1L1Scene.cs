@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// "C1L1": Combat: weapon pickups and enemies of each kind (jobs 5, 6 and 9).
+/// "C1L1": Combat: weapon pickups and enemies of each kind.
 /// </summary>
 public static class C1L1Scene
 {

@@ -1,11 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// "C1L2": Pickups and powerups (job 8). Ahead of the spawn (x 0, along +z): health, ammo, the
+/// "C1L2": Pickups and powerups. Ahead of the spawn (x 0, along +z): health, ammo, the
 /// blue key, a second ammo pickup and, further on, the exit. West (x -20): armour, a large health,
 /// the green and pink keys, a save beacon and a respawning ammo pickup. East (x 20): the four
 /// powerups and a gunner, in a room. Far west (x -40): a locker with health and ammo
-/// inside. Far north (x -50, job 18): a power cell and the power station that takes it and lights
+/// inside. Far north (x -50): a power cell and the power station that takes it and lights
 /// its switch.
 /// </summary>
 public static class C1L2Scene

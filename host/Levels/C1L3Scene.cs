@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// "C1L3": Health, armour, hazards and death (job 7). Ahead of the spawn (+z) a pit of acid deeper
+/// "C1L3": Health, armour, hazards and death. Ahead of the spawn (+z) a pit of acid deeper
 /// than the player's eyes; east of it a zone that kills at once; west of it a crusher that has come
 /// down to head height. Across the pit a gunner that shoots at the player on the way; behind the
 /// spawn (-z) a room with a Ratakthul that lobs its bombs at the player who comes in.
@@ -58,7 +58,7 @@ public static class C1L3Scene
         Level.Box("Bomb Room South East", new Vector3(6, 2.5f, -50), new Vector3(8, 5, 1));
         Enemies.Make(Enemies.Kind.Ratakthul, new Vector3(0, 0, -33), 180).GetComponent<EnemyPathFinding>().stayStill = true;
 
-        // Melee (job 6), far west: each thing a punch's reach (1.5) north of a spot where the
+        // Melee, far west: each thing a punch's reach (1.5) north of a spot where the
         // player stands facing +z. At (-70, 0): a gunner in front, a second one beside it behind a
         // wall. At (-70, -10): a prop with two damage stages, a shootable target behind a wall.
         // At (-80, -10) a barrel; at (-80, 0) a corpse's gibs. A room walls them off from the rest

@@ -3,11 +3,11 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// "C1L4": World interaction: doors, switches, puzzles, breakables (job 10).
+/// "C1L4": World interaction: doors, switches, puzzles, breakables.
 /// North row (z 40): the doors, the power supply and switch, the targets and shootables; past it
 /// (z 60), the exit.
 /// South row (z -40): the barrel by the breakable wall, the prop and a crate, the push blocks, the
-/// player trigger and the wall the player walks through. Far south-west (job 18): two power
+/// player trigger and the wall the player walks through. Far south-west: two power
 /// cells and two power stations; once both stations' switches are lit, their door opens.
 /// </summary>
 public static class C1L4Scene
@@ -213,7 +213,7 @@ public static class C1L4Scene
         placements.eventInvoke.AddListener(() => powerDoor.ToggleOpen(true));
         placements.backwardsEvent.AddListener(() => powerDoor.ToggleOpen(false));
 
-        // East (x 70): a gunner walled in on all sides, so it never sees the player (saves, job 11).
+        // East (x 70): a gunner walled in on all sides, so it never sees the player (for the save tests).
         foreach (var (x, z, width, depth) in new[] { (70f, 4f, 9f, 1f), (70f, -4f, 9f, 1f), (66f, 0f, 1f, 9f), (74f, 0f, 1f, 9f) })
             Level.Box("Gunner Booth", new Vector3(x, 5, z), new Vector3(width, 10, depth));
         Enemies.Make(Enemies.Kind.Gunner, new Vector3(70, 0, 0));

@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// "C1L5": Objectives, secrets, collectables and the level's end (job 12). Ahead of the spawn
+/// "C1L5": Objectives, secrets, collectables and the level's end. Ahead of the spawn
 /// (+z): the objective trigger, the objective item, a skully, the secret room, a plain enemy and
-/// the exit switch; a second skully stands off to the side. Far west (x -70), the portal room
-/// (job 18): its switch starts the sequence (lights, tubes, the portal's glow, the white-out)
+/// the exit switch; a second skully stands off to the side. Far west (x -70), the portal room:
+/// its switch starts the sequence (lights, tubes, the portal's glow, the white-out)
 /// that ends the level.
 /// </summary>
 public static class C1L5Scene

@@ -2,12 +2,12 @@ using FMODUnity;
 using UnityEngine;
 
 /// <summary>
-/// "C1L6": Voice lines and sound (job 16). North-east, a radio switched on by its trigger: it
+/// "C1L6": Voice lines and sound. North-east, a radio switched on by its trigger: it
 /// speaks while no idle lines play, then sounds the alarm ambience and has the north-west
 /// intercom answer with another line (its own trigger plays its own line). South-west, a hall and
 /// a corridor as audio rooms; south-east, a pool of shallow water. East, past x 70, a room (door
-/// at z 0) with a gunner per difficulty group and one in "NG+" (job 15). Far south (z -56..-96), the
-/// level's end (job 18): segment 0's elevator trigger knocks the player out into the video, which
+/// at z 0) with a gunner per difficulty group and one in "NG+". Far south (z -56..-96), the
+/// level's end: segment 0's elevator trigger knocks the player out into the video, which
 /// ends in segment 1, where a bridge appears piece by piece and the finale trigger ends the level.
 /// </summary>
 public static class C1L6Scene

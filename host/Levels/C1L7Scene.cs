@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// "C1L7": The end of chapter 1. Scripted level events (job 18) in the south half (z &lt; 0); the
+/// "C1L7": The end of chapter 1. Scripted level events in the south half (z &lt; 0); the
 /// north half is left for the boss fight.
 /// West: the laser corridor (three laser doors cycling their phases) into the arena; entering it
 /// shuts the lasers behind (the fight) and wakes the gunners; when all are dead the exit door and

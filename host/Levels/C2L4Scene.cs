@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// "C2L4": Scripted events (job 18). North-east (x 20..40, z 35..70): the puzzle room, where
+/// "C2L4": Scripted events. North-east (x 20..40, z 35..70): the puzzle room, where
 /// entering raises two sliding pieces in front of a wall's gap (the manager's phase 1); walking
 /// through the gap solves it (phase 2) and frees the elevator north of it, whose three floors are
 /// called from a console, with the pod switch and the pod's shoot target. West (x -30): the

@@ -3,7 +3,7 @@ using UnityEngine.Video;
 
 /// <summary>
 /// "End Game": the ending video with its sound and the hold-to-skip prompt (EndGame); when the
-/// video ends or is skipped, it loads the hub at the C1 spawn (job 13).
+/// video ends or is skipped, it loads the hub at the C1 spawn.
 /// </summary>
 public static class EndGameScene
 {

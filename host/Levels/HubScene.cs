@@ -3,7 +3,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
-/// "Hub": where the player arrives between chapters (job 13). Two segments, one active at a time:
+/// "Hub": where the player arrives between chapters. Two segments, one active at a time:
 /// the welcome area (x -90 to -10: the welcome and chapter slipgate spawns, the level-select
 /// terminal, the gate to the C1 area) and the C1 area (x 10 to 90: the C1 slipgate spawn, the gate
 /// back, and the level gates that ProgressionBasedActivators show as the progression unlocks them).
