@@ -168,7 +168,7 @@ public static class Player
         gun.controllerLock = Level.Child("Controller Lock", hud, Vector3.zero).transform;
         Level.Child("Lock Icon", gun.controllerLock, Vector3.zero);
         gun.hitmarker = Ui.Image("Hitmarker", hud, true, 0).transform;
-        gun.mask = ~(1 << Layer | 1 << 2);
+        gun.mask = ~(1 << Layer | 1 << Pickups.Layer);
         gun.dryFireSound = "event:/Weapons/Dry Fire";
         gun.hitmarkerSound = "event:/Weapons/Hitmarker";
         // The assault rifle's two guns, left and right, fire in turn from their own muzzles.
@@ -246,7 +246,7 @@ public static class Player
         melee.meleeSound = "event:/Player/Melee/Swing";
         melee.enemyHitSound = "event:/Player/Melee/Hit";
         melee.wallHitSound = "event:/Player/Melee/Wall";
-        melee.mask = ~(1 << Layer | 1 << 2);
+        melee.mask = ~(1 << Layer | 1 << Pickups.Layer);
         melee.visionMask = 1 | 1 << Layer;
         melee.guns = new[] { gunSprite };
         melee.castCollider = Level.Child("Melee Cast", cameraObject.transform, new Vector3(0, 0, 1.5f)).transform;
@@ -265,7 +265,7 @@ public static class Player
 
         // Looking at what can be used.
         interact.range = 3f;
-        interact.interactMask = ~(1 << Layer | 1 << 2);
+        interact.interactMask = ~(1 << Layer | 1 << Pickups.Layer);
         interact.normalCrosshair = Assets.Sprite("Crosshair");
         interact.interactCrosshair = Assets.Sprite("Interact Crosshair");
         interact.meleeCrosshair = Assets.Sprite("Melee Crosshair");

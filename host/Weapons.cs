@@ -54,7 +54,7 @@ public static class Weapons
     /// <summary>A weapon lying in a level: walking onto it gives the player that weapon.</summary>
     public static GameObject Pickup(Weapon weapon, Vector3 position)
     {
-        var go = new GameObject(weapon.itemName + " Pickup") { layer = 2 };
+        var go = new GameObject(weapon.itemName + " Pickup") { layer = Pickups.Layer };
         go.transform.position = position;
         go.AddComponent<SpriteRenderer>().sprite = weapon.icon;
         var trigger = go.AddComponent<SphereCollider>();
