@@ -37,8 +37,7 @@ public static class MenuScene
         menu.menuButtons.position2 = new Vector3(0, 100, 0);
         var play = Ui.Button("Play", buttons.transform, "Play");
         menu.menuButtons.mainSelection = play.gameObject;
-        var focus = play.gameObject.AddComponent<FocusOnEnable>();
-        focus.enabled = false;
+        play.gameObject.AddComponent<FocusOnEnable>().enabled = false;
         Ui.Button("Options", buttons.transform, "Options", menu.OpenSettings);
         Ui.Button("Quit", buttons.transform, "Quit", menu.QuitGame);
 

@@ -176,9 +176,9 @@ public static class PauseMenuScene
         Ui.Button("Next Layout", layoutScreen.transform, ">", () => gm.IterateController(1));
         for (int i = 0; i < 4; i++)
         {
-            int t = i;
-            var b = Ui.Button("Controller Default " + (i + 1), defaultsScreen.transform, "Layout " + (i + 1), () => gm.ApplyControllerDefaultType(t));
-            b.gameObject.AddComponent<OnHover>().HoverEvent.AddListener(() => gm.PingWizardHeaderText(t));
+            int type = i;
+            var b = Ui.Button("Controller Default " + (i + 1), defaultsScreen.transform, "Layout " + (i + 1), () => gm.ApplyControllerDefaultType(type));
+            b.gameObject.AddComponent<OnHover>().HoverEvent.AddListener(() => gm.PingWizardHeaderText(type));
         }
         gm.axisToggles = new Toggle[12];
         for (int i = 0; i < 12; i++)

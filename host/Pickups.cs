@@ -28,8 +28,7 @@ public static class Pickups
 
     public static AmmoPickup Ammo(string name, Vector3 position, string ammoType, int amount, bool respawning = false, float respawnTime = 5)
     {
-        var go = Pickup(name, position);
-        var p = go.AddComponent<AmmoPickup>();
+        var p = Pickup(name, position).AddComponent<AmmoPickup>();
         p.ammoType = ammoType;
         p.ammoAmount = amount;
         p.respawning = respawning;
