@@ -422,11 +422,9 @@ namespace UnityEngine
             if (t.IsValueType)
             {
                 if (t.Assembly == typeof(Object).Assembly && !(v is ICloneRemap)) return v;
-                object box = v;
-                if (box is ICloneRemap cr) return cr.CloneRemapped(remap);
-                var copyBox = box;
-                CopyFields(box, copyBox, remap);
-                return copyBox;
+                if (v is ICloneRemap cr) return cr.CloneRemapped(remap);
+                CopyFields(v, v, remap);
+                return v;
             }
             if (v is ICloneRemap r) return r.CloneRemapped(remap);
             if (IsSerializableClass(t))
