@@ -11,11 +11,11 @@ public class VoiceTests : GameTest
     {
         GoToLevel("C1L6");
         var vm = PlayerReferences.instance.voiceManager;
-        int n = RuntimeManager.started.Count;
+        int startedBefore = RuntimeManager.started.Count;
 
         Assert.Equal(VoiceClip.ReturnReason.Complete, vm.painGrunt.PlayClip());
         Assert.Equal(VoiceClip.ReturnReason.PlayingHigherPrioritySound, vm.landingGrunt.PlayClip());
-        Assert.Equal(new[] { "event:/Player/Caroline/Pain" }, RuntimeManager.started.Skip(n));
+        Assert.Equal(new[] { "event:/Player/Caroline/Pain" }, RuntimeManager.started.Skip(startedBefore));
 
         Assert.True(Host.Until(() => vm.painGrunt.currentCoolOff <= 0));
         Assert.Equal(VoiceClip.ReturnReason.Complete, vm.landingGrunt.PlayClip());
@@ -52,8 +52,8 @@ public class VoiceTests : GameTest
         GoToLevel("C1L6");
         Assert.True(Find("Ambience Hum").GetComponent<StudioEventEmitter>().IsPlaying());
         var intercom = Find("Intercom").GetComponent<VoiceManagerEventEmitter>();
-        int n = RuntimeManager.started.Count;
-        string[] Heard() => RuntimeManager.started.Skip(n).Where(e => e.StartsWith("event:/Dialogue") || e.StartsWith("event:/Ambience")).ToArray();
+        int startedBefore = RuntimeManager.started.Count;
+        string[] Heard() => RuntimeManager.started.Skip(startedBefore).Where(e => e.StartsWith("event:/Dialogue") || e.StartsWith("event:/Ambience")).ToArray();
 
         PlayerReferences.instance.transform.position = new Vector3(40, 1.1f, 40);
         Assert.True(Host.Until(() => Heard().Length == 3 && !intercom.IsPlaying()), string.Join(", ", Heard()));
